@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScreenTransitionRenderer : MonoBehaviour
+{
+	void OnPostRender ()
+	{
+	}
+}
