@@ -1,0 +1,35 @@
+// Part of the ad SDK stand-ins (NativeX, ColorTV, AppLovin, MNectar, Unity Ads): SDKs answer
+// from their own thread on a later frame, so the stand-ins queue their callbacks and a hidden
+// object runs them in the next Update.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs queued SDK callbacks on the next frame.
+/// </summary>
+internal class AdSdkCallbacks : MonoBehaviour
+{
+	private static AdSdkCallbacks s_instance;
+	private static readonly List<Action> s_queue = new List<Action>();
+
+	internal static void Post(Action callback)
+	{
+		if (!s_instance)
+		{
+			s_instance = new GameObject("AdSdkCallbacks").AddComponent<AdSdkCallbacks>();
+			DontDestroyOnLoad(s_instance.gameObject);
+		}
+		s_queue.Add(callback);
+	}
+
+	private void Update()
+	{
+		Action[] callbacks = s_queue.ToArray();
+		s_queue.Clear();
+		foreach (Action callback in callbacks)
+		{
+			callback();
+		}
+	}
+}
