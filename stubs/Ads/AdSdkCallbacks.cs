@@ -10,14 +10,18 @@ using UnityEngine;
 /// </summary>
 internal class AdSdkCallbacks : MonoBehaviour
 {
+	private const string DriverName = "AdSdkCallbacks";
+
 	private static AdSdkCallbacks s_instance;
 	private static readonly List<Action> s_queue = new List<Action>();
 
 	internal static void Post(Action callback)
 	{
-		if (!s_instance)
+		// Made again when missing from the scene, as after an engine reset.
+		if (!s_instance || GameObject.Find(DriverName) != s_instance.gameObject)
 		{
-			s_instance = new GameObject("AdSdkCallbacks").AddComponent<AdSdkCallbacks>();
+			s_queue.Clear();
+			s_instance = new GameObject(DriverName).AddComponent<AdSdkCallbacks>();
 			DontDestroyOnLoad(s_instance.gameObject);
 		}
 		s_queue.Add(callback);

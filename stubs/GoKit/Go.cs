@@ -13,6 +13,8 @@ public class Go : MonoBehaviour
 	/// </summary>
 	public static GoUpdateType defaultUpdateType = GoUpdateType.Update;
 
+	private const string DriverName = "GoKit";
+
 	private static Go s_instance;
 	private static readonly List<AbstractGoTween> s_tweens = new List<AbstractGoTween>();
 
@@ -28,9 +30,12 @@ public class Go : MonoBehaviour
 
 	public static void addTween(AbstractGoTween tween)
 	{
-		if (!s_instance)
+		// The driver is made again when missing from the scene, as after an engine reset; the
+		// tweens of the old scene go with the old driver.
+		if (!s_instance || GameObject.Find(DriverName) != s_instance.gameObject)
 		{
-			s_instance = new GameObject("GoKit").AddComponent<Go>();
+			s_tweens.Clear();
+			s_instance = new GameObject(DriverName).AddComponent<Go>();
 			DontDestroyOnLoad(s_instance.gameObject);
 		}
 		if (!s_tweens.Contains(tween))
