@@ -141,4 +141,9 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine.UI
 {
+	/// Only the namespace is used by the game; this holder gives it a type.
+	public class CanvasScaler : Behaviour
+	{
+		public float scaleFactor = 1f;
+	}
 }
