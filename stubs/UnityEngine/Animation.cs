@@ -269,8 +269,6 @@ namespace UnityEngine
 		public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
 		public void ResetTrigger(string name) { m_triggers.Remove(name); }
 		public void ResetTrigger(int id) { ResetTrigger(NameOf(id)); }
-		/// True while a trigger is set and not reset (no state machine consumes it).
-		public bool IsTriggerSet(string name) { return m_triggers.Contains(name); }
 		public bool IsParameterControlledByCurve(string name) { return false; }
 
 		public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }

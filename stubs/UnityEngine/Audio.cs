@@ -68,10 +68,6 @@ namespace UnityEngine
 		[NonSerialized] bool m_paused;
 		[NonSerialized] float m_startTime;
 		[NonSerialized] float m_offset;
-		[NonSerialized] internal List<AudioClip> m_oneShots = new List<AudioClip>();
-
-		/// The clips PlayOneShot was given, in order.
-		public IList<AudioClip> PlayedOneShots { get { return m_oneShots; } }
 
 		public bool isPlaying
 		{
@@ -105,8 +101,8 @@ namespace UnityEngine
 		public void Stop() { m_playing = false; m_paused = false; m_offset = 0f; }
 		public void Pause() { if (m_playing && !m_paused) { m_offset = Elapsed; m_paused = true; } }
 		public void UnPause() { if (m_paused) { m_paused = false; m_startTime = Time.unscaledTime; } }
-		public void PlayOneShot(AudioClip clip) { m_oneShots.Add(clip); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { m_oneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 		public void GetOutputData(float[] samples, int channel) { Array.Clear(samples, 0, samples.Length); }

@@ -176,12 +176,11 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return s_loadedLevelName; } }
 		public static int levelCount { get { return 1; } }
 
-		/// The URLs the game asked to open, in order.
-		public static IList<string> OpenedUrls { get { return s_openedUrls; } }
-		public static bool HasQuit { get; private set; }
+		internal static List<string> OpenedUrls { get { return s_openedUrls; } }
+		internal static bool QuitRequested { get; private set; }
 
 		public static void OpenURL(string url) { s_openedUrls.Add(url); }
-		public static void Quit() { HasQuit = true; }
+		public static void Quit() { QuitRequested = true; }
 		public static void LoadLevel(string name)
 		{
 			s_loadedLevelName = name;
@@ -202,7 +201,7 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			s_openedUrls.Clear();
-			HasQuit = false;
+			QuitRequested = false;
 			s_loadedLevel = 0;
 			s_loadedLevelName = "";
 			targetFrameRate = -1;

@@ -13,6 +13,7 @@
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
+//   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
@@ -40,6 +41,8 @@ namespace UnityEngine
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
+		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
+		public static bool QuitRequested { get { return Application.QuitRequested; } }
 		public static string ResourcesPath { get; set; }
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 

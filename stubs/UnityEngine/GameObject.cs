@@ -213,8 +213,10 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		/// Inactive objects receive no messages; disabled behaviours do.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (Component c in m_components.ToArray())
 			{
