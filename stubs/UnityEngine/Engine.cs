@@ -7,7 +7,7 @@
 //   Engine.Frame(deltaTime = 1/60)         one frame: Start, FixedUpdate steps, Update, invokes and coroutines,
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
-//   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
+//   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
@@ -82,6 +82,8 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			Application.ResetState();
 			Camera.ResetState();
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f)
@@ -114,10 +116,15 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.m_parent == null) DestroyGameObject(go);
+			}
 			PlayerPrefs.Save();
 		}
 

@@ -240,6 +240,7 @@ namespace UnityEngine
 			{
 				if (c is Transform || !Object.IsAlive(c)) continue;
 				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+				if (c is Behaviour) ((Behaviour)cc).m_enabled = ((Behaviour)c).m_enabled;
 				copy.AttachComponent(cc);
 				map[c] = cc;
 			}

@@ -646,9 +646,17 @@ namespace UnityEngine
 			}
 		}
 
+		static Rect FlatBounds(Collider2D c)
+		{
+			Bounds b = c.bounds;
+			return Rect.MinMaxRect(b.min.x - 0.02f, b.min.y - 0.02f, b.max.x + 0.02f, b.max.y + 0.02f);
+		}
+
 		static void UpdateContacts(List<Collider2D> colliders)
 		{
 			Dictionary<KeyValuePair<Collider2D, Collider2D>, bool> now = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>();
+			Rect[] boxes = new Rect[colliders.Count];
+			for (int i = 0; i < colliders.Count; i++) boxes[i] = FlatBounds(colliders[i]);
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				Collider2D a = colliders[i];
@@ -659,6 +667,7 @@ namespace UnityEngine
 					Rigidbody2D rb = b.attachedRigidbody;
 					if (ra == null && rb == null) continue;
 					if (ra == rb) continue;
+					if (!boxes[i].Overlaps(boxes[j])) continue;
 					if (Ignored(a, b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
