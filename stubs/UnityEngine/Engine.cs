@@ -12,6 +12,9 @@
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
+//   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
+//                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
+//                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
 //   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
@@ -142,6 +145,27 @@ namespace UnityEngine
 		}
 
 		public static void AddResource(string path, Object asset) { s_resources[path] = asset; }
+		public static void FillPlaceholders(GameObject root)
+		{
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(mb.GetType()))
+				{
+					object value = f.GetValue(mb);
+					if (value != null && (!(value is Object) || Object.IsAlive((Object)value))) continue;
+					Type t = f.FieldType;
+					Object blank = Resources.Placeholder(t, f.Name);
+					if (blank == null && (t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly == typeof(Object).Assembly)))
+					{
+						GameObject child = new GameObject(f.Name);
+						child.transform.SetParent(mb.transform, false);
+						blank = t == typeof(Transform) ? (Object)child.transform : child.AddComponent(t);
+					}
+					if (blank != null) f.SetValue(mb, blank);
+				}
+			}
+		}
+
 		internal static Object GetResource(string path)
 		{
 			Object o;

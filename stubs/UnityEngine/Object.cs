@@ -263,7 +263,7 @@ namespace UnityEngine
 		static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal) && !typeof(MonoBehaviour).IsAssignableFrom(t); }
 
 		/// The fields Unity's serializer would write for the type (engine types: all their state).
-		static FieldInfo[] SerializedFields(Type type)
+		internal static FieldInfo[] SerializedFields(Type type)
 		{
 			FieldInfo[] result;
 			if (s_fields.TryGetValue(type, out result)) return result;
