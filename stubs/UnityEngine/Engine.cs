@@ -9,7 +9,8 @@
 //   Engine.RunFrames(count, deltaTime)     several frames
 //   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
-//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
+//   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
@@ -136,6 +137,7 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
 
 		public static GameObject CreatePrefab(string name)
 		{

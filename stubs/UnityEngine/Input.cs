@@ -49,6 +49,7 @@ namespace UnityEngine
 
 		internal static void ResetState()
 		{
+			DefaultButtons();
 			s_held.Clear(); s_pressedSinceFrame.Clear(); s_releasedSinceFrame.Clear(); s_down.Clear(); s_up.Clear();
 		}
 
@@ -96,20 +97,32 @@ namespace UnityEngine
 			return KeyCode.None;
 		}
 
-		/// The default input manager's axes and buttons, from the keyboard.
+		static readonly Dictionary<string, KeyCode[]> s_buttons = new Dictionary<string, KeyCode[]>();
+
+		/// The input manager's buttons, from the keyboard: Unity's defaults and the game's trick buttons (arrow keys).
+		static void DefaultButtons()
+		{
+			s_buttons.Clear();
+			s_buttons["Fire1"] = new[] { KeyCode.LeftControl, KeyCode.Mouse0 };
+			s_buttons["Fire2"] = new[] { KeyCode.LeftAlt, KeyCode.Mouse1 };
+			s_buttons["Fire3"] = new[] { KeyCode.LeftShift, KeyCode.Mouse2 };
+			s_buttons["Jump"] = new[] { KeyCode.Space };
+			s_buttons["Submit"] = new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
+			s_buttons["Cancel"] = new[] { KeyCode.Escape };
+			s_buttons["Trick Left"] = new[] { KeyCode.LeftArrow };
+			s_buttons["Trick Right"] = new[] { KeyCode.RightArrow };
+			s_buttons["Trick Up"] = new[] { KeyCode.UpArrow };
+			s_buttons["Trick Down"] = new[] { KeyCode.DownArrow };
+		}
+
+		internal static void MapButton(string buttonName, KeyCode[] keys) { s_buttons[buttonName] = keys; }
+
 		static KeyCode[] ButtonKeys(string buttonName)
 		{
-			switch (buttonName)
-			{
-				case "Fire1": return new[] { KeyCode.LeftControl, KeyCode.Mouse0 };
-				case "Fire2": return new[] { KeyCode.LeftAlt, KeyCode.Mouse1 };
-				case "Fire3": return new[] { KeyCode.LeftShift, KeyCode.Mouse2 };
-				case "Jump": return new[] { KeyCode.Space };
-				case "Submit": return new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
-				case "Cancel": return new[] { KeyCode.Escape };
-				default:
-					throw new ArgumentException("Input Button " + buttonName + " is not setup.");
-			}
+			if (s_buttons.Count == 0) DefaultButtons();
+			KeyCode[] keys;
+			if (buttonName == null || !s_buttons.TryGetValue(buttonName, out keys)) throw new ArgumentException("Input Button " + buttonName + " is not setup.");
+			return keys;
 		}
 
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
