@@ -8,7 +8,7 @@
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
 //   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
-//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
+//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
 //   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
@@ -39,7 +39,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
 
@@ -95,6 +95,7 @@ namespace UnityEngine
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
+			if (Time.frameCount == 1) Focus(true);
 
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
@@ -132,7 +133,11 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		public static void Focus(bool focus) { CallAll("OnApplicationFocus", true, focus); }
+		public static void Focus(bool focus)
+		{
+			Application.isFocused = focus;
+			CallAll("OnApplicationFocus", true, focus);
+		}
 		public static void Pause(bool pause) { CallAll("OnApplicationPause", true, pause); }
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
@@ -352,7 +357,7 @@ namespace UnityEngine
 
 		static MethodInfo[] FindMethods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] result;
 			if (s_methods.TryGetValue(key, out result)) return result;
 			List<MethodInfo> list = new List<MethodInfo>();
