@@ -67,8 +67,15 @@ namespace UnityEngine
 		//---------------------------------------------------------------------
 		// Driver
 
+		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			foreach (GameObject go in s_gameObjects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
+			foreach (ScriptableObject so in s_scriptableObjects) so.m_destroyed = true;
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_scriptableObjects.Clear();
