@@ -214,6 +214,31 @@ namespace UnityEngine
 		}
 	}
 
+	public class Effector2D : Behaviour
+	{
+		public bool useColliderMask = true;
+		public int colliderMask = -1;
+	}
+
+	/// One-way platforms: a circle is held only from the side the surface arc faces (the effector's up).
+	public sealed class PlatformEffector2D : Effector2D
+	{
+		public bool useOneWay = true;
+		public bool useOneWayGrouping;
+		public bool useSideFriction;
+		public bool useSideBounce;
+		public float surfaceArc = 180f;
+		public float sideArc;
+		public float rotationalOffset;
+
+		internal bool Blocks(Vector2 normal)
+		{
+			if (!useOneWay || !isActiveAndEnabled) return true;
+			Vector2 up = Quaternion.Euler(0f, 0f, rotationalOffset) * transform.up;
+			return Vector2.Angle(up, normal) <= surfaceArc * 0.5f;
+		}
+	}
+
 	public sealed class CapsuleCollider2D : Collider2D
 	{
 		public Vector2 size = new Vector2(0.5f, 1f);
@@ -639,6 +664,11 @@ namespace UnityEngine
 					float dist = DistanceTo(other, center, out closest);
 					if (dist >= r || dist == 0f) continue;
 					Vector2 normal = (center - closest).normalized;
+					if (other.usedByEffector)
+					{
+						PlatformEffector2D effector = other.GetComponent<PlatformEffector2D>();
+						if (effector != null && !effector.Blocks(normal)) continue;
+					}
 					body.position += normal * (r - dist);
 					float into = Vector2.Dot(body.velocity, normal);
 					if (into < 0f) body.velocity -= normal * into * (1f + Mathf.Max(circle.bounciness, other.bounciness));

@@ -69,18 +69,28 @@ namespace UnityEngine
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
 
+		[NonSerialized] Matrix4x4? m_projection;
+		[NonSerialized] Matrix4x4? m_worldToCamera;
+
 		public Matrix4x4 worldToCameraMatrix
 		{
-			get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; }
+			get { return m_worldToCamera ?? Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
+			set { m_worldToCamera = value; }
 		}
+		public void ResetWorldToCameraMatrix() { m_worldToCamera = null; }
+
+		/// Computed from the settings unless the game set its own (kept until ResetProjectionMatrix).
 		public Matrix4x4 projectionMatrix
 		{
 			get
 			{
+				if (m_projection.HasValue) return m_projection.Value;
 				if (orthographic) return Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
 				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
 			}
+			set { m_projection = value; }
 		}
+		public void ResetProjectionMatrix() { m_projection = null; }
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
@@ -90,17 +100,17 @@ namespace UnityEngine
 			float w = clip.w != 0f ? clip.w : 1f;
 			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
 		}
+
+		/// z is the distance in front of the camera; solved through the projection, so off-centre projections work.
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
-			float z = position.z;
+			Matrix4x4 p = projectionMatrix;
+			float vz = -position.z;
 			float ndcX = position.x * 2f - 1f, ndcY = position.y * 2f - 1f;
-			Vector3 view;
-			if (orthographic) view = new Vector3(ndcX * orthographicSize * aspect, ndcY * orthographicSize, -z);
-			else
-			{
-				float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
-				view = new Vector3(ndcX * h * aspect, ndcY * h, -z);
-			}
+			float w = p.m32 * vz + p.m33;
+			float bx = ndcX * w - p.m02 * vz - p.m03, by = ndcY * w - p.m12 * vz - p.m13;
+			float det = p.m00 * p.m11 - p.m01 * p.m10;
+			Vector3 view = det != 0f ? new Vector3((bx * p.m11 - by * p.m01) / det, (by * p.m00 - bx * p.m10) / det, vz) : new Vector3(0f, 0f, vz);
 			return cameraToWorldMatrix.MultiplyPoint3x4(view);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position)
