@@ -624,10 +624,6 @@ namespace UnityEngine
 		internal static void DestroyGameObject(GameObject go)
 		{
 			if (go.m_destroyed) return;
-			if (go.transform.m_parent != null && go.m_registered)
-			{
-				go.transform.SetParentInternal(null, false);
-			}
 			List<GameObject> all = new List<GameObject>();
 			Collect(go, all);
 			foreach (GameObject g in all)
@@ -664,6 +660,7 @@ namespace UnityEngine
 				g.m_destroyed = true;
 				s_gameObjects.Remove(g);
 			}
+			if (go.transform.m_parent != null) go.transform.SetParentInternal(null, false);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)
