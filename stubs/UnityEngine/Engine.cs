@@ -12,6 +12,7 @@
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
 //   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
+//                                          (its children: parent them under it before adding components)
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
 //                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
@@ -21,6 +22,8 @@
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
+// Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
