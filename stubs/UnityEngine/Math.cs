@@ -1,6 +1,7 @@
 // Stands in for UnityEngine's math types: Mathf, Vector2/3/4, Quaternion, Matrix4x4, Color, Color32, Rect, Bounds, LayerMask, Random, AnimationCurve.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -224,8 +225,8 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Vector2 && Equals((Vector2)other); }
 		public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
-		public string ToString(string format) { return string.Format("({0}, {1})", x.ToString(format), y.ToString(format)); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
+		public string ToString(string format) { return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture)); }
 	}
 
 	//---------------------------------------------------------------------
@@ -349,8 +350,8 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
 		public bool Equals(Vector3 other) { return x == other.x && y == other.y && z == other.z; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
-		public string ToString(string format) { return string.Format("({0}, {1}, {2})", x.ToString(format), y.ToString(format), z.ToString(format)); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+		public string ToString(string format) { return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture), z.ToString(format, CultureInfo.InvariantCulture)); }
 	}
 
 	//---------------------------------------------------------------------
@@ -399,7 +400,7 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
 		public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	//---------------------------------------------------------------------
@@ -614,7 +615,7 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
 		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	//---------------------------------------------------------------------
@@ -771,7 +772,7 @@ namespace UnityEngine
 		}
 		public override string ToString()
 		{
-			return string.Format("{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
+			return string.Format(CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
 				m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
 		}
 	}
@@ -854,7 +855,7 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Color && Equals((Color)other); }
 		public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
 		public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
-		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
 	public struct Color32
@@ -876,7 +877,7 @@ namespace UnityEngine
 			return new Color32((byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f), (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f));
 		}
 		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
 	}
 
 	//---------------------------------------------------------------------
@@ -918,7 +919,7 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
 		public bool Equals(Rect other) { return this == other; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	//---------------------------------------------------------------------
@@ -957,7 +958,7 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
 		public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
 		public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
-		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents); }
 	}
 
 	//---------------------------------------------------------------------
