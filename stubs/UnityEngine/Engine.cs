@@ -10,6 +10,7 @@
 //   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
@@ -123,6 +124,7 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void TypeText(string text) { Input.Type(text); }
 
 		public static GameObject CreatePrefab(string name)
 		{

@@ -50,7 +50,12 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			s_held.Clear(); s_pressedSinceFrame.Clear(); s_releasedSinceFrame.Clear(); s_down.Clear(); s_up.Clear();
+			s_typed = s_inputString = "";
 		}
+
+		static string s_typed = "", s_inputString = "";
+
+		internal static void Type(string text) { s_typed += text; }
 
 		internal static void Press(KeyCode key)
 		{
@@ -68,6 +73,7 @@ namespace UnityEngine
 			s_down.UnionWith(s_pressedSinceFrame);
 			s_up.UnionWith(s_releasedSinceFrame);
 			s_pressedSinceFrame.Clear(); s_releasedSinceFrame.Clear();
+			s_inputString = s_typed; s_typed = "";
 		}
 
 		public static bool GetKey(KeyCode key) { return s_held.Contains(key) || s_down.Contains(key); }
@@ -136,7 +142,7 @@ namespace UnityEngine
 
 		public static bool anyKey { get { return s_held.Count > 0; } }
 		public static bool anyKeyDown { get { return s_down.Count > 0; } }
-		public static string inputString { get { return ""; } }
+		public static string inputString { get { return s_inputString; } }
 		public static Vector3 mousePosition { get; set; }
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 		public static int touchCount { get { return 0; } }
