@@ -29,6 +29,10 @@ public class GoTween : AbstractGoTween
 
 	protected override void onStart()
 	{
+		if (isTargetDestroyed)
+		{
+			return;
+		}
 		foreach (GoTweenProperty property in m_properties)
 		{
 			property.Begin(m_target);
@@ -37,6 +41,10 @@ public class GoTween : AbstractGoTween
 
 	protected override void apply(float time, bool reversed)
 	{
+		if (isTargetDestroyed)
+		{
+			return;
+		}
 		float eased = m_duration > 0f ? m_easeFunc(time, 0f, 1f, m_duration) : (reversed ? 0f : 1f);
 		foreach (GoTweenProperty property in m_properties)
 		{
@@ -46,6 +54,10 @@ public class GoTween : AbstractGoTween
 
 	internal override void applyStart()
 	{
+		if (isTargetDestroyed)
+		{
+			return;
+		}
 		foreach (GoTweenProperty property in m_properties)
 		{
 			if (property.m_hasBegun)
@@ -53,6 +65,14 @@ public class GoTween : AbstractGoTween
 				property.Set(m_target, 0f);
 			}
 		}
+	}
+
+	/// <summary>
+	/// A destroyed engine object is left alone for the rest of the tween.
+	/// </summary>
+	private bool isTargetDestroyed
+	{
+		get { return m_target is UnityEngine.Object && !(UnityEngine.Object)m_target; }
 	}
 
 	internal override bool hasTarget(object target)

@@ -62,10 +62,6 @@ internal abstract class GoTweenProperty
 		internal override void Set(object target, float eased)
 		{
 			Transform transform = (Transform)target;
-			if (!transform)
-			{
-				return;
-			}
 			Vector3 value = m_start + m_change * eased;
 			switch (m_kind)
 			{
@@ -112,10 +108,6 @@ internal abstract class GoTweenProperty
 
 		internal override void Set(object target, float eased)
 		{
-			if (target is UnityEngine.Object && !(UnityEngine.Object)target)
-			{
-				return;
-			}
 			object value;
 			if (m_endValue is Color)
 			{
