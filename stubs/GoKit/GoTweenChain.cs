@@ -62,6 +62,11 @@ public class GoTweenChain : AbstractGoTween
 
 	protected override void apply(float time, bool reversed)
 	{
+		// Parts always play forwards, so a ping-pong chain replays them like a restarting one.
+		if (reversed)
+		{
+			time = m_duration - time;
+		}
 		// The end of an iteration finishes every part left, whatever rounding remains.
 		float dt = time >= m_duration ? float.PositiveInfinity : time - m_clock;
 		m_clock = time;
