@@ -84,7 +84,7 @@ namespace UnityEngine
 				RequireComponent req = (RequireComponent)attr;
 				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 				{
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);

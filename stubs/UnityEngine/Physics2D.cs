@@ -102,7 +102,7 @@ namespace UnityEngine
 	}
 
 	//---------------------------------------------------------------------
-	public class Collider2D : Behaviour
+	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger;
 		public bool usedByEffector;
@@ -697,6 +697,7 @@ namespace UnityEngine
 					Rigidbody2D rb = b.attachedRigidbody;
 					if (ra == null && rb == null) continue;
 					if (ra == rb) continue;
+					if ((ra != null && !ra.simulated) || (rb != null && !rb.simulated)) continue;
 					if (!boxes[i].Overlaps(boxes[j])) continue;
 					if (Ignored(a, b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
@@ -765,7 +766,7 @@ namespace UnityEngine
 
 	//---------------------------------------------------------------------
 	/// The 3D collider: only its enabled flag is used.
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;

@@ -154,7 +154,7 @@ namespace UnityEngine
 	}
 
 	//---------------------------------------------------------------------
-	public class Renderer : Component
+	public abstract class Renderer : Component
 	{
 		public bool enabled = true;
 		internal Material[] m_materials = new Material[0];
