@@ -20,7 +20,7 @@
 //                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
 //   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
-//   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
+//   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does; the last 1000 kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
@@ -434,6 +434,7 @@ namespace UnityEngine
 
 		internal static void ReportException(Exception e)
 		{
+			if (Exceptions.Count >= 1000) Exceptions.RemoveAt(0);
 			Exceptions.Add(e);
 			Debug.LogException(e);
 		}
