@@ -111,6 +111,8 @@ namespace UnityEngine
 			return s;
 		}
 
+		internal override void OnActivated() { if (playAutomatically && clip != null && m_enabled) Play(); }
+
 		public AnimationState this[string name] { get { AnimationState s; return States.TryGetValue(name, out s) ? s : null; } }
 
 		public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.Running) return true; return false; } }
@@ -468,6 +470,8 @@ namespace UnityEngine
 		public bool isPaused { get { return m_paused; } }
 		public int particleCount { get { return m_particles.Count; } }
 		public float time { get { return m_playing ? Time.time - m_playStart : 0f; } set { m_playStart = Time.time - value; } }
+
+		internal override void OnActivated() { if (playOnAwake) Play(false); }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)

@@ -94,6 +94,8 @@ namespace UnityEngine
 		}
 		public int timeSamples { get { return clip != null ? (int)(time * clip.frequency) : 0; } set { if (clip != null) time = value / (float)clip.frequency; } }
 
+		internal override void OnActivated() { if (playOnAwake && clip != null && m_enabled) Play(); }
+
 		public void Play() { m_playing = true; m_paused = false; m_startTime = Time.unscaledTime; m_offset = 0f; }
 		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { Play(); m_offset = -delay; }

@@ -210,9 +210,22 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null) return;
+			if (mb == null)
+			{
+				RefreshComponent(c);
+				return;
+			}
 			s_behaviours.Add(mb);
 			RefreshBehaviour(mb);
+		}
+
+		static void RefreshComponent(Component c)
+		{
+			GameObject go = c.m_gameObject;
+			bool active = !c.m_destroyed && go.activeInHierarchy && !go.IsAsset;
+			bool was = c.m_wasActive;
+			c.m_wasActive = active;
+			if (active && !was) c.OnActivated();
 		}
 
 		internal static void RegisterScriptableObject(ScriptableObject so) { s_scriptableObjects.Add(so); }
@@ -294,6 +307,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null) RefreshBehaviour(mb);
+				else RefreshComponent(c);
 			}
 			foreach (Transform child in go.transform.m_children.ToArray()) UpdateActivation(child.gameObject);
 		}

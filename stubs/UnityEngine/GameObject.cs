@@ -292,6 +292,10 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		[NonSerialized] internal GameObject m_gameObject;
+		[NonSerialized] internal bool m_wasActive;
+
+		/// Engine components that start on activation (playOnAwake, playAutomatically) do it here.
+		internal virtual void OnActivated() { }
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject != null ? m_gameObject.m_transform : null; } }
