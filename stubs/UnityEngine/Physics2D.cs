@@ -540,7 +540,7 @@ namespace UnityEngine
 			if (pa == null || pb == null) return false;
 			foreach (Vector2 p in pa) if (DistanceTo(b, p, out closest) <= 0.0001f) return true;
 			foreach (Vector2 p in pb) if (DistanceTo(a, p, out closest) <= 0.0001f) return true;
-			return a.bounds.Intersects(b.bounds) && (closedA || closedB) && SegmentsCross(pa, closedA, pb, closedB);
+			return FlatBounds(a).Overlaps(FlatBounds(b)) && SegmentsCross(pa, closedA, pb, closedB);
 		}
 
 		static bool SegmentsCross(List<Vector2> pa, bool closedA, List<Vector2> pb, bool closedB)
