@@ -37,7 +37,7 @@ public class GUIElement_GameTargetScore : GUIElement_Base
 
 		// Medal targets use the medal sprite; other sources use the plain icon, hidden when no
 		// icon name is given.
-		if(targetScoreData.Source == TargetScore.SourceType.Medal)
+		if(targetScoreData.Source == TargetScoreSource.Medal)
 		{
 			medalSprite.enabled = true;
 			medalSprite.spriteName = targetScoreData.IconName;

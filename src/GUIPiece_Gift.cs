@@ -12,10 +12,7 @@ public class GUIPiece_Gift : GUIPiece
 	/// <summary>
 	/// One reward waiting its turn while another gift is on screen.
 	/// </summary>
-	class QueuedGift {
-		public Reward reward;
-		public string transactionId;
-		public string reason;
+	class QueuedGift : PendingReward {
 		/// <summary>
 		/// Set for collection previews: the box opening is skipped and nothing is granted.
 		/// </summary>

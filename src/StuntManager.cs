@@ -47,7 +47,7 @@ public class StuntManager : Singleton<StuntManager>
 
     public float ComboFillRatio
     {
-        // This is 0 at MinCombo and 1 at the full scaled cap. On Natural, combo 7 gives (7 - 2) /
+        // This is 0 at MinCombo and 1 at the full scaled cap. On Easy, combo 7 gives (7 - 2) /
         // (12 - 2) = 0.5.
         get { return (float)(m_combo - MinCombo) / (float)(uncappedMaxCombo * m_comboMultiplier - MinCombo); }
     }
@@ -136,7 +136,7 @@ public class StuntManager : Singleton<StuntManager>
     {
         switch (difficulty)
         {
-            case Difficulty.Natural:
+            case Difficulty.Easy:
                 m_comboMultiplier = 1;
                 break;
             case Difficulty.Hard:
