@@ -1,0 +1,97 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for challenges that count events within one run (flips, burns, chains...). The count
+/// starts again with every run; the best count is kept in the save game, and the challenge is
+/// complete once a run reaches countRequirements.count.
+/// </summary>
+public abstract class Challenge_Count : Challenge
+{
+	[System.Serializable]
+	public class CountRequirements
+	{
+		public int count = 1;
+	}
+
+	public CountRequirements countRequirements;
+
+	private int m_count;
+	private int m_bestCount;
+
+	/// <summary>
+	/// The count of the current run.
+	/// </summary>
+	public int Count { get { return m_count; } }
+
+	public override float CompletionRatio { get { return Mathf.Clamp01((float)m_count / countRequirements.count); } }
+	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(m_bestCount, m_count) / countRequirements.count); } }
+	public override bool IsComplete { get { return m_bestCount >= countRequirements.count; } }
+
+	/// <summary>
+	/// Adds to the count while the mission runs, and completes the challenge once the count
+	/// reaches the requirement.
+	/// </summary>
+	public void IncrementCount(int count)
+	{
+		if (IsComplete || !Mission.Instance || !Mission.Instance.IsRunning)
+			return;
+
+		m_count += count;
+		if (OnChallengeIncrement != null)
+			OnChallengeIncrement(this);
+
+		if (m_count >= countRequirements.count)
+			Complete();
+	}
+
+	public void ResetCount()
+	{
+		m_count = 0;
+	}
+
+	protected override void OnComplete()
+	{
+		m_bestCount = Mathf.Max(m_bestCount, m_count);
+	}
+
+	protected override void OnLoad()
+	{
+		m_bestCount = SaveGameManager.GetChallengeValue(name);
+	}
+
+	protected override void OnSave()
+	{
+		SaveGameManager.SetChallengeValue(name, m_bestCount);
+	}
+
+	private void OnMissionStarted(Mission mission)
+	{
+		ResetCount();
+	}
+
+	/// <summary>
+	/// A run that ends short of the requirement still keeps its count if it is the best.
+	/// </summary>
+	private void OnMissionStopped()
+	{
+		if (m_count > m_bestCount && !IsComplete)
+		{
+			m_bestCount = m_count;
+			OnSave();
+		}
+	}
+
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		Mission.MissionStarted += OnMissionStarted;
+		Mission.Stopped += OnMissionStopped;
+	}
+
+	protected override void OnDisable()
+	{
+		base.OnDisable();
+		Mission.MissionStarted -= OnMissionStarted;
+		Mission.Stopped -= OnMissionStopped;
+	}
+}

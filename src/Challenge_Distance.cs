@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for challenges that measure the mission distance covered since something last happened
+/// (collecting, triggering an effect...). Subclasses clear the distance when it happens. The
+/// best distance is kept in the save game, and the challenge is complete once a run covers
+/// distanceRequirements.distance metres in one go.
+/// </summary>
+public abstract class Challenge_Distance : Challenge
+{
+	[System.Serializable]
+	public class DistanceRequirements
+	{
+		public int distance = 100;
+	}
+
+	public DistanceRequirements distanceRequirements;
+
+	private int m_startDistance;
+	private int m_distance;
+	private int m_bestDistance;
+
+	public override float CompletionRatio { get { return Mathf.Clamp01((float)m_distance / distanceRequirements.distance); } }
+	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(m_bestDistance, m_distance) / distanceRequirements.distance); } }
+	public override bool IsComplete { get { return m_bestDistance >= distanceRequirements.distance; } }
+
+	/// <summary>
+	/// Starts measuring again from the current mission distance.
+	/// </summary>
+	protected void ClearDistance()
+	{
+		m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
+		m_distance = 0;
+		m_startDistance = Mission.Instance.CurrentDistance;
+	}
+
+	protected override void OnComplete()
+	{
+		m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
+	}
+
+	protected override void OnLoad()
+	{
+		m_bestDistance = SaveGameManager.GetChallengeValue(name);
+	}
+
+	protected override void OnSave()
+	{
+		SaveGameManager.SetChallengeValue(name, m_bestDistance);
+	}
+
+	private void OnMissionStarted(Mission mission)
+	{
+		m_startDistance = 0;
+		m_distance = 0;
+	}
+
+	/// <summary>
+	/// A run that ends short of the requirement still keeps its distance if it is the best.
+	/// </summary>
+	private void OnMissionStopped()
+	{
+		if (!IsComplete)
+		{
+			m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
+			OnSave();
+		}
+	}
+
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+		Mission.MissionStarted += OnMissionStarted;
+		Mission.Stopped += OnMissionStopped;
+	}
+
+	protected override void OnDisable()
+	{
+		base.OnDisable();
+		Mission.MissionStarted -= OnMissionStarted;
+		Mission.Stopped -= OnMissionStopped;
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+
+		if (IsComplete || !Mission.Instance || !Mission.Instance.IsRunning)
+			return;
+
+		int distance = Mission.Instance.CurrentDistance - m_startDistance;
+		if (distance > m_distance)
+		{
+			m_distance = distance;
+			if (OnChallengeIncrement != null)
+				OnChallengeIncrement(this);
+		}
+
+		if (m_distance >= distanceRequirements.distance)
+			Complete();
+	}
+}
