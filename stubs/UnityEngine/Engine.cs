@@ -7,12 +7,16 @@
 //   Engine.Frame(deltaTime = 1/60)         one frame: Start, FixedUpdate steps, Update, invokes and coroutines,
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
-//   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
+//   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
+//   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
+//                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
+//                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
+//   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
@@ -40,6 +44,8 @@ namespace UnityEngine
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
+		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
+		public static bool QuitRequested { get { return Application.QuitRequested; } }
 		public static string ResourcesPath { get; set; }
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
@@ -79,6 +85,8 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			Application.ResetState();
 			Camera.ResetState();
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f)
@@ -111,10 +119,15 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.m_parent == null) DestroyGameObject(go);
+			}
 			PlayerPrefs.Save();
 		}
 
@@ -132,6 +145,27 @@ namespace UnityEngine
 		}
 
 		public static void AddResource(string path, Object asset) { s_resources[path] = asset; }
+		public static void FillPlaceholders(GameObject root)
+		{
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(mb.GetType()))
+				{
+					object value = f.GetValue(mb);
+					if (value != null && (!(value is Object) || Object.IsAlive((Object)value))) continue;
+					Type t = f.FieldType;
+					Object blank = Resources.Placeholder(t, f.Name);
+					if (blank == null && (t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly == typeof(Object).Assembly)))
+					{
+						GameObject child = new GameObject(f.Name);
+						child.transform.SetParent(mb.transform, false);
+						blank = t == typeof(Transform) ? (Object)child.transform : child.AddComponent(t);
+					}
+					if (blank != null) f.SetValue(mb, blank);
+				}
+			}
+		}
+
 		internal static Object GetResource(string path)
 		{
 			Object o;
