@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Holds every item set of the game and answers lookups by set, name and store product id.
-/// Equipping goes through the sets, which keep the equipped item in the save game. Costs are
-/// refreshed whenever the online config changes, since it can switch discounts on and off.
+/// Equipping goes through the sets, which keep the equipped item in the save game. Refreshing
+/// the costs applies the discounts of the online config and of the store.
 /// </summary>
 public class ItemManager : MonoBehaviour
 {
@@ -244,18 +244,5 @@ public class ItemManager : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
-	}
-	
-	private void Start()
-	{
-		OnlineManager.Instance.ConfigChanged += RefreshCurrentCosts;
-	}
-	
-	private void OnDestroy()
-	{
-		if (OnlineManager.Instance)
-		{
-			OnlineManager.Instance.ConfigChanged -= RefreshCurrentCosts;
-		}
 	}
 }
