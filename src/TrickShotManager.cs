@@ -4,8 +4,8 @@ using System;
 /// <summary>
 /// Trick shots: photos of the run. Picking up a trick-shot collectable offers a shot, taken
 /// automatically once the offer's timer runs out (or at once when the player presses the photo
-/// button); the player can also take one at any time during a run. Each photo goes through the
-/// ScreenshotManager, is shown briefly and raises PhotoTaken.
+/// button); the player can also take one at any time during a run. Each photo is taken on the
+/// photo screen through the ScreenshotManager, is shown briefly and raises PhotoTaken.
 /// </summary>
 public class TrickShotManager : MonoBehaviour
 {
@@ -76,11 +76,17 @@ public class TrickShotManager : MonoBehaviour
 		GUIPiece.Get<GUIPiece_GameTrickShotTimer>().Hide();
 		m_isPickupShot = isPickup;
 		m_state = State.Taking;
+		// The photo screen holds the game still and frames the shot while it is taken.
+		GUIScreenManager.PushScreen<GUIScreen_GamePhoto>();
 		Singleton<ScreenshotManager>.Instance.TakeScreenshot(OnScreenshotTaken, 0.0f, null);
 	}
 
 	private void OnScreenshotTaken(int screenshotId)
 	{
+		if (GUIScreenManager.CurrentScreen == GUIScreen.Get<GUIScreen_GamePhoto>())
+		{
+			GUIScreenManager.PopScreen();
+		}
 		m_state = State.Exiting;
 		GUIPiece.Get<GUIPiece_GameTrickShotPhoto>().ShowPhoto(screenshotId, false);
 		if (PhotoTaken != null)
