@@ -29,7 +29,7 @@ public class MissionMedal : MonoBehaviour, IObjective
 		{
 			if (!m_mission)
 			{
-				m_mission = GetComponentInParent<Mission>(true);
+				m_mission = gameObject.GetComponentInParent<Mission>(true);
 			}
 			return m_mission;
 		}

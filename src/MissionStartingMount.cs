@@ -31,7 +31,7 @@ public class MissionStartingMount : Reward, IObjective
 		{
 			if (!m_mission)
 			{
-				m_mission = GetComponentInParent<Mission>(true);
+				m_mission = gameObject.GetComponentInParent<Mission>(true);
 			}
 			return m_mission;
 		}
