@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public class Mission_Multiplayer : Mission
 {
-	[Header("Multiplayer")]
 	/// <summary>
 	/// The points that win the game.
 	/// </summary>
+	[Header("Multiplayer")]
 	public int maxPoints = 5;
 
 	private BlackboardScreenState m_screenState;

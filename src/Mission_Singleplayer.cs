@@ -8,10 +8,10 @@ using System.Collections.Generic;
 /// </summary>
 public class Mission_Singleplayer : Mission
 {
-	[Header("Singleplayer")]
 	/// <summary>
 	/// How many unfinished challenges are worked on at once.
 	/// </summary>
+	[Header("Singleplayer")]
 	public int maxActiveChallenges = 3;
 
 	private List<Challenge> m_challengeInstances = new List<Challenge>();

@@ -25,10 +25,10 @@ public class RankManager : Singleton<RankManager>
 	/// </summary>
 	public static Action<Difficulty> DifficultyChanged;
 	
-	[Header("Ranks")]
 	/// <summary>
 	/// One descriptor per rank, the first for rank 1. The last rank has no next one.
 	/// </summary>
+	[Header("Ranks")]
 	public RankDescriptor[] ranks;
 	
 	private int m_currentRank = 1;

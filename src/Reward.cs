@@ -8,10 +8,10 @@ using System.Collections.Generic;
 /// </summary>
 public abstract class Reward : MonoBehaviour
 {
-	[Header("Reward")]
 	/// <summary>
 	/// The model shown when the reward is opened.
 	/// </summary>
+	[Header("Reward")]
 	public GUIModel model;
 	
 	/// <summary>

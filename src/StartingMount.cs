@@ -24,9 +24,9 @@ public class StartingMount : ScriptableObject
 	public float npcSpawnDelay;
 	public Vector3 npcOffset;
 	
-	[Header("Title")]
 	/// <summary>
 	/// Title screen NPC spawns left out while this mount is selected.
 	/// </summary>
+	[Header("Title")]
 	public List<SpawnParams> excludeTitleSpawnParams = new List<SpawnParams>();
 }

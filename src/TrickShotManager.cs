@@ -24,10 +24,10 @@ public class TrickShotManager : MonoBehaviour
 	/// </summary>
 	public static Action<int, bool> PhotoTaken;
 
-	[Header("Trick shots")]
 	/// <summary>
 	/// The category of the collectables that offer a trick shot.
 	/// </summary>
+	[Header("Trick shots")]
 	public string pickupCategory = "trick_shot";
 	/// <summary>
 	/// Seconds (real time) a picked-up shot is offered before it is taken.
