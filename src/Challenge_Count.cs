@@ -51,7 +51,8 @@ public abstract class Challenge_Count : Challenge
 
 	protected override void OnComplete()
 	{
-		m_bestCount = Mathf.Max(m_bestCount, m_count);
+		// Complete can also be called from outside (debug tools), so the requirement counts as met.
+		m_bestCount = Mathf.Max(m_bestCount, Mathf.Max(m_count, countRequirements.count));
 	}
 
 	protected override void OnLoad()

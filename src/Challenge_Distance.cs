@@ -36,7 +36,8 @@ public abstract class Challenge_Distance : Challenge
 
 	protected override void OnComplete()
 	{
-		m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
+		// Complete can also be called from outside (debug tools), so the requirement counts as met.
+		m_bestDistance = Mathf.Max(m_bestDistance, Mathf.Max(m_distance, distanceRequirements.distance));
 	}
 
 	protected override void OnLoad()

@@ -48,7 +48,8 @@ public abstract class Challenge_Time : Challenge
 
 	protected override void OnComplete()
 	{
-		m_bestTime = Mathf.Max(m_bestTime, m_time);
+		// Complete can also be called from outside (debug tools), so the requirement counts as met.
+		m_bestTime = Mathf.Max(m_bestTime, Mathf.Max(m_time, timeRequirements.time));
 	}
 
 	protected override void OnLoad()
