@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base for challenges that count events within one run (flips, burns, chains...). The count
-/// starts again with every run; the best count is kept in the save game, and the challenge is
-/// complete once a run reaches countRequirements.count.
+/// starts again with every run; the best count is kept in the save game (so the challenge
+/// prefabs read as complete too), and the challenge is complete once a run reaches
+/// countRequirements.count.
 /// </summary>
 public abstract class Challenge_Count : Challenge
 {
@@ -16,16 +17,17 @@ public abstract class Challenge_Count : Challenge
 	public CountRequirements countRequirements;
 
 	private int m_count;
-	private int m_bestCount;
 
 	/// <summary>
 	/// The count of the current run.
 	/// </summary>
 	public int Count { get { return m_count; } }
 
+	private int BestCount { get { return SaveGameManager.GetChallengeValue(name); } }
+
 	public override float CompletionRatio { get { return Mathf.Clamp01((float)m_count / countRequirements.count); } }
-	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(m_bestCount, m_count) / countRequirements.count); } }
-	public override bool IsComplete { get { return m_bestCount >= countRequirements.count; } }
+	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(BestCount, m_count) / countRequirements.count); } }
+	public override bool IsComplete { get { return BestCount >= countRequirements.count; } }
 
 	/// <summary>
 	/// Adds to the count while the mission runs, and completes the challenge once the count
@@ -52,17 +54,17 @@ public abstract class Challenge_Count : Challenge
 	protected override void OnComplete()
 	{
 		// Complete can also be called from outside (debug tools), so the requirement counts as met.
-		m_bestCount = Mathf.Max(m_bestCount, Mathf.Max(m_count, countRequirements.count));
+		m_count = Mathf.Max(m_count, countRequirements.count);
 	}
 
 	protected override void OnLoad()
 	{
-		m_bestCount = SaveGameManager.GetChallengeValue(name);
+		m_count = 0;
 	}
 
 	protected override void OnSave()
 	{
-		SaveGameManager.SetChallengeValue(name, m_bestCount);
+		SaveGameManager.SetChallengeValue(name, Mathf.Max(BestCount, m_count));
 	}
 
 	private void OnMissionStarted(Mission mission)
@@ -75,11 +77,8 @@ public abstract class Challenge_Count : Challenge
 	/// </summary>
 	private void OnMissionStopped()
 	{
-		if (m_count > m_bestCount && !IsComplete)
-		{
-			m_bestCount = m_count;
+		if (!IsComplete && m_count > BestCount)
 			OnSave();
-		}
 	}
 
 	protected override void OnEnable()

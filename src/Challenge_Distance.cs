@@ -18,18 +18,21 @@ public abstract class Challenge_Distance : Challenge
 
 	private int m_startDistance;
 	private int m_distance;
-	private int m_bestDistance;
+	private int m_runBestDistance;
+
+	private int BestDistance { get { return SaveGameManager.GetChallengeValue(name); } }
 
 	public override float CompletionRatio { get { return Mathf.Clamp01((float)m_distance / distanceRequirements.distance); } }
-	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(m_bestDistance, m_distance) / distanceRequirements.distance); } }
-	public override bool IsComplete { get { return m_bestDistance >= distanceRequirements.distance; } }
+	public override float BestCompletionRatio { get { return Mathf.Clamp01((float)Mathf.Max(BestDistance, Mathf.Max(m_runBestDistance, m_distance)) / distanceRequirements.distance); } }
+	public override bool IsComplete { get { return BestDistance >= distanceRequirements.distance; } }
 
 	/// <summary>
-	/// Starts measuring again from the current mission distance.
+	/// Starts measuring again from the current mission distance; the run keeps its longest
+	/// stretch.
 	/// </summary>
 	protected void ClearDistance()
 	{
-		m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
+		m_runBestDistance = Mathf.Max(m_runBestDistance, m_distance);
 		m_distance = 0;
 		m_startDistance = Mission.Instance.CurrentDistance;
 	}
@@ -37,23 +40,24 @@ public abstract class Challenge_Distance : Challenge
 	protected override void OnComplete()
 	{
 		// Complete can also be called from outside (debug tools), so the requirement counts as met.
-		m_bestDistance = Mathf.Max(m_bestDistance, Mathf.Max(m_distance, distanceRequirements.distance));
+		m_distance = Mathf.Max(m_distance, distanceRequirements.distance);
 	}
 
 	protected override void OnLoad()
 	{
-		m_bestDistance = SaveGameManager.GetChallengeValue(name);
+		m_startDistance = 0;
+		m_distance = 0;
+		m_runBestDistance = 0;
 	}
 
 	protected override void OnSave()
 	{
-		SaveGameManager.SetChallengeValue(name, m_bestDistance);
+		SaveGameManager.SetChallengeValue(name, Mathf.Max(BestDistance, Mathf.Max(m_runBestDistance, m_distance)));
 	}
 
 	private void OnMissionStarted(Mission mission)
 	{
-		m_startDistance = 0;
-		m_distance = 0;
+		OnLoad();
 	}
 
 	/// <summary>
@@ -62,10 +66,7 @@ public abstract class Challenge_Distance : Challenge
 	private void OnMissionStopped()
 	{
 		if (!IsComplete)
-		{
-			m_bestDistance = Mathf.Max(m_bestDistance, m_distance);
 			OnSave();
-		}
 	}
 
 	protected override void OnEnable()

@@ -17,11 +17,13 @@ public abstract class Challenge_Time : Challenge
 	public TimeRequirements timeRequirements;
 
 	private float m_time;
-	private float m_bestTime;
+	private float m_runBestTime;
+
+	private float BestTime { get { return SaveGameManager.GetChallengeValue(name) / 1000.0f; } }
 
 	public override float CompletionRatio { get { return Mathf.Clamp01(m_time / timeRequirements.time); } }
-	public override float BestCompletionRatio { get { return Mathf.Clamp01(Mathf.Max(m_bestTime, m_time) / timeRequirements.time); } }
-	public override bool IsComplete { get { return m_bestTime >= timeRequirements.time; } }
+	public override float BestCompletionRatio { get { return Mathf.Clamp01(Mathf.Max(BestTime, Mathf.Max(m_runBestTime, m_time)) / timeRequirements.time); } }
+	public override bool IsComplete { get { return BestTime >= timeRequirements.time; } }
 
 	/// <summary>
 	/// Adds time while the mission runs, and completes the challenge once it reaches the
@@ -40,31 +42,36 @@ public abstract class Challenge_Time : Challenge
 			Complete();
 	}
 
+	/// <summary>
+	/// Ends the current streak; the run keeps its longest one.
+	/// </summary>
 	protected void ResetTime()
 	{
-		m_bestTime = Mathf.Max(m_bestTime, m_time);
+		m_runBestTime = Mathf.Max(m_runBestTime, m_time);
 		m_time = 0.0f;
 	}
 
 	protected override void OnComplete()
 	{
 		// Complete can also be called from outside (debug tools), so the requirement counts as met.
-		m_bestTime = Mathf.Max(m_bestTime, Mathf.Max(m_time, timeRequirements.time));
+		m_time = Mathf.Max(m_time, timeRequirements.time);
 	}
 
 	protected override void OnLoad()
 	{
-		m_bestTime = SaveGameManager.GetChallengeValue(name) / 1000.0f;
+		m_time = 0.0f;
+		m_runBestTime = 0.0f;
 	}
 
 	protected override void OnSave()
 	{
-		SaveGameManager.SetChallengeValue(name, Mathf.FloorToInt(m_bestTime * 1000.0f));
+		float bestTime = Mathf.Max(BestTime, Mathf.Max(m_runBestTime, m_time));
+		SaveGameManager.SetChallengeValue(name, Mathf.FloorToInt(bestTime * 1000.0f));
 	}
 
 	private void OnMissionStarted(Mission mission)
 	{
-		m_time = 0.0f;
+		OnLoad();
 	}
 
 	/// <summary>
@@ -73,10 +80,7 @@ public abstract class Challenge_Time : Challenge
 	private void OnMissionStopped()
 	{
 		if (!IsComplete)
-		{
-			ResetTime();
 			OnSave();
-		}
 	}
 
 	protected override void OnEnable()
