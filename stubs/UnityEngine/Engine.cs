@@ -8,8 +8,9 @@
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
 //   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
-//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
-//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
+//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
+//   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
@@ -39,7 +40,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
 
@@ -67,8 +68,15 @@ namespace UnityEngine
 		//---------------------------------------------------------------------
 		// Driver
 
+		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			foreach (GameObject go in s_gameObjects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
+			foreach (ScriptableObject so in s_scriptableObjects) so.m_destroyed = true;
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_scriptableObjects.Clear();
@@ -95,6 +103,7 @@ namespace UnityEngine
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
+			if (Time.frameCount == 1) Focus(true);
 
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
@@ -132,11 +141,16 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		public static void Focus(bool focus) { CallAll("OnApplicationFocus", true, focus); }
+		public static void Focus(bool focus)
+		{
+			Application.isFocused = focus;
+			CallAll("OnApplicationFocus", true, focus);
+		}
 		public static void Pause(bool pause) { CallAll("OnApplicationPause", true, pause); }
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
 		public static void TypeText(string text) { Input.Type(text); }
 
 		public static GameObject CreatePrefab(string name)
@@ -352,7 +366,7 @@ namespace UnityEngine
 
 		static MethodInfo[] FindMethods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] result;
 			if (s_methods.TryGetValue(key, out result)) return result;
 			List<MethodInfo> list = new List<MethodInfo>();
