@@ -110,7 +110,7 @@ public class ItemSet
 		BundleManager.Instance.RemoveReference(m_referencedBundles, owner);
 		if (m_referenceOwners.Count == 0)
 		{
-			m_referencedBundles.Clear();
+			m_referencedBundles = new List<Bundle>();
 		}
 	}
 	
