@@ -140,7 +140,7 @@ public class GUILeaderboard : MonoBehaviour
 
 				// Online scopes identify the local player by id and show the current profile name;
 				// the local scope matches the recent run by score and name, or without a recent
-				// run takes the first standard entry.
+				// run takes the first save-game entry.
 				if (m_leaderboardScope != LeaderboardScope.Local)
 				{
 					//
@@ -165,13 +165,13 @@ public class GUILeaderboard : MonoBehaviour
 				{
 					if (m_recentEntry != null)
 					{
-						if (m_recentEntry.Category == LeaderboardEntryCategory.Standard && entry.Score == m_recentEntry.Score && entry.PlayerName == m_recentEntry.PlayerName)
+						if (m_recentEntry.Category == LeaderboardEntryCategory.SaveGame && entry.Score == m_recentEntry.Score && entry.PlayerName == m_recentEntry.PlayerName)
 						{
 							isLocalPlayer = true;
 							myScoreIndex = i;
 						}
 					}
-					else if (myScoreIndex == -1 && entry.Category == LeaderboardEntryCategory.Standard)
+					else if (myScoreIndex == -1 && entry.Category == LeaderboardEntryCategory.SaveGame)
 					{
 						isLocalPlayer = true;
 						myScoreIndex = i;

@@ -1,15 +1,15 @@
 public static class LeaderboardUtils
 {
 	/// <summary>
-	/// Standard sorting means higher is better; any other sorting means lower is better. Ties are
+	/// Descending sorting means higher is better; any other sorting means lower is better. Ties are
 	/// never "better".
 	/// </summary>
 	public static bool IsScoreBetter (this LeaderboardSorting sorting, int thisScore, int thatScore) {
-		return (sorting == LeaderboardSorting.Standard) ? (thisScore > thatScore) : (thisScore < thatScore);
+		return (sorting == LeaderboardSorting.Descending) ? (thisScore > thatScore) : (thisScore < thatScore);
 	}
 
 	public static bool IsScoreEqualOrBetter (this LeaderboardSorting sorting, int thisScore, int thatScore) {
-		return (sorting == LeaderboardSorting.Standard) ? (thisScore >= thatScore) : (thisScore <= thatScore);
+		return (sorting == LeaderboardSorting.Descending) ? (thisScore >= thatScore) : (thisScore <= thatScore);
 	}
 
 	/// <summary>
