@@ -80,8 +80,9 @@ public class SaveGame
 	}
 
 	/// <summary>
-	/// Reads the document from the file, replacing everything held. False when the file is missing
-	/// or cannot be read; the document is then left empty.
+	/// Reads the document from the file, replacing everything held. The file may be written by Save
+	/// or hold CompressedBytes, as a download does. False when the file is missing or cannot be
+	/// read; the document is then left empty.
 	/// </summary>
 	public bool Load(string path)
 	{
@@ -1009,7 +1010,7 @@ public class SaveGame
 
 		try
 		{
-			FromHashtable((Hashtable)FromJson(JToken.Parse(File.ReadAllText(path))));
+			FromHashtable((Hashtable)FromJson(JToken.Parse(ReadText(File.ReadAllBytes(path)))));
 			return true;
 		}
 		catch (Exception e)
@@ -1017,6 +1018,23 @@ public class SaveGame
 			Debug.LogError("SaveGame: cannot read " + path + ": " + e.Message);
 			ClearAll();
 			return false;
+		}
+	}
+
+	/// <summary>
+	/// Gzipped text (CompressedBytes) is told from plain text by the gzip header.
+	/// </summary>
+	private static string ReadText(byte[] bytes)
+	{
+		if (bytes.Length < 2 || bytes[0] != 0x1f || bytes[1] != 0x8b)
+		{
+			return Encoding.UTF8.GetString(bytes);
+		}
+
+		using (GZipStream zip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
+		using (StreamReader reader = new StreamReader(zip, Encoding.UTF8))
+		{
+			return reader.ReadToEnd();
 		}
 	}
 
