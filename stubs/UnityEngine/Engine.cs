@@ -7,12 +7,17 @@
 //   Engine.Frame(deltaTime = 1/60)         one frame: Start, FixedUpdate steps, Update, invokes and coroutines,
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
-//   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
-//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
-//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
+//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
+//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
+//   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
+//   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
+//                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
+//                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
+//   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
@@ -34,12 +39,14 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
+		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
+		public static bool QuitRequested { get { return Application.QuitRequested; } }
 		public static string ResourcesPath { get; set; }
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
@@ -60,8 +67,15 @@ namespace UnityEngine
 		//---------------------------------------------------------------------
 		// Driver
 
+		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			foreach (GameObject go in s_gameObjects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
+			foreach (ScriptableObject so in s_scriptableObjects) so.m_destroyed = true;
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_scriptableObjects.Clear();
@@ -79,6 +93,8 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			Application.ResetState();
 			Camera.ResetState();
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f)
@@ -86,6 +102,7 @@ namespace UnityEngine
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
+			if (Time.frameCount == 1) Focus(true);
 
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
@@ -111,18 +128,28 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.m_parent == null) DestroyGameObject(go);
+			}
 			PlayerPrefs.Save();
 		}
 
-		public static void Focus(bool focus) { CallAll("OnApplicationFocus", true, focus); }
+		public static void Focus(bool focus)
+		{
+			Application.isFocused = focus;
+			CallAll("OnApplicationFocus", true, focus);
+		}
 		public static void Pause(bool pause) { CallAll("OnApplicationPause", true, pause); }
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
 
 		public static GameObject CreatePrefab(string name)
 		{
@@ -132,6 +159,27 @@ namespace UnityEngine
 		}
 
 		public static void AddResource(string path, Object asset) { s_resources[path] = asset; }
+		public static void FillPlaceholders(GameObject root)
+		{
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(mb.GetType()))
+				{
+					object value = f.GetValue(mb);
+					if (value != null && (!(value is Object) || Object.IsAlive((Object)value))) continue;
+					Type t = f.FieldType;
+					Object blank = Resources.Placeholder(t, f.Name);
+					if (blank == null && (t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly == typeof(Object).Assembly)))
+					{
+						GameObject child = new GameObject(f.Name);
+						child.transform.SetParent(mb.transform, false);
+						blank = t == typeof(Transform) ? (Object)child.transform : child.AddComponent(t);
+					}
+					if (blank != null) f.SetValue(mb, blank);
+				}
+			}
+		}
+
 		internal static Object GetResource(string path)
 		{
 			Object o;
@@ -316,7 +364,7 @@ namespace UnityEngine
 
 		static MethodInfo[] FindMethods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] result;
 			if (s_methods.TryGetValue(key, out result)) return result;
 			List<MethodInfo> list = new List<MethodInfo>();
