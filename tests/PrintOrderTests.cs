@@ -35,7 +35,6 @@ public class PrintOrderTests
 	[Fact]
 	public void ChainedOrderIsRefusedUntilTheServiceAccepts()
 	{
-		Engine.Reset();
 		using (StandInServer server = new StandInServer())
 		{
 			gardeBexRuntime.protocol = "http://";
@@ -48,6 +47,7 @@ public class PrintOrderTests
 
 			gardeBexResponse refused = PlaceChainedOrder(model);
 			Assert.True(refused.error);
+			Assert.Equal("payment required", refused.msg);
 			Assert.Empty(server.Service<PrintOrderService>().Orders);
 
 			server.Service<PrintOrderService>().AcceptOrders = true;
