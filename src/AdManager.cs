@@ -378,6 +378,11 @@ public abstract class AdManager : MonoBehaviour
     {
     }
 
+    protected void LogWarning(string message, string context)
+    {
+        Debug.LogWarning(string.Format("{0} ({1}.{2})", message, Id, context));
+    }
+
     [System.Diagnostics.Conditional("LOCAL_DEBUG")]
     protected static void StaticLocalLog(string format, params object[] args)
     {

@@ -189,7 +189,7 @@ public class GUIScreen_HubNews : GUIScreen
 
 	private void SetupNewsItem()
 	{
-		if ( m_lastResult == OnlineClient.Result.Success )
+		if ( m_lastResult == OnlineClient.Result.OK )
 		{
 			List<OnlineNewsItem> newsItems = OnlineManager.Instance.NewsItems;
 			if ( newsItems.Count == 0 )
@@ -209,7 +209,7 @@ public class GUIScreen_HubNews : GUIScreen
 		}
 		else
 		{
-			// Any result other than Success leads to the error state with a translated reason.
+			// Any result other than OK leads to the error state with a translated reason.
 			string message = GUIUtils.GetTermTranslation( OnlineClient.GetDisplayErrorMessage( m_lastResult ) );
 			GUIUtils.SetTerm( errorReasonLabel, errorLabelText, message );
 			m_stateMachine.SetState( State.Error );

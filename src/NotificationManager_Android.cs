@@ -99,8 +99,7 @@ public class NotificationManager_Android : NotificationManager
         GoogleCloudMessagingManager.unregistrationSucceededEvent += OnRemoteUnregistrationSucceeded;
         GoogleCloudMessagingManager.unregistrationFailedEvent += OnRemoteUnregistrationFailed;
 
-        // The literal string is passed here; the projectNumber field is not used.
-        GoogleCloudMessaging.register("YOUR_GCM_PROJECT_NUMBER");
+        GoogleCloudMessaging.register(projectNumber);
 
         CheckForNotifications();
     }

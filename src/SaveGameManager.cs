@@ -487,7 +487,7 @@ public class SaveGameManager : MonoBehaviour {
 	}
 
 	private static void OnUpdateProfileTaskFinished(OnlineTask task) {
-		if (task.LastResult == OnlineClient.Result.Success) {
+		if (task.LastResult == OnlineClient.Result.OK) {
 			OnlineManager.Instance.SetPlayer(((OnlineTask_UpdateProfile)task).UpdatedPlayer);
 		}
 	}
@@ -495,7 +495,7 @@ public class SaveGameManager : MonoBehaviour {
 	//--------------------------------------------------------------------------------
 
 	private static void OnDownloadSaveGameTaskFinished(OnlineTask task) {
-		if (task.LastResult == OnlineClient.Result.Success) {
+		if (task.LastResult == OnlineClient.Result.OK) {
 			try {
 				OnlineTask_DownloadSaveGame download = (OnlineTask_DownloadSaveGame)task;
 				SaveGame downloadedSaveGame = download.SaveGame;
@@ -597,7 +597,7 @@ public class SaveGameManager : MonoBehaviour {
 	//--------------------------------------------------------------------------------
 
 	private static void OnUploadSaveGameTaskFinished(OnlineTask task) {
-		if (task.LastResult == OnlineClient.Result.Success) {
+		if (task.LastResult == OnlineClient.Result.OK) {
 			OnlineTask_UploadSaveGame upload = (OnlineTask_UploadSaveGame)task;
 			s_saveGameToken = upload.Token;
 
