@@ -32,6 +32,7 @@ namespace StandIn
 		public int Status = 200;
 		public string ContentType = "application/json";
 		public byte[] Body = new byte[0];
+		public Dictionary<string, string> Headers = new Dictionary<string, string>();
 
 		public static Response Text(string text, int status = 200, string contentType = "application/json")
 		{
@@ -137,6 +138,8 @@ namespace StandIn
 			{
 				context.Response.StatusCode = response.Status;
 				context.Response.ContentType = response.ContentType;
+				foreach (KeyValuePair<string, string> header in response.Headers)
+					context.Response.AddHeader(header.Key, header.Value);
 				context.Response.ContentLength64 = response.Body.Length;
 				context.Response.OutputStream.Write(response.Body, 0, response.Body.Length);
 				context.Response.Close();
