@@ -81,7 +81,7 @@ public class OnlineTask_DownloadSaveGame : OnlineTask
 	/// </summary>
 	private bool LoadSaveGame(byte[] bytes)
 	{
-		string path = Path.Combine(Application.temporaryCachePath, "download.savegame");
+		string path = Path.Combine(Application.persistentDataPath, "download.savegame");
 		try
 		{
 			File.WriteAllBytes(path, bytes);
