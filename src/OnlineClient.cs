@@ -206,7 +206,7 @@ public class OnlineClient : Singleton<OnlineClient>
 		object resultObj;
 		string responseContentType;
 		responseHeaders.TryGetValue("content-type", out responseContentType);
-		if (responseContentType != null && responseContentType.Contains("json"))
+		if (responseContentType != null ? responseContentType.Contains("json") : LooksLikeJson(www.text))
 		{
 			try
 			{
@@ -255,6 +255,15 @@ public class OnlineClient : Singleton<OnlineClient>
 
 		string code = error.Split(' ')[0];
 		return int.TryParse(code, out status) ? status : 0;
+	}
+
+	/// <summary>
+	/// For answers that do not say their content type.
+	/// </summary>
+	private static bool LooksLikeJson(string text)
+	{
+		string trimmed = text != null ? text.TrimStart() : string.Empty;
+		return trimmed.StartsWith("{", StringComparison.Ordinal) || trimmed.StartsWith("[", StringComparison.Ordinal);
 	}
 
 	private static Result GetErrorResult(int status, object resultObj)
