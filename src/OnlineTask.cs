@@ -19,7 +19,6 @@ public abstract class OnlineTask
 	public System.Action<OnlineTask> Finished;
 
 	private OnlineClient.Result m_lastResult = OnlineClient.Result.InProgress;
-	private bool m_isStarted;
 	private bool m_isFinished;
 	private object m_resultObj;
 	private Dictionary<string, string> m_responseHeaders;
@@ -28,8 +27,6 @@ public abstract class OnlineTask
 	public abstract string Url { get; }
 
 	public OnlineClient.Result LastResult { get { return m_lastResult; } }
-	public bool IsStarted { get { return m_isStarted; } }
-	public bool IsFinished { get { return m_isFinished; } }
 
 	/// <summary>
 	/// Headers of the last answer, with lower-case names.
@@ -50,7 +47,6 @@ public abstract class OnlineTask
 	/// </summary>
 	public void Start()
 	{
-		m_isStarted = true;
 		m_lastResult = OnlineClient.Result.InProgress;
 		DoStart();
 	}
