@@ -21,10 +21,10 @@ public class OnlineManager : Singleton<OnlineManager>
 	public const string DeviceIdKey = "online_device_id";
 	public const string LastPlayerIdKey = "online_last_player_id";
 
-	[Header("News")]
 	/// <summary>
 	/// LoadNews without force loads again only once this many seconds have passed.
 	/// </summary>
+	[Header("News")]
 	public float newsRefreshInterval = 300f;
 
 	//--------------------------------------------------------------------------------

@@ -10,10 +10,10 @@ public abstract class StoreManager : Singleton<StoreManager>
 {
 	public const string HasPurchasedKey = "store_has_purchased";
 
-	[Header("Store page")]
 	/// <summary>
 	/// The game's page in the platform's store; empty when there is none to open.
 	/// </summary>
+	[Header("Store page")]
 	public string storeUrl;
 
 	public event Action<string, string> OnPurchaseProductSucceeded;
