@@ -174,9 +174,7 @@ public class Location : MonoBehaviour
 	    // Update title screen spawns (NPCs)
 	    private void UpdateTitleSpawns()
 		{
-			// Reads npcSpawnParams to gate the title spawns, yet the spawns themselves come from
-			// npcTitleSpawnParams.
-			if (Location.Instance.spawnSettings.npcSpawnParams.Length == 0)
+			if (Location.Instance.spawnSettings.npcTitleSpawnParams.Length == 0)
 			{
 				// No spawns, or shutting down
 				return;

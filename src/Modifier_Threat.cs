@@ -21,7 +21,7 @@ public class Modifier_Threat : Modifier
 
 		// Create fresh threat at proper height
 		Vector3 startPosition = new Vector3(Player.Instance.transform.position.x + startDistance, 0.0f, 0.0f);
-		Singleton<PhysicsManager>.Instance.GetGroundHeight(startPosition.x, out startPosition.y);
+		Singleton<PhysicsManager>.Instance.GetGroundHeight(startPosition.x, ref startPosition.y);
 		Threat inst = Instantiate(prefab, startPosition, Quaternion.identity) as Threat;
 		inst.transform.parent = GameManager.Instance.transform;
 	}
