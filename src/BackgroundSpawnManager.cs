@@ -464,10 +464,10 @@ public class BackgroundSpawnManager : Singleton<BackgroundSpawnManager>
 			{
 				// Objects not matching terrain height follow the skybox ground plane every frame,
 				// which overrides the y of 0 set at spawn.
-				if (SkyBox.Instance)
+				if (SkyDome.Instance)
 				{
 					Vector3 pos = spawnedObj.obj.transform.position;
-					pos.y = SkyBox.Instance.transform.position.y + SkyBox.Instance.groundPlaneOffset;
+					pos.y = SkyDome.Instance.transform.position.y + SkyDome.Instance.groundPlaneOffset;
 					spawnedObj.obj.transform.position = pos;
 				}
 			}
