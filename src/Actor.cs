@@ -68,6 +68,10 @@ public class Actor : MonoBehaviour
 	/// </summary>
 	public Action<Actor, ContactInfo> ActorCollided;
 	/// <summary>
+	/// The actor ran into an obstacle in its way (rather than landing on it).
+	/// </summary>
+	public Action<Actor, ContactInfo> ActorBlocked;
+	/// <summary>
 	/// A collision handler was broken through instead of collided with.
 	/// </summary>
 	public Action<Actor, CollisionHandler> ActorAbortedCollision;
@@ -318,11 +322,17 @@ public class Actor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Records a solid contact this step, calling the handler's enter or stay hook.
+	/// Records a solid contact this step, calling the handler's enter or stay hook. A contact
+	/// without a handler is new only when the actor has just reached it.
 	/// </summary>
-	private void AddContact(ContactInfo contactInfo)
+	private void AddContact(ContactInfo contactInfo, bool isNew)
 	{
 		CollisionHandler handler = contactInfo.collisionHandler;
+
+		if (!handler && !isNew)
+		{
+			return;
+		}
 
 		if (handler)
 		{
@@ -425,7 +435,12 @@ public class Actor : MonoBehaviour
 					m_velocity -= hit.normal * into;
 				}
 
-				AddContact(contactInfo);
+				AddContact(contactInfo, true);
+
+				if (ActorBlocked != null)
+				{
+					ActorBlocked(this, contactInfo);
+				}
 				return;
 			}
 
@@ -453,21 +468,20 @@ public class Actor : MonoBehaviour
 		collider = null;
 		bool found = false;
 
+		float probe = basePhysics.minHeightAboveGround + basePhysics.stepHeight;
+
+		// Off the laid terrain the extrapolated ground still holds the actor.
 		PhysicsManager physics = Singleton<PhysicsManager>.Instance;
 		if (physics)
 		{
 			float groundHeight = position.y;
 			Vector2 groundNormal = Vector2.up;
-			if (physics.GetGroundHeight(position, ref groundHeight))
-			{
-				physics.GetGroundHeightAndNormal(position, ref groundHeight, ref groundNormal);
-				height = groundHeight;
-				normal = groundNormal;
-				found = true;
-			}
+			physics.GetGroundHeightAndNormal(position + Vector2.up * probe, ref groundHeight, ref groundNormal);
+			height = groundHeight;
+			normal = groundNormal;
+			found = true;
 		}
 
-		float probe = basePhysics.minHeightAboveGround + basePhysics.stepHeight;
 		RaycastHit2D[] hits = Physics2D.RaycastAll(position + Vector2.up * probe, -Vector2.up, probe + GroundProbeDistance, basePhysics.collisionLayerMask);
 
 		foreach (RaycastHit2D hit in hits)
@@ -551,7 +565,7 @@ public class Actor : MonoBehaviour
 			m_lastGroundContactMaterial = collider ? collider.sharedMaterial : null;
 			m_lastGroundContactCollisionHandler = contactInfo.collisionHandler;
 
-			AddContact(contactInfo);
+			AddContact(contactInfo, !wasOnGround);
 
 			if (!wasOnGround && ActorLanded != null)
 			{
@@ -583,9 +597,9 @@ public class Actor : MonoBehaviour
 
 		if (Ocean.Instance)
 		{
-			float height = 0.0f;
-			Vector2 normal = Vector2.up;
-			if (Ocean.Instance.GetHeightAndNormal(position.x, ref height, ref normal))
+			float height;
+			Vector2 normal;
+			if (Ocean.Instance.GetHeightAndNormal(position.x, out height, out normal))
 			{
 				surface = height;
 				surfaceNormal = normal;

@@ -679,7 +679,13 @@ public class Player : MonoBehaviour
 		{
 			Collided(this, contactInfo);
 		}
+	}
 
+	/// <summary>
+	/// Running into an obstacle too steep to ride over is a crash.
+	/// </summary>
+	private void OnActorBlocked(Actor actor, Actor.ContactInfo contactInfo)
+	{
 		if (Vector2.Angle(contactInfo.normal, Vector2.up) > damageSettings.maxCollisionAngle)
 		{
 			OnCrashCollision(contactInfo);
@@ -769,6 +775,7 @@ public class Player : MonoBehaviour
 			m_actor.ActorLeftGround += OnActorLeftGround;
 			m_actor.ActorLanded += OnActorLanded;
 			m_actor.ActorCollided += OnActorCollided;
+			m_actor.ActorBlocked += OnActorBlocked;
 			m_actor.ActorAbortedCollision += OnActorAbortedCollision;
 			m_actor.ActorBurned += OnActorBurned;
 		}
@@ -781,6 +788,7 @@ public class Player : MonoBehaviour
 			m_actor.ActorLeftGround -= OnActorLeftGround;
 			m_actor.ActorLanded -= OnActorLanded;
 			m_actor.ActorCollided -= OnActorCollided;
+			m_actor.ActorBlocked -= OnActorBlocked;
 			m_actor.ActorAbortedCollision -= OnActorAbortedCollision;
 			m_actor.ActorBurned -= OnActorBurned;
 		}
