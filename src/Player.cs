@@ -163,6 +163,7 @@ public class Player : MonoBehaviour
 	private float m_trickTimer;
 	private float m_timeToLive;
 	private float m_invulnerableTimer;
+	private bool m_isRemoved;
 
 	//------------------------------------------------------------------------------------------
 	// Properties
@@ -239,6 +240,8 @@ public class Player : MonoBehaviour
 	/// </summary>
 	internal void OnRemoved()
 	{
+		m_isRemoved = true;
+
 		foreach (Follower follower in m_followers)
 		{
 			if (follower)
@@ -255,10 +258,15 @@ public class Player : MonoBehaviour
 
 	/// <summary>
 	/// Replaces this player with one from the prefab at the same place, speed and flame, keeping
-	/// the riders.
+	/// the riders. A player already replaced returns null.
 	/// </summary>
 	protected Player Become(Player prefab)
 	{
+		if (m_isRemoved)
+		{
+			return null;
+		}
+
 		Player player = PlayerManager.ReplacePlayer(this, prefab, transform.position, transform.rotation, m_actor.Velocity, IgnitionLevel);
 		player.m_riders = new List<Player>(m_riders);
 		return player;
@@ -280,7 +288,7 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public Player Mount(Player prefab, Vector3 position, Quaternion rotation, bool ignited, Vector2 velocity, Actor sourceActor = null, bool force = false)
 	{
-		if (!prefab || (!force && !CanMount(prefab)))
+		if (!prefab || m_isRemoved || (!force && !CanMount(prefab)))
 		{
 			return null;
 		}
@@ -318,7 +326,7 @@ public class Player : MonoBehaviour
 	/// <summary>
 	/// Lets the passengers go (spawning their detached objects and effects if asked) and, if
 	/// asked and there is one, brings the last rider back in this player's place. Returns the
-	/// player in charge afterwards.
+	/// player in charge afterwards (this one when no rider comes back).
 	/// </summary>
 	public Player Dismount(bool restoreRider, bool spawnDetachedPrefabs, bool spawnEffects)
 	{
@@ -330,7 +338,7 @@ public class Player : MonoBehaviour
 			}
 		});
 
-		if (!restoreRider || m_riders.Count == 0)
+		if (!restoreRider || m_riders.Count == 0 || m_isRemoved)
 		{
 			return this;
 		}
@@ -546,7 +554,7 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public virtual bool TakeDamage(DamageFlags flags)
 	{
-		if (IsInvulnerable && (flags & DamageFlags.IgnoreInvulnerability) == 0)
+		if (m_isRemoved || (IsInvulnerable && (flags & DamageFlags.IgnoreInvulnerability) == 0))
 		{
 			return false;
 		}

@@ -36,6 +36,11 @@ public class Player_Skier : Player
 		{
 			Player piledrive = Become(hardLandingSettings.piledrivePrefab);
 
+			if (!piledrive)
+			{
+				return false;
+			}
+
 			if (DamageTaken != null)
 			{
 				DamageTaken(this, piledrive);
