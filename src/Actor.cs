@@ -60,21 +60,28 @@ public class Actor : MonoBehaviour
 	/// <summary>
 	/// Invoked by subclasses when they jump.
 	/// </summary>
+	[NonSerialized]
 	public Action<Actor> ActorJumped;
+	[NonSerialized]
 	public Action<Actor, ContactInfo> ActorLanded;
+	[NonSerialized]
 	public Action<Actor> ActorLeftGround;
 	/// <summary>
 	/// A solid contact began with a surface or an obstacle.
 	/// </summary>
+	[NonSerialized]
 	public Action<Actor, ContactInfo> ActorCollided;
 	/// <summary>
 	/// The actor ran into an obstacle in its way (rather than landing on it).
 	/// </summary>
+	[NonSerialized]
 	public Action<Actor, ContactInfo> ActorBlocked;
 	/// <summary>
 	/// A collision handler was broken through instead of collided with.
 	/// </summary>
+	[NonSerialized]
 	public Action<Actor, CollisionHandler> ActorAbortedCollision;
+	[NonSerialized]
 	public Action<Actor> ActorBurned;
 
 	private const float GroundProbeDistance = 1000.0f;

@@ -236,11 +236,13 @@ public class Player : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by PlayerManager before the instance is destroyed: followers let go.
+	/// Called by PlayerManager before the instance is destroyed: it stops listening to its actor
+	/// and its followers let go.
 	/// </summary>
 	internal void OnRemoved()
 	{
 		m_isRemoved = true;
+		UnsubscribeActor();
 
 		foreach (Follower follower in m_followers)
 		{
@@ -790,6 +792,11 @@ public class Player : MonoBehaviour
 	}
 
 	protected virtual void OnDisable()
+	{
+		UnsubscribeActor();
+	}
+
+	private void UnsubscribeActor()
 	{
 		if (m_actor)
 		{
