@@ -7,15 +7,23 @@
 //   Engine.Frame(deltaTime = 1/60)         one frame: Start, FixedUpdate steps, Update, invokes and coroutines,
 //                                          LateUpdate, end-of-frame coroutines, deferred destroys
 //   Engine.RunFrames(count, deltaTime)     several frames
-//   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
-//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
-//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.Quit()                          OnApplicationQuit to every behaviour, every object destroyed, PlayerPrefs saved
+//   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
+//   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
+//   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
+//                                          (its children: parent them under it before adding components)
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
+//   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
+//                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
+//                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
+//   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
+// Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,12 +42,14 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> s_resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
+		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
+		public static bool QuitRequested { get { return Application.QuitRequested; } }
 		public static string ResourcesPath { get; set; }
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
@@ -60,8 +70,15 @@ namespace UnityEngine
 		//---------------------------------------------------------------------
 		// Driver
 
+		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			foreach (GameObject go in s_gameObjects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+			}
+			foreach (ScriptableObject so in s_scriptableObjects) so.m_destroyed = true;
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_scriptableObjects.Clear();
@@ -79,6 +96,8 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			Application.ResetState();
 			Camera.ResetState();
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
 		}
 
 		public static void Frame(float deltaTime = 1f / 60f)
@@ -86,6 +105,7 @@ namespace UnityEngine
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
+			if (Time.frameCount == 1) Focus(true);
 
 			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
 			{
@@ -111,18 +131,28 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
+			foreach (GameObject go in SceneObjects())
+			{
+				if (go.transform.m_parent == null) DestroyGameObject(go);
+			}
 			PlayerPrefs.Save();
 		}
 
-		public static void Focus(bool focus) { CallAll("OnApplicationFocus", true, focus); }
+		public static void Focus(bool focus)
+		{
+			Application.isFocused = focus;
+			CallAll("OnApplicationFocus", true, focus);
+		}
 		public static void Pause(bool pause) { CallAll("OnApplicationPause", true, pause); }
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
 
 		public static GameObject CreatePrefab(string name)
 		{
@@ -132,6 +162,27 @@ namespace UnityEngine
 		}
 
 		public static void AddResource(string path, Object asset) { s_resources[path] = asset; }
+		public static void FillPlaceholders(GameObject root)
+		{
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(mb.GetType()))
+				{
+					object value = f.GetValue(mb);
+					if (value != null && (!(value is Object) || Object.IsAlive((Object)value))) continue;
+					Type t = f.FieldType;
+					Object blank = Resources.Placeholder(t, f.Name);
+					if (blank == null && (t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly == typeof(Object).Assembly)))
+					{
+						GameObject child = new GameObject(f.Name);
+						child.transform.SetParent(mb.transform, false);
+						blank = t == typeof(Transform) ? (Object)child.transform : child.AddComponent(t);
+					}
+					if (blank != null) f.SetValue(mb, blank);
+				}
+			}
+		}
+
 		internal static Object GetResource(string path)
 		{
 			Object o;
@@ -316,7 +367,7 @@ namespace UnityEngine
 
 		static MethodInfo[] FindMethods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			(Type, string) key = (type, name);
 			MethodInfo[] result;
 			if (s_methods.TryGetValue(key, out result)) return result;
 			List<MethodInfo> list = new List<MethodInfo>();
@@ -576,10 +627,6 @@ namespace UnityEngine
 		internal static void DestroyGameObject(GameObject go)
 		{
 			if (go.m_destroyed) return;
-			if (go.transform.m_parent != null && go.m_registered)
-			{
-				go.transform.SetParentInternal(null, false);
-			}
 			List<GameObject> all = new List<GameObject>();
 			Collect(go, all);
 			foreach (GameObject g in all)
@@ -616,6 +663,7 @@ namespace UnityEngine
 				g.m_destroyed = true;
 				s_gameObjects.Remove(g);
 			}
+			if (go.transform.m_parent != null) go.transform.SetParentInternal(null, false);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)
