@@ -11,6 +11,7 @@
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
 //   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
+//   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //                                          (its children: parent them under it before adding components)
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
@@ -153,6 +154,7 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
 		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
+		public static void TypeText(string text) { Input.Type(text); }
 
 		public static GameObject CreatePrefab(string name)
 		{
