@@ -47,7 +47,7 @@ public class Buoy : MonoBehaviour
 			float y = 0;
 			Vector2 normal = Vector3.up;
 
-			if (Ocean.Instance.GetHeightAndNormal(pos.x, out y, out normal))
+			if (Ocean.Instance.GetHeightAndNormal(pos.x, ref y, ref normal))
 			{
 				float heightOffset = Mathf.Clamp(y-m_initialPosition.y, -maxHeightOffset, maxHeightOffset);
 

@@ -184,7 +184,7 @@ public class FXWaterEffects : MonoBehaviour
 					Vector2 up = Vector3.up;
 					float num = 0f;
 					Vector3 position = base.transform.position;
-					Ocean.Instance.GetHeightAndNormal(position.x, out num, out up);
+					Ocean.Instance.GetHeightAndNormal(position.x, ref num, ref up);
 					if (River.Instance)
 					{
 						Vector3 up2 = Vector3.up;

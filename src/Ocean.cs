@@ -23,19 +23,17 @@ public class Ocean : MonoBehaviour
 
 	/// <summary>
 	/// Height and upward normal of the surface at x, now. False outside the ocean's width, where
-	/// the flat surface is given.
+	/// both are left as they were.
 	/// </summary>
-	public bool GetHeightAndNormal(float x, out float height, out Vector2 normal)
+	public bool GetHeightAndNormal(float x, ref float height, ref Vector2 normal)
 	{
-		height = transform.position.y;
-
 		if (Mathf.Abs(x - transform.position.x) > width * 0.5f)
 		{
-			normal = Vector2.up;
 			return false;
 		}
 
 		float slope = 0.0f;
+		height = transform.position.y;
 
 		foreach (Wave wave in waves)
 		{
