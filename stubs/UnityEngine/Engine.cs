@@ -10,9 +10,11 @@
 //   Engine.Quit()                          OnApplicationQuit to every behaviour, PlayerPrefs saved
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis
+//   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
+//   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
@@ -40,6 +42,8 @@ namespace UnityEngine
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
+		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
+		public static bool QuitRequested { get { return Application.QuitRequested; } }
 		public static string ResourcesPath { get; set; }
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
@@ -123,6 +127,7 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
+		public static void TypeText(string text) { Input.Type(text); }
 
 		public static GameObject CreatePrefab(string name)
 		{
