@@ -604,9 +604,9 @@ public class Actor : MonoBehaviour
 
 		if (Ocean.Instance)
 		{
-			float height;
-			Vector2 normal;
-			if (Ocean.Instance.GetHeightAndNormal(position.x, out height, out normal))
+			float height = 0.0f;
+			Vector2 normal = Vector2.up;
+			if (Ocean.Instance.GetHeightAndNormal(position.x, ref height, ref normal))
 			{
 				surface = height;
 				surfaceNormal = normal;
