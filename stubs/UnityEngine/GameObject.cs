@@ -84,7 +84,7 @@ namespace UnityEngine
 				RequireComponent req = (RequireComponent)attr;
 				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 				{
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+					if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -292,6 +292,10 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		[NonSerialized] internal GameObject m_gameObject;
+		[NonSerialized] internal bool m_wasActive;
+
+		/// Engine components that start on activation (playOnAwake, playAutomatically) do it here.
+		internal virtual void OnActivated() { }
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject != null ? m_gameObject.m_transform : null; } }
