@@ -12,10 +12,10 @@ public static class TransformUtils
 	/// </summary>
 	public static T Instantiate<T>(this T prefab, Transform parent, bool resetTransform = true, bool setLayer = false) where T : Object
 	{
-		T instance = Object.Instantiate(prefab);
+		// Parented as it is made, so its Awake already sees the parent.
+		T instance = Object.Instantiate(prefab, parent, false);
 		Transform transform = GetTransform(instance);
 
-		transform.SetParent(parent, false);
 		if (resetTransform)
 		{
 			transform.localPosition = Vector3.zero;
