@@ -24,6 +24,7 @@
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// While WWW requests are in flight a frame lasts at least its deltaTime of wall time, so network timeouts count real time.
 // Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
@@ -103,6 +104,7 @@ namespace UnityEngine
 
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
+			WWW.WaitForRequests(deltaTime);
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();

@@ -2,9 +2,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -12,6 +14,14 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient();
+		static int s_inFlight;
+
+		/// Waits until no request is in flight or the time is up (the frame loop paces itself while the network works).
+		internal static void WaitForRequests(float seconds)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (Volatile.Read(ref s_inFlight) > 0 && watch.Elapsed.TotalSeconds < seconds) Thread.Sleep(1);
+		}
 
 		readonly string m_url;
 		volatile bool m_isDone;
@@ -32,6 +42,7 @@ namespace UnityEngine
 				ReadFile(url);
 				return;
 			}
+			Interlocked.Increment(ref s_inFlight);
 			Task.Run(() => Send(url, postData, headers));
 		}
 
@@ -94,6 +105,7 @@ namespace UnityEngine
 				m_error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
 			m_isDone = true;
+			Interlocked.Decrement(ref s_inFlight);
 		}
 
 		public override bool keepWaiting { get { return !m_isDone; } }
