@@ -317,14 +317,14 @@ namespace UnityEngine
 		internal static void RefreshBehaviour(MonoBehaviour mb)
 		{
 			GameObject go = mb.m_gameObject;
-			if (mb.m_destroyed || go == null || !go.m_registered || go.IsAsset) return;
-			bool active = go.activeInHierarchy;
+			if (mb.m_destroyed || go == null || !go.m_registered) return;
+			bool active = go.activeInHierarchy && !go.IsAsset;
 			if (active && !mb.m_awoken)
 			{
 				mb.m_awoken = true;
 				SendMessageTo(mb, "Awake");
 				if (mb.m_destroyed) return;
-				active = go.activeInHierarchy;
+				active = go.activeInHierarchy && !go.IsAsset;
 			}
 			bool should = active && mb.m_enabled;
 			if (should && !mb.m_onEnabled)
@@ -342,7 +342,7 @@ namespace UnityEngine
 				mb.m_onEnabled = false;
 				SendMessageTo(mb, "OnDisable");
 			}
-			if (!go.activeInHierarchy) StopAllCoroutines(mb);
+			if (!active) StopAllCoroutines(mb);
 		}
 
 		static void RunPendingStarts()

@@ -141,7 +141,6 @@ namespace UnityEngine
 			{
 				if (p == this) { Debug.LogError("Cannot make a transform a child of itself."); return; }
 			}
-			bool wasActive = gameObject.activeInHierarchy;
 			Vector3 wp = position;
 			Quaternion wr = rotation;
 			Vector3 ws = lossyScale;
@@ -153,7 +152,7 @@ namespace UnityEngine
 				Vector3 ps = parent != null ? parent.lossyScale : Vector3.one;
 				localScale = new Vector3(ps.x != 0f ? ws.x / ps.x : 0f, ps.y != 0f ? ws.y / ps.y : 0f, ps.z != 0f ? ws.z / ps.z : 0f);
 			}
-			if (wasActive != gameObject.activeInHierarchy) Engine.UpdateActivation(gameObject);
+			Engine.UpdateActivation(gameObject);
 		}
 
 		internal void SetParentInternal(Transform parent, bool keepWorld)
