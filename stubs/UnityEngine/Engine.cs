@@ -11,7 +11,9 @@
 //   Engine.Focus(bool) / Engine.Pause(bool) OnApplicationFocus / OnApplicationPause to every behaviour (focus(true) also on the first frame)
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
 //   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
+//   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
+//                                          (its children: parent them under it before adding components)
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
 //   Engine.FillPlaceholders(root)          null serialized references a prefab would hold get blanks: art assets (Texture, Sprite,
 //                                          AudioClip, Material, Mesh, Font...), and a child object per engine/plug-in component
@@ -21,6 +23,8 @@
 //   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
+// Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -150,6 +154,7 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
 		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
+		public static void TypeText(string text) { Input.Type(text); }
 
 		public static GameObject CreatePrefab(string name)
 		{
@@ -624,10 +629,6 @@ namespace UnityEngine
 		internal static void DestroyGameObject(GameObject go)
 		{
 			if (go.m_destroyed) return;
-			if (go.transform.m_parent != null && go.m_registered)
-			{
-				go.transform.SetParentInternal(null, false);
-			}
 			List<GameObject> all = new List<GameObject>();
 			Collect(go, all);
 			foreach (GameObject g in all)
@@ -664,6 +665,7 @@ namespace UnityEngine
 				g.m_destroyed = true;
 				s_gameObjects.Remove(g);
 			}
+			if (go.transform.m_parent != null) go.transform.SetParentInternal(null, false);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)
