@@ -20,10 +20,11 @@
 //                                          or Transform reference (named after the field)
 //   Engine.LevelLoaded                     Action<string> called by Application.LoadLevel after the old scene is cleared
 //   Engine.OpenedUrls / Engine.QuitRequested what Application.OpenURL / Application.Quit were asked
-//   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does, and kept here)
+//   Engine.Exceptions                      exceptions game code threw inside messages (logged, as Unity does; the last 1000 kept here)
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// While WWW requests are in flight a frame lasts at least its deltaTime of wall time, so network timeouts count real time.
 // Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
@@ -103,6 +104,7 @@ namespace UnityEngine
 
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
+			WWW.WaitForRequests(deltaTime);
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
@@ -210,9 +212,22 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb == null) return;
+			if (mb == null)
+			{
+				RefreshComponent(c);
+				return;
+			}
 			s_behaviours.Add(mb);
 			RefreshBehaviour(mb);
+		}
+
+		static void RefreshComponent(Component c)
+		{
+			GameObject go = c.m_gameObject;
+			bool active = !c.m_destroyed && go.activeInHierarchy && !go.IsAsset;
+			bool was = c.m_wasActive;
+			c.m_wasActive = active;
+			if (active && !was) c.OnActivated();
 		}
 
 		internal static void RegisterScriptableObject(ScriptableObject so) { s_scriptableObjects.Add(so); }
@@ -294,6 +309,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null) RefreshBehaviour(mb);
+				else RefreshComponent(c);
 			}
 			foreach (Transform child in go.transform.m_children.ToArray()) UpdateActivation(child.gameObject);
 		}
@@ -434,6 +450,7 @@ namespace UnityEngine
 
 		internal static void ReportException(Exception e)
 		{
+			if (Exceptions.Count >= 1000) Exceptions.RemoveAt(0);
 			Exceptions.Add(e);
 			Debug.LogException(e);
 		}
