@@ -122,8 +122,7 @@ public static class SaveGameUtils
     }
 
     /// <summary>
-    /// Only entries changed by Merge are counted. Keys missing here are added as copies without
-    /// being counted.
+    /// Returns how many entries were added or changed. Keys missing here are added as copies.
     /// </summary>
     public static int MergeDictionary<T>(Dictionary<string, T> dictionary, Dictionary<string, T> otherDictionary) where T : SaveGameElement<T>, new()
     {
@@ -140,6 +139,7 @@ public static class SaveGameUtils
             }
             else
             {
+                ++mergedCount;
                 dictionary[otherPair.Key] = otherPair.Value.Copy();
             }
         }
