@@ -184,8 +184,8 @@ public class SaveGame
 		}
 
 		changes += SaveGameUtils.MergeList(m_strings, local.m_strings);
-		changes += MergeDictionary(m_challenges, local.m_challenges);
-		changes += MergeDictionary(m_items, local.m_items);
+		changes += SaveGameUtils.MergeDictionary(m_challenges, local.m_challenges);
+		changes += SaveGameUtils.MergeDictionary(m_items, local.m_items);
 		changes += SaveGameUtils.MergeList(m_missions, local.m_missions);
 		changes += SaveGameUtils.MergeList(m_friends, local.m_friends);
 		changes += MergeNames(m_recentPlayerNames, local.m_recentPlayerNames);
@@ -837,21 +837,18 @@ public class SaveGame
 	}
 
 	/// <summary>
-	/// This install's record, made on first use. It is found by the device's id and the instance
-	/// number kept in PlayerPrefs.
+	/// This install's record, made on first use.
 	/// </summary>
 	private SaveGameDevice CurrentDevice
 	{
 		get
 		{
-			string deviceId = SystemInfo.deviceUniqueIdentifier;
-			int instanceId = DeviceInstanceId;
-			SaveGameDevice device = m_devices.Find(d => d.id == deviceId && d.instanceId == instanceId);
+			SaveGameDevice device = m_devices.Find(IsCurrentDevice);
 			if (device == null)
 			{
 				device = new SaveGameDevice();
-				device.id = deviceId;
-				device.instanceId = instanceId;
+				device.id = SystemInfo.deviceUniqueIdentifier;
+				device.instanceId = DeviceInstanceId;
 				m_devices.Add(device);
 			}
 
@@ -861,6 +858,19 @@ public class SaveGame
 			device.deviceOS = SystemInfo.operatingSystem;
 			device.deviceStore = AppInfo.StoreName;
 			return device;
+		}
+	}
+
+	/// <summary>
+	/// Matches this install's record: the device's id and the instance number kept in PlayerPrefs.
+	/// </summary>
+	private static Predicate<SaveGameDevice> IsCurrentDevice
+	{
+		get
+		{
+			string deviceId = SystemInfo.deviceUniqueIdentifier;
+			int instanceId = DeviceInstanceId;
+			return d => d.id == deviceId && d.instanceId == instanceId;
 		}
 	}
 
@@ -884,10 +894,9 @@ public class SaveGame
 	/// </summary>
 	private int TakeCurrentDevice(SaveGame local)
 	{
-		string deviceId = SystemInfo.deviceUniqueIdentifier;
-		int instanceId = DeviceInstanceId;
-		SaveGameDevice localDevice = local.m_devices.Find(d => d.id == deviceId && d.instanceId == instanceId);
-		int index = m_devices.FindIndex(d => d.id == deviceId && d.instanceId == instanceId);
+		Predicate<SaveGameDevice> isCurrentDevice = IsCurrentDevice;
+		SaveGameDevice localDevice = local.m_devices.Find(isCurrentDevice);
+		int index = m_devices.FindIndex(isCurrentDevice);
 		if (localDevice == null || index < 0)
 		{
 			return 0;
@@ -920,16 +929,6 @@ public class SaveGame
 	{
 		SaveGameMission mission = FindMission(missionId);
 		return (mission != null) ? mission.Medals.Find(m => m.Id == medalId) : null;
-	}
-
-	/// <summary>
-	/// Counts the keys added as well as the entries changed.
-	/// </summary>
-	private static int MergeDictionary<T>(Dictionary<string, T> dictionary, Dictionary<string, T> otherDictionary) where T : SaveGameElement<T>, new()
-	{
-		int count = dictionary.Count;
-		int merged = SaveGameUtils.MergeDictionary(dictionary, otherDictionary);
-		return merged + (dictionary.Count - count);
 	}
 
 	private static int MergeNames(List<string> names, List<string> otherNames)
