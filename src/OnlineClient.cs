@@ -139,7 +139,7 @@ public class OnlineClient : Singleton<OnlineClient>
 	/// </summary>
 	public void Post(string url, byte[] body, RequestFinishedDelegate callback)
 	{
-		StartCoroutine(ProcessRequest(url, body, "application/octet-stream", callback));
+		StartCoroutine(ProcessRequest(url, body ?? new byte[0], "application/octet-stream", callback));
 	}
 
 	//--------------------------------------------------------------------------------
@@ -176,7 +176,7 @@ public class OnlineClient : Singleton<OnlineClient>
 		if (!string.IsNullOrEmpty(SessionToken))
 			headers[SessionHeader] = SessionToken;
 
-		WWW www = new WWW(isAbsolute ? url : address.TrimEnd('/') + url, body.Length > 0 ? body : Encoding.UTF8.GetBytes("{}"), headers);
+		WWW www = new WWW(isAbsolute ? url : address.TrimEnd('/') + url, body, headers);
 		float startTime = Time.realtimeSinceStartup;
 		while (!www.isDone)
 		{
