@@ -189,14 +189,14 @@ public class OnlineManager : Singleton<OnlineManager>
 	/// </summary>
 	private void OnConfigRequestFinished(OnlineClient.Result result, object resultObj, Dictionary<string, string> responseHeaders)
 	{
+		m_isLoggingIn = false;
+		m_isLoggedIn = true;
+		m_lastLoginError = OnlineClient.Result.OK;
+
 		if (result == OnlineClient.Result.OK && resultObj is Hashtable)
 		{
 			ApplyConfig((Hashtable)resultObj);
 		}
-
-		m_isLoggingIn = false;
-		m_isLoggedIn = true;
-		m_lastLoginError = OnlineClient.Result.OK;
 
 		OnLoggedIn();
 	}
