@@ -406,7 +406,8 @@ public class Actor : MonoBehaviour
 
 		for (int attempt = 0; attempt < MaxContactAttempts; ++attempt)
 		{
-			RaycastHit2D[] hits = Physics2D.RaycastAll(from + offset, direction, distance, basePhysics.collisionLayerMask);
+			// Cast a skin further than the move, so an obstacle the actor rests against is still met.
+			RaycastHit2D[] hits = Physics2D.RaycastAll(from + offset, direction, distance + SkinWidth * 2.0f, basePhysics.collisionLayerMask);
 			bool retry = false;
 
 			foreach (RaycastHit2D hit in hits)
@@ -434,7 +435,7 @@ public class Actor : MonoBehaviour
 					break;
 				}
 
-				to = from + direction * Mathf.Max(0.0f, hit.distance - SkinWidth);
+				to = from + direction * Mathf.Min(distance, Mathf.Max(0.0f, hit.distance - SkinWidth));
 
 				float into = Vector2.Dot(m_velocity, hit.normal);
 				if (into < 0.0f)
@@ -561,11 +562,6 @@ public class Actor : MonoBehaviour
 				m_velocity -= normal * into;
 			}
 
-			if (basePhysics.alignToGround)
-			{
-				Rotation = GeometryUtils.RotationFromRight(GeometryUtils.RotateRight(normal));
-			}
-
 			m_onGround = true;
 			m_lastGroundContactNormal = normal;
 			m_lastGroundContactCollider = collider;
@@ -574,9 +570,15 @@ public class Actor : MonoBehaviour
 
 			AddContact(contactInfo, !wasOnGround);
 
+			// Listeners judge the landing by the actor's rotation before it takes the slope's.
 			if (!wasOnGround && ActorLanded != null)
 			{
 				ActorLanded(this, contactInfo);
+			}
+
+			if (basePhysics.alignToGround)
+			{
+				Rotation = GeometryUtils.RotationFromRight(GeometryUtils.RotateRight(normal));
 			}
 			return;
 		}

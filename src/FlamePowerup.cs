@@ -79,6 +79,23 @@ public class FlamePowerup
 		return true;
 	}
 
+	/// <summary>
+	/// Takes over another flame (of a player this one replaces) with the same share of its burn
+	/// time left.
+	/// </summary>
+	public void Continue(FlamePowerup other)
+	{
+		float ratio = other.FlameRatio;
+		Douse();
+
+		if (other.IgnitionLevel != Level.None)
+		{
+			m_level = other.IgnitionLevel;
+			m_duration = GetFlame(m_level).duration;
+			m_timeRemaining = ratio * m_duration;
+		}
+	}
+
 	public void Douse()
 	{
 		m_level = Level.None;

@@ -26,7 +26,7 @@ public static class PlayerManager
 	{
 		RemovePlayer(playerType);
 
-		return AddPlayer(prefab, playerType, position, rotation, Vector2.zero, FlamePowerup.Level.None, null);
+		return AddPlayer(prefab, playerType, position, rotation, Vector2.zero, FlamePowerup.Level.None, null, null);
 	}
 
 	public static void RemovePlayer(PlayerType playerType)
@@ -59,7 +59,8 @@ public static class PlayerManager
 
 	/// <summary>
 	/// Puts a player from the prefab in the current one's place (same type), moving at the given
-	/// velocity and ignited at the given level.
+	/// velocity and ignited at the given level. A flame at the current player's level burns on
+	/// with the time it had left.
 	/// </summary>
 	public static Player ReplacePlayer(Player current, Player prefab, Vector3 position, Quaternion rotation, Vector2 velocity, FlamePowerup.Level ignitionLevel)
 	{
@@ -67,10 +68,11 @@ public static class PlayerManager
 
 		RemovePlayer(playerType);
 
-		return AddPlayer(prefab, playerType, position, rotation, velocity, ignitionLevel, current);
+		FlamePowerup flame = (ignitionLevel != FlamePowerup.Level.None && ignitionLevel == current.IgnitionLevel) ? current.FlamePowerup : null;
+		return AddPlayer(prefab, playerType, position, rotation, velocity, flame != null ? FlamePowerup.Level.None : ignitionLevel, current, flame);
 	}
 
-	private static Player AddPlayer(Player prefab, PlayerType playerType, Vector3 position, Quaternion rotation, Vector2 velocity, FlamePowerup.Level ignitionLevel, Player previous)
+	private static Player AddPlayer(Player prefab, PlayerType playerType, Vector3 position, Quaternion rotation, Vector2 velocity, FlamePowerup.Level ignitionLevel, Player previous, FlamePowerup flame)
 	{
 		Player player = UnityEngine.Object.Instantiate(prefab, position, rotation);
 		player.OnSpawned(playerType, prefab);
@@ -79,7 +81,11 @@ public static class PlayerManager
 		{
 			player.Actor.Velocity = velocity;
 		}
-		if (ignitionLevel != FlamePowerup.Level.None)
+		if (flame != null)
+		{
+			player.FlamePowerup.Continue(flame);
+		}
+		else if (ignitionLevel != FlamePowerup.Level.None)
 		{
 			player.Ignite(ignitionLevel);
 		}
