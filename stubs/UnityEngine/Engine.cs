@@ -24,6 +24,7 @@
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// While WWW requests are in flight a frame lasts at least its deltaTime of wall time, so network timeouts count real time.
 // Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
@@ -103,6 +104,7 @@ namespace UnityEngine
 
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
+			WWW.WaitForRequests(deltaTime);
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
@@ -315,14 +317,14 @@ namespace UnityEngine
 		internal static void RefreshBehaviour(MonoBehaviour mb)
 		{
 			GameObject go = mb.m_gameObject;
-			if (mb.m_destroyed || go == null || !go.m_registered || go.IsAsset) return;
-			bool active = go.activeInHierarchy;
+			if (mb.m_destroyed || go == null || !go.m_registered) return;
+			bool active = go.activeInHierarchy && !go.IsAsset;
 			if (active && !mb.m_awoken)
 			{
 				mb.m_awoken = true;
 				SendMessageTo(mb, "Awake");
 				if (mb.m_destroyed) return;
-				active = go.activeInHierarchy;
+				active = go.activeInHierarchy && !go.IsAsset;
 			}
 			bool should = active && mb.m_enabled;
 			if (should && !mb.m_onEnabled)
@@ -340,7 +342,7 @@ namespace UnityEngine
 				mb.m_onEnabled = false;
 				SendMessageTo(mb, "OnDisable");
 			}
-			if (!go.activeInHierarchy) StopAllCoroutines(mb);
+			if (!active) StopAllCoroutines(mb);
 		}
 
 		static void RunPendingStarts()
