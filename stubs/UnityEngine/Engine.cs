@@ -48,6 +48,9 @@ namespace UnityEngine
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
 
+		/// Changes whenever an object or component appears, goes, or is switched on or off.
+		internal static int Version;
+
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
 		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
@@ -75,6 +78,7 @@ namespace UnityEngine
 		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			Version++;
 			foreach (GameObject go in s_gameObjects)
 			{
 				go.m_destroyed = true;
@@ -198,6 +202,7 @@ namespace UnityEngine
 
 		internal static void RegisterHierarchy(GameObject go)
 		{
+			Version++;
 			if (go.m_registered || go.m_destroyed) return;
 			go.m_registered = true;
 			s_gameObjects.Add(go);
@@ -211,6 +216,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
+			Version++;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null)
 			{
@@ -304,6 +310,7 @@ namespace UnityEngine
 		/// Runs Awake/OnEnable/OnDisable on the hierarchy's behaviours as its active state asks.
 		internal static void UpdateActivation(GameObject go)
 		{
+			Version++;
 			if (!go.m_registered || go.m_destroyed) return;
 			foreach (Component c in go.m_components.ToArray())
 			{
@@ -316,6 +323,7 @@ namespace UnityEngine
 
 		internal static void RefreshBehaviour(MonoBehaviour mb)
 		{
+			Version++;
 			GameObject go = mb.m_gameObject;
 			if (mb.m_destroyed || go == null || !go.m_registered) return;
 			bool active = go.activeInHierarchy && !go.IsAsset;
@@ -645,6 +653,7 @@ namespace UnityEngine
 
 		internal static void DestroyGameObject(GameObject go)
 		{
+			Version++;
 			if (go.m_destroyed) return;
 			List<GameObject> all = new List<GameObject>();
 			Collect(go, all);
@@ -693,6 +702,7 @@ namespace UnityEngine
 
 		internal static void DestroyComponent(Component c)
 		{
+			Version++;
 			if (c.m_destroyed) return;
 			if (c is Transform)
 			{

@@ -354,6 +354,7 @@ namespace UnityEngine
 			{
 				if (m_enabled == value) return;
 				m_enabled = value;
+				Engine.Version++;
 				MonoBehaviour mb = this as MonoBehaviour;
 				if (mb != null) Engine.RefreshBehaviour(mb);
 			}

@@ -315,13 +315,24 @@ namespace UnityEngine
 			s_touching.Clear();
 		}
 
-		internal static IEnumerable<Collider2D> Colliders()
+		static List<Collider2D> s_colliders = new List<Collider2D>();
+		static int s_collidersVersion = -1;
+
+		/// The live colliders; the list is gathered again only when objects changed.
+		internal static List<Collider2D> Colliders()
 		{
-			foreach (Object o in Engine.FindObjects(typeof(Collider2D), false))
+			if (s_collidersVersion != Engine.Version)
 			{
-				Collider2D c = (Collider2D)o;
-				if (c.Live) yield return c;
+				List<Collider2D> list = new List<Collider2D>();
+				foreach (Object o in Engine.FindObjects(typeof(Collider2D), false))
+				{
+					Collider2D c = (Collider2D)o;
+					if (c.Live) list.Add(c);
+				}
+				s_colliders = list;
+				s_collidersVersion = Engine.Version;
 			}
+			return s_colliders;
 		}
 
 		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
@@ -635,7 +646,7 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			if (!autoSimulation) return;
-			List<Collider2D> colliders = new List<Collider2D>(Colliders());
+			List<Collider2D> colliders = Colliders();
 			foreach (Object o in Engine.FindObjects(typeof(Rigidbody2D), false)) ((Rigidbody2D)o).Integrate(dt);
 			ResolveCircles(colliders);
 			UpdateContacts(colliders);
