@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Loads a texture by name from Resources into the UITexture on this object, releasing the one
-/// it held before. Loading finishes on a later frame; IsLoaded says when the texture is in place.
+/// Loads a texture by name from Resources into the UITexture on this object (or, on an object
+/// without one, into its renderer's material), releasing the one it held before. Loading finishes
+/// on a later frame; IsLoaded says when the texture is in place.
 /// </summary>
 public class TextureResourceLoader : MonoBehaviour
 {
@@ -10,6 +11,7 @@ public class TextureResourceLoader : MonoBehaviour
 	public string resourceFolder = "Textures/";
 
 	private UITexture m_uiTexture;
+	private Renderer m_renderer;
 	private string m_textureName = string.Empty;
 	private ResourceRequest m_request;
 	private Texture m_texture;
@@ -48,18 +50,32 @@ public class TextureResourceLoader : MonoBehaviour
 	/// </summary>
 	public Material Material
 	{
-		get { return UITexture.material; }
-	}
-
-	private UITexture UITexture
-	{
 		get
 		{
-			if (!m_uiTexture)
-			{
-				m_uiTexture = GetComponent<UITexture>();
-			}
-			return m_uiTexture;
+			FindTarget();
+			return m_uiTexture ? m_uiTexture.material : m_renderer.material;
+		}
+	}
+
+	private void FindTarget()
+	{
+		if (!m_uiTexture && !m_renderer)
+		{
+			m_uiTexture = GetComponent<UITexture>();
+			m_renderer = GetComponent<Renderer>();
+		}
+	}
+
+	private void SetTexture(Texture texture)
+	{
+		FindTarget();
+		if (m_uiTexture)
+		{
+			m_uiTexture.mainTexture = texture;
+		}
+		else
+		{
+			m_renderer.material.mainTexture = texture;
 		}
 	}
 
@@ -67,7 +83,7 @@ public class TextureResourceLoader : MonoBehaviour
 	{
 		m_request = null;
 		m_isLoaded = false;
-		UITexture.mainTexture = null;
+		SetTexture(null);
 		if (m_texture)
 		{
 			Resources.UnloadAsset(m_texture);
@@ -81,13 +97,19 @@ public class TextureResourceLoader : MonoBehaviour
 		{
 			m_texture = (Texture)m_request.asset;
 			m_request = null;
-			UITexture.mainTexture = m_texture;
+			SetTexture(m_texture);
 			m_isLoaded = true;
 		}
 	}
 
+	/// <summary>
+	/// Only the texture is released; the widget or renderer goes with this object.
+	/// </summary>
 	private void OnDestroy()
 	{
-		Release();
+		if (m_texture)
+		{
+			Resources.UnloadAsset(m_texture);
+		}
 	}
 }
