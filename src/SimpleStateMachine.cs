@@ -4,7 +4,8 @@ using System;
 /// <summary>
 /// A state held as an enum value, with events on entering, leaving and updating a state and the
 /// time spent in the current one. Setting the current state again does nothing unless forced, so
-/// a StateEntered handler may set the state it is entering.
+/// a StateEntered handler may set the state it is entering. Made in field initialisers, so the
+/// constructor reads no engine time; the first state counts from startup.
 /// </summary>
 public class SimpleStateMachine<T> where T : struct
 {
@@ -46,12 +47,6 @@ public class SimpleStateMachine<T> where T : struct
 	private float StateGameTime
 	{
 		get { return Time.time - m_stateStartGameTime; }
-	}
-
-	public SimpleStateMachine()
-	{
-		m_stateStartRealTime = Time.realtimeSinceStartup;
-		m_stateStartGameTime = Time.time;
 	}
 
 	/// <summary>
