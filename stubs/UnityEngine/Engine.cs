@@ -24,6 +24,7 @@
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
+// While WWW requests are in flight a frame lasts at least its deltaTime of wall time, so network timeouts count real time.
 // Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
@@ -46,6 +47,9 @@ namespace UnityEngine
 		static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static string s_dataPath;
 		static bool s_inEndOfFrame;
+
+		/// Changes whenever an object or component appears, goes, or is switched on or off.
+		internal static int Version;
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static Action<string> LevelLoaded;
@@ -74,6 +78,7 @@ namespace UnityEngine
 		/// Every object goes without messages; old references to them then equal null.
 		public static void Reset()
 		{
+			Version++;
 			foreach (GameObject go in s_gameObjects)
 			{
 				go.m_destroyed = true;
@@ -103,6 +108,7 @@ namespace UnityEngine
 
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
+			WWW.WaitForRequests(deltaTime);
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
@@ -196,6 +202,7 @@ namespace UnityEngine
 
 		internal static void RegisterHierarchy(GameObject go)
 		{
+			Version++;
 			if (go.m_registered || go.m_destroyed) return;
 			go.m_registered = true;
 			s_gameObjects.Add(go);
@@ -209,6 +216,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
+			Version++;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null)
 			{
@@ -302,6 +310,7 @@ namespace UnityEngine
 		/// Runs Awake/OnEnable/OnDisable on the hierarchy's behaviours as its active state asks.
 		internal static void UpdateActivation(GameObject go)
 		{
+			Version++;
 			if (!go.m_registered || go.m_destroyed) return;
 			foreach (Component c in go.m_components.ToArray())
 			{
@@ -314,15 +323,16 @@ namespace UnityEngine
 
 		internal static void RefreshBehaviour(MonoBehaviour mb)
 		{
+			Version++;
 			GameObject go = mb.m_gameObject;
-			if (mb.m_destroyed || go == null || !go.m_registered || go.IsAsset) return;
-			bool active = go.activeInHierarchy;
+			if (mb.m_destroyed || go == null || !go.m_registered) return;
+			bool active = go.activeInHierarchy && !go.IsAsset;
 			if (active && !mb.m_awoken)
 			{
 				mb.m_awoken = true;
 				SendMessageTo(mb, "Awake");
 				if (mb.m_destroyed) return;
-				active = go.activeInHierarchy;
+				active = go.activeInHierarchy && !go.IsAsset;
 			}
 			bool should = active && mb.m_enabled;
 			if (should && !mb.m_onEnabled)
@@ -340,7 +350,7 @@ namespace UnityEngine
 				mb.m_onEnabled = false;
 				SendMessageTo(mb, "OnDisable");
 			}
-			if (!go.activeInHierarchy) StopAllCoroutines(mb);
+			if (!active) StopAllCoroutines(mb);
 		}
 
 		static void RunPendingStarts()
@@ -643,6 +653,7 @@ namespace UnityEngine
 
 		internal static void DestroyGameObject(GameObject go)
 		{
+			Version++;
 			if (go.m_destroyed) return;
 			List<GameObject> all = new List<GameObject>();
 			Collect(go, all);
@@ -691,6 +702,7 @@ namespace UnityEngine
 
 		internal static void DestroyComponent(Component c)
 		{
+			Version++;
 			if (c.m_destroyed) return;
 			if (c is Transform)
 			{
