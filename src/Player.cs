@@ -180,7 +180,7 @@ public class Player : MonoBehaviour
 	public FlamePowerup.Level IgnitionLevel { get { return m_flamePowerup.IgnitionLevel; } }
 	public Trick CurrentTrick { get { return m_currentTrick; } }
 	public bool HasTimeToLive { get { return mountSettings.timeToLive > 0.0f; } }
-	public PlayerManager.PlayerType Type { get { return m_playerType; } }
+	internal PlayerManager.PlayerType Type { get { return m_playerType; } }
 
 	public float TimeToLiveRatio
 	{
