@@ -14,14 +14,16 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 	{
 		Normal,
 		Pressed,
-		Selected
+		Selected,
+		Toggle
 	}
 
 	public enum ToggleMode
 	{
 		None,
 		Toggle,
-		StickyToggle
+		StickyToggle,
+		MomentarySelected
 	}
 
 	[Serializable]

@@ -252,7 +252,7 @@ public class GUIElement_GameNetPlayerPoints : GUIElement_Base
 		powerupReceivedSprite.height = costumeSprite.height;
 
 		//Animate out
-		Go.to(powerupReceivedSprite, receivePowerupHideDuration, new GoTweenConfig().floatProp("alpha", 1f).setEaseType(GoEaseType.Linear));
+		Go.to(powerupReceivedSprite, receivePowerupHideDuration, new GoTweenConfig().floatProp("alpha", 0f).setEaseType(GoEaseType.Linear));
 		Go.to(powerupReceivedSprite.transform, receivePowerupHideDuration, new GoTweenConfig().scale(0.01f).setEaseType(GoEaseType.QuartIn));
 	}
 
