@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// The title screen: the game's title over the mission's start, with the go button that begins the
+/// run and, when the world hub is enabled, the way into the hub (a hint points at it until the
+/// player has entered the hub once).
+/// </summary>
+public class GUIScreen_Title : GUIScreen
+{
+	public bool enableWorldHub = true;
+	public CameraTargetSettings cameraTargetSettings;
+	[Tooltip("Ad zone of the gift ad cached while the title loads")]
+	public string adZoneId = "title_gift";
+
+	public bool ShouldShowHubHint
+	{
+		get { return IsOpen && enableWorldHub && PlayerPrefs.GetInt(GUIScreen_Hub.HasEnteredHubKey) == 0; }
+	}
+
+	public override bool UpdateCameraTarget(float deltaTime, float elapsedTime, CameraTarget initialTarget, ref CameraTarget currentTarget)
+	{
+		currentTarget.pos = Mission.Instance.StartPos;
+		currentTarget.ApplySettings(cameraTargetSettings);
+		return true;
+	}
+
+	public override void OnOpening()
+	{
+		base.OnOpening();
+
+		Title.Show(false);
+		GUIPiece.Get<GUIPiece_CommonGoButton>().button.Clicked += OnGoButtonClicked;
+		GUIPiece.Get<GUIPiece_CommonGoButton>().Show();
+	}
+
+	public override void OnClosing()
+	{
+		base.OnClosing();
+
+		GUIPiece.Get<GUIPiece_CommonGoButton>().button.Clicked -= OnGoButtonClicked;
+		GUIPiece.Get<GUIPiece_CommonGoButton>().Hide();
+	}
+
+	private void OnGoButtonClicked(GUIButton button)
+	{
+		Title.Hide();
+		Mission.Instance.Begin();
+	}
+}
