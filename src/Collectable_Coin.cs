@@ -6,7 +6,7 @@ using System;
 public class Collectable_Coin : Collectable
 {
 	/// <summary>
-	/// Coins this pickup is worth, apart from the count it adds to chains and challenges.
+	/// Coins this pickup is worth.
 	/// </summary>
 	public int coinCount = 1;
 
