@@ -34,7 +34,7 @@ public class GUIPiece_GameNetPowerupLabels : GUIPiece
         {
             if (label)
             {
-                GameObject.Destroy(label);
+                GameObject.Destroy(label.gameObject);
             }
         });
 

@@ -1,0 +1,286 @@
+// Stand-in for the game's multiplayer match host: matches on 127.0.0.1, each under a game code.
+// It keeps what the clients report (each player's record, the match's screen state) and relays
+// BlackboardMessages to their addressees in their own serialised form (base64 of the bytes the
+// game's BlackboardMessage.Serialise writes, with the sender's message id beside them). It runs
+// no match logic of its own: no challenges, points or placements are decided here.
+//
+//   POST /match/host     {gameCode}                                   -> {gameCode}
+//   POST /match/join     {gameCode, uid (0: new), player {...}}        -> {uid, time}
+//   POST /match/sync     {gameCode, uid, player {...}, board {...}|null, send [{target, id, data}]}
+//                        -> {time, board {...}, players [...], messages [{from, id, data}]}
+//   POST /match/leave    {gameCode, uid}
+//   POST /match/shutdown {gameCode}
+//
+// A message sent to target 0 goes to every player, the sender included. "time" is seconds since
+// the match was hosted. A player who has not synced for DropSeconds is marked disconnected.
+// Errors answer {"error": code}: match_not_found 404, match_full 403, match_closed 410,
+// player_not_found 404, bad_request 400.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIn
+{
+	public class MatchService : IStandInService
+	{
+		/// <summary>Blackboard.MAX_PLAYERS of the game.</summary>
+		public const int MaxPlayers = 4;
+		public const double DropSeconds = 10.0;
+
+		private class Player
+		{
+			public int Uid;
+			public JObject Record = new JObject();
+			public bool Connected = true;
+			public double LastSeen;
+			public List<JObject> Inbox = new List<JObject>();
+		}
+
+		private class Match
+		{
+			public string GameCode;
+			public Stopwatch Clock = Stopwatch.StartNew();
+			public JObject Board = new JObject();
+			public List<Player> Players = new List<Player>();
+			public bool Closed;
+			public int NextUid = 1;
+
+			public double Time { get { return Clock.Elapsed.TotalSeconds; } }
+		}
+
+		private readonly object m_lock = new object();
+		private readonly Dictionary<string, Match> m_matches = new Dictionary<string, Match>();
+
+		public void Register(StandInServer server)
+		{
+			server.Route("/match/host", Host);
+			server.Route("/match/join", Join);
+			server.Route("/match/sync", Sync);
+			server.Route("/match/leave", Leave);
+			server.Route("/match/shutdown", Shutdown);
+		}
+
+		/// <summary>The reported screen state of a match (its "board" record), or null.</summary>
+		public JObject GetBoard(string gameCode)
+		{
+			lock (m_lock)
+			{
+				Match match;
+				return m_matches.TryGetValue(gameCode, out match) ? (JObject)match.Board.DeepClone() : null;
+			}
+		}
+
+		/// <summary>The players of a match as the clients see them.</summary>
+		public JArray GetPlayers(string gameCode)
+		{
+			lock (m_lock)
+			{
+				Match match;
+				return m_matches.TryGetValue(gameCode, out match) ? PlayersOf(match) : null;
+			}
+		}
+
+		private static Response Error(string code, int status)
+		{
+			return Response.Text(new JObject { ["error"] = code }.ToString(), status);
+		}
+
+		private static JObject Body(Request request)
+		{
+			try
+			{
+				return JObject.Parse(request.BodyText);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		private Response Host(Request request)
+		{
+			JObject body = Body(request);
+			string gameCode = body != null ? (string)body["gameCode"] : null;
+			if (string.IsNullOrEmpty(gameCode))
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				m_matches[gameCode] = new Match { GameCode = gameCode };
+			}
+			return Response.Text(new JObject { ["gameCode"] = gameCode }.ToString());
+		}
+
+		private Response Join(Request request)
+		{
+			JObject body = Body(request);
+			if (body == null)
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				Match match;
+				Response error = FindMatch(body, out match);
+				if (error != null)
+				{
+					return error;
+				}
+				int uid = (int?)body["uid"] ?? 0;
+				Player player = match.Players.Find(p => p.Uid == uid);
+				if (player == null)
+				{
+					if (match.Players.Count(p => p.Connected) >= MaxPlayers)
+					{
+						return Error("match_full", 403);
+					}
+					player = new Player { Uid = match.NextUid++ };
+					match.Players.Add(player);
+				}
+				player.Connected = true;
+				player.LastSeen = match.Time;
+				Merge(player.Record, body["player"] as JObject);
+				return Response.Text(new JObject { ["uid"] = player.Uid, ["time"] = match.Time }.ToString());
+			}
+		}
+
+		private Response Sync(Request request)
+		{
+			JObject body = Body(request);
+			if (body == null)
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				Match match;
+				Response error = FindMatch(body, out match);
+				if (error != null)
+				{
+					return error;
+				}
+				int uid = (int?)body["uid"] ?? 0;
+				Player player = match.Players.Find(p => p.Uid == uid && p.Connected);
+				if (player == null)
+				{
+					return Error("player_not_found", 404);
+				}
+				player.LastSeen = match.Time;
+				Merge(player.Record, body["player"] as JObject);
+				Merge(match.Board, body["board"] as JObject);
+
+				JArray send = body["send"] as JArray;
+				if (send != null)
+				{
+					foreach (JObject message in send.OfType<JObject>())
+					{
+						int target = (int?)message["target"] ?? 0;
+						JObject relayed = new JObject { ["from"] = uid, ["id"] = message["id"], ["data"] = message["data"] };
+						foreach (Player addressee in match.Players.Where(p => p.Connected && (target == 0 || p.Uid == target)))
+						{
+							addressee.Inbox.Add(relayed);
+						}
+					}
+				}
+
+				foreach (Player other in match.Players.Where(p => p.Connected && match.Time - p.LastSeen > DropSeconds))
+				{
+					other.Connected = false;
+					other.Inbox.Clear();
+				}
+
+				JObject answer = new JObject
+				{
+					["time"] = match.Time,
+					["board"] = match.Board.DeepClone(),
+					["players"] = PlayersOf(match),
+					["messages"] = new JArray(player.Inbox),
+				};
+				player.Inbox.Clear();
+				return Response.Text(answer.ToString());
+			}
+		}
+
+		private Response Leave(Request request)
+		{
+			JObject body = Body(request);
+			if (body == null)
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				Match match;
+				Response error = FindMatch(body, out match);
+				if (error != null)
+				{
+					return error;
+				}
+				int uid = (int?)body["uid"] ?? 0;
+				Player player = match.Players.Find(p => p.Uid == uid);
+				if (player != null)
+				{
+					player.Connected = false;
+					player.Inbox.Clear();
+				}
+				return Response.Text("{}");
+			}
+		}
+
+		private Response Shutdown(Request request)
+		{
+			JObject body = Body(request);
+			if (body == null)
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				Match match;
+				if (m_matches.TryGetValue((string)body["gameCode"] ?? string.Empty, out match))
+				{
+					match.Closed = true;
+				}
+				return Response.Text("{}");
+			}
+		}
+
+		private Response FindMatch(JObject body, out Match match)
+		{
+			if (!m_matches.TryGetValue((string)body["gameCode"] ?? string.Empty, out match))
+			{
+				return Error("match_not_found", 404);
+			}
+			return match.Closed ? Error("match_closed", 410) : null;
+		}
+
+		/// <summary>Each player's record with its uid and connection state (0 connected, 1 not).</summary>
+		private static JArray PlayersOf(Match match)
+		{
+			JArray players = new JArray();
+			foreach (Player player in match.Players)
+			{
+				JObject record = (JObject)player.Record.DeepClone();
+				record["uid"] = player.Uid;
+				record["connectionState"] = player.Connected ? 0 : 1;
+				players.Add(record);
+			}
+			return players;
+		}
+
+		private static void Merge(JObject into, JObject from)
+		{
+			if (from == null)
+			{
+				return;
+			}
+			foreach (JProperty property in from.Properties())
+			{
+				into[property.Name] = property.Value.DeepClone();
+			}
+		}
+	}
+}
