@@ -6,7 +6,8 @@ using System.Collections.Generic;
 /// moves to Loading it starts the multiplayer mission the blackboard names; during the game it
 /// shows the current challenge in the net challenge piece and pauses with the other players;
 /// when the connection drops it opens the reconnect screen, or the disconnected screen when the
-/// match itself is gone. The local player's pausing and resuming go back to the blackboard.
+/// match itself is gone. A powerup the local player throws flies to its target's row. The local
+/// player's pausing and resuming go back to the blackboard.
 /// </summary>
 public class NetManager : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public class NetManager : MonoBehaviour
 	private bool IsInMultiplayerGame { get { return Mission.Instance && Mission.Instance.IsMultiplayer && Mission.Instance.IsRunning; } }
 
 	//-------------------------------------------------------------------------
-	// NetClient events
+	// NetClient and PowerupManager events
 	//-------------------------------------------------------------------------
 
 	private void OnBlackboardUpdated(ClientBlackboard blackboard)
@@ -83,6 +84,19 @@ public class NetManager : MonoBehaviour
 			GUIScreen_GameNetDisconnected disconnectedScreen = GUIScreen.Get<GUIScreen_GameNetDisconnected>();
 			disconnectedScreen.Setup(disconnectedTitleTerm, disconnectedContentTermPrefix + reason.ToString().ToUpperInvariant(), reason.ToString(), GUIScreen.Get<GUIScreen_GameRestart>());
 			GUIScreenManager.PushScreen(disconnectedScreen);
+		}
+	}
+
+	/// <summary>
+	/// A powerup the local player used flies from the powerup slot to the row of the player it
+	/// was used on.
+	/// </summary>
+	private void OnClientPowerupUsed(int targetUID, Powerup powerup)
+	{
+		GUIElement_GameNetPlayerPoints targetPlayer = GUIPiece.Get<GUIPiece_GameNetPoints>().FindPlayer(targetUID);
+		if (targetPlayer)
+		{
+			targetPlayer.ReceivePowerup(powerup, GUIPiece.Get<GUIPiece_GamePowerup>().powerupIcon);
 		}
 	}
 
@@ -147,6 +161,7 @@ public class NetManager : MonoBehaviour
 	{
 		Singleton<NetClient>.Instance.BlackboardUpdated += OnBlackboardUpdated;
 		Singleton<NetClient>.Instance.Disconnected += OnDisconnected;
+		Singleton<PowerupManager>.Instance.ClientPowerupUsed += OnClientPowerupUsed;
 	}
 
 	private void OnDestroy()
@@ -155,6 +170,10 @@ public class NetManager : MonoBehaviour
 		{
 			Singleton<NetClient>.Instance.BlackboardUpdated -= OnBlackboardUpdated;
 			Singleton<NetClient>.Instance.Disconnected -= OnDisconnected;
+		}
+		if (Singleton<PowerupManager>.Instance)
+		{
+			Singleton<PowerupManager>.Instance.ClientPowerupUsed -= OnClientPowerupUsed;
 		}
 		if (Instance == this)
 		{
