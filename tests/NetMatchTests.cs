@@ -4,6 +4,10 @@ using System.Diagnostics;
 using UnityEngine;
 using Xunit;
 
+// The engine stand-in is one global state (objects, frames, coroutines): tests that drive it
+// cannot run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Two clients join a match on the stand-in match server and a thrown powerup reaches its target.</summary>
 public class NetMatchTests
 {
