@@ -18,9 +18,8 @@ public class ClientBlackboard : Blackboard
 	private bool m_isDead;
 	private BlackboardPlayer.PingState m_pingState = BlackboardPlayer.PingState.Low;
 
-	// A screen state this client set, held until the server's state shows it.
+	// A screen state this client set, reported until the server's state shows it.
 	private bool m_hasScreenStateReport;
-	private bool m_screenStateReportSent;
 
 	/// <summary>
 	/// The local player's UID; 0 until the server has given one.
@@ -98,7 +97,6 @@ public class ClientBlackboard : Blackboard
 		m_pausePlayerUID = screenState == BlackboardScreenState.Pause ? m_localPlayerUID : 0;
 		m_pauseReason = screenState == BlackboardScreenState.Pause ? NetPauseReason.PlayerPaused : NetPauseReason.None;
 		m_hasScreenStateReport = true;
-		m_screenStateReportSent = false;
 	}
 
 	public override void Reset()
@@ -144,15 +142,14 @@ public class ClientBlackboard : Blackboard
 	}
 
 	/// <summary>
-	/// The screen state this client set, until it has been sent once; otherwise null.
+	/// The screen state this client set, until the server shows it; otherwise null.
 	/// </summary>
 	internal JObject BuildBoardReport()
 	{
-		if (!m_hasScreenStateReport || m_screenStateReportSent)
+		if (!m_hasScreenStateReport)
 		{
 			return null;
 		}
-		m_screenStateReportSent = true;
 		JObject report = new JObject();
 		report["screenState"] = (int)m_screenState;
 		report["pausePlayerUID"] = m_pausePlayerUID;
@@ -171,7 +168,7 @@ public class ClientBlackboard : Blackboard
 
 		JObject board = (JObject)state["board"];
 		BlackboardScreenState screenState = (BlackboardScreenState)((int?)board["screenState"] ?? 0);
-		if (m_hasScreenStateReport && m_screenStateReportSent && screenState == m_screenState)
+		if (m_hasScreenStateReport && screenState == m_screenState)
 		{
 			m_hasScreenStateReport = false;
 		}
