@@ -40,9 +40,9 @@ public class NetServer : Singleton<NetServer>
 	/// </summary>
 	public void Host(string gameCode)
 	{
-		Shutdown();
+		WWW shutdown = EndMatch();
 		m_gameCode = gameCode;
-		StartCoroutine(HostMatch());
+		StartCoroutine(HostMatch(shutdown));
 	}
 
 	/// <summary>
@@ -50,17 +50,30 @@ public class NetServer : Singleton<NetServer>
 	/// </summary>
 	public void Shutdown()
 	{
-		StopAllCoroutines();
-		if (!string.IsNullOrEmpty(m_gameCode))
-		{
-			Post("/match/shutdown");
-		}
-		m_gameCode = string.Empty;
-		m_isRunning = false;
+		EndMatch();
 	}
 
-	private IEnumerator HostMatch()
+	/// <summary>
+	/// The request that ends the hosted match, or null when there is none.
+	/// </summary>
+	private WWW EndMatch()
 	{
+		StopAllCoroutines();
+		WWW www = !string.IsNullOrEmpty(m_gameCode) ? Post("/match/shutdown") : null;
+		m_gameCode = string.Empty;
+		m_isRunning = false;
+		return www;
+	}
+
+	/// <summary>
+	/// The previous match is ended first, so its end cannot close a new one of the same code.
+	/// </summary>
+	private IEnumerator HostMatch(WWW shutdown)
+	{
+		if (shutdown != null)
+		{
+			yield return shutdown;
+		}
 		WWW www = Post("/match/host");
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
