@@ -4,6 +4,7 @@ using UnityEngine;
 /// Loads a texture by name from Resources into the UITexture on this object, releasing the one
 /// it held before. Loading finishes on a later frame; IsLoaded says when the texture is in place.
 /// </summary>
+[RequireComponent(typeof(UITexture))]
 public class TextureResourceLoader : MonoBehaviour
 {
 	[Tooltip("Resources folder the texture names are looked up in")]

@@ -113,7 +113,7 @@ namespace UnityEngine
 
 		internal override void OnActivated() { if (playAutomatically && clip != null && m_enabled) Play(); }
 
-		public AnimationState this[string name] { get { AnimationState s; return States.TryGetValue(name, out s) ? s : null; } }
+		public AnimationState this[string name] { get { AnimationState s; return name != null && States.TryGetValue(name, out s) ? s : null; } }
 
 		public bool isPlaying { get { foreach (AnimationState s in States.Values) if (s.Running) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Running; }

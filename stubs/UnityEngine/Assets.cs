@@ -61,6 +61,7 @@ namespace UnityEngine
 			else if (type == typeof(AnimationClip)) blank = new AnimationClip();
 			else if (type == typeof(RuntimeAnimatorController)) blank = new RuntimeAnimatorController();
 			else if (type == typeof(PhysicsMaterial2D)) blank = new PhysicsMaterial2D();
+			else if (type == typeof(Audio.AudioMixer)) blank = new Audio.AudioMixer();
 			if (blank != null) blank.name = name;
 			return blank;
 		}

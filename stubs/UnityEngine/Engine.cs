@@ -189,6 +189,8 @@ namespace UnityEngine
 					if (blank != null) f.SetValue(mb, blank);
 				}
 			}
+			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true))
+				if (renderer.sharedMaterial == null) renderer.sharedMaterial = (Material)Resources.Placeholder(typeof(Material), renderer.name);
 		}
 
 		internal static Object GetResource(string path)

@@ -1,0 +1,346 @@
+// The start: does Unity's part and no more. It builds the first scene from the game's own classes
+// (the GameManager with its manager prefabs, the GUIScreenManager with its screens and pieces, the
+// main camera), with blank placeholders for the art and widget references their prefabs would
+// hold, points the game's server settings at the stand-in server, and runs the frame loop.
+//
+//   dotnet run --project host [-- --frames N] [--data DIR] [--server URL]
+//
+// Then it reads lines from standard input:  press NAME | key KEYCODE | frames N | quit
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	const int PlaceholderDepth = 3;
+	const float FrameTime = 1f / 60f;
+	const string LocationName = "location_mountain";
+
+	static readonly Assembly s_game = typeof(GameManager).Assembly;
+
+	public static int Main(string[] args)
+	{
+		int frames = 600;
+		string data = Path.Combine(Path.GetTempPath(), "game-data");
+		string server = null;
+		for (int i = 0; i < args.Length - 1; i++)
+		{
+			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+			else if (args[i] == "--data") data = args[i + 1];
+			else if (args[i] == "--server") server = args[i + 1];
+		}
+
+		StandIn.StandInServer standIn = server == null ? new StandIn.StandInServer() : null;
+		Start(data, server ?? standIn.BaseUrl, Console.Out);
+		Console.WriteLine("server " + (server ?? standIn.BaseUrl));
+		Engine.RunFrames(frames, FrameTime);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) continue;
+			string argument = words.Length > 1 ? words[1] : string.Empty;
+			switch (words[0])
+			{
+			case "press":
+				GameObject target = Find(argument);
+				Console.WriteLine(target ? "pressed " + argument : "no active object named " + argument);
+				if (target) UICamera.Press(target);
+				Engine.RunFrames(60, FrameTime);
+				break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(argument, true, out key)) { Console.WriteLine("no key " + argument); break; }
+				Engine.PressKey(key);
+				Engine.Frame(FrameTime);
+				Engine.ReleaseKey(key);
+				Engine.RunFrames(60, FrameTime);
+				break;
+			case "frames":
+				Engine.RunFrames(int.Parse(argument), FrameTime);
+				break;
+			case "quit":
+				Engine.Quit();
+				if (standIn != null) standIn.Dispose();
+				return 0;
+			default:
+				Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
+				break;
+			}
+		}
+		Engine.Quit();
+		if (standIn != null) standIn.Dispose();
+		return 0;
+	}
+
+	/// <summary>
+	/// Builds the first scene on a fresh engine and prints each screen that opens or closes.
+	/// </summary>
+	public static void Start(string dataPath, string serverUrl, TextWriter log)
+	{
+		Engine.Reset();
+		Directory.CreateDirectory(dataPath);
+		Engine.DataPath = dataPath;
+		PlayerPrefs.SetString(OnlineClient.ServerAddressKey, serverUrl);
+
+		BuildContent();
+		BuildCamera();
+		BuildGUI(log);
+		BuildGameManager();
+	}
+
+	//---------------------------------------------------------------------
+	// Scene
+
+	static readonly Type[] s_managers =
+	{
+		typeof(SaveGameManager), typeof(SoundManager), typeof(LocManager), typeof(OnlineClient), typeof(OnlineManager),
+		typeof(StoreManager_None), typeof(AnalyticsManager_None), typeof(NotificationManager_None), typeof(AdManager_UnityAds),
+		typeof(BundleManager), typeof(ItemManager), typeof(RankManager), typeof(MissionManager), typeof(ChallengeManager),
+		typeof(StuntManager), typeof(GiftManager), typeof(ScreenshotManager), typeof(TrickShotManager), typeof(TutorialManager),
+		typeof(CommentManager), typeof(LeaderboardManager), typeof(ScreenTransitionManager), typeof(TimeSpelraTixager),
+		typeof(PowerupManager), typeof(PhysicsManager), typeof(Terrain), typeof(CollectableManager), typeof(BackgroundSpawnManager),
+		typeof(NetClient), typeof(NetServer),
+	};
+
+	static void BuildGameManager()
+	{
+		GameObject root = new GameObject("GameManager");
+		root.SetActive(false);
+		GameManager manager = root.AddComponent<GameManager>();
+		manager.platformManagerPrefab = Prefab(typeof(PlatformManager)).GetComponent<PlatformManager>();
+		manager.managerPrefabs = s_managers.Select(Prefab).ToArray();
+		GameObject content = manager.managerPrefabs.First(p => p.GetComponent<MissionManager>());
+		content.GetComponent<MissionManager>().mainMissions.Add(s_mission);
+		manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets = s_itemSets
+			.Select(name => new ItemSet { name = name, displayName = name, canEquipItems = true, items = s_items.ContainsKey(name) ? s_items[name] : new Item[0] }).ToArray();
+		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
+			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
+		root.SetActive(true);
+	}
+
+	static void BuildCamera()
+	{
+		GameObject camera = new GameObject("MainCamera");
+		camera.SetActive(false);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<MainCamera>();
+		Fill(camera);
+		camera.SetActive(true);
+	}
+
+	/// <summary>
+	/// The GUI root: the screen manager with every screen and piece of the game as its children,
+	/// woken together as a scene is, with the launcher as the first screen.
+	/// </summary>
+	static void BuildGUI(TextWriter log)
+	{
+		GameObject root = new GameObject("GUI");
+		root.SetActive(false);
+		root.AddComponent<UIRoot>();
+		GUIScreenManager manager = root.AddComponent<GUIScreenManager>();
+		GameObject uiCamera = Child(root, "UICamera");
+		uiCamera.AddComponent<Camera>();
+		manager.uiCamera = uiCamera.AddComponent<UICamera>();
+
+		foreach (Type type in s_game.GetTypes().Where(t => !t.IsAbstract && (typeof(GUIScreen).IsAssignableFrom(t) || typeof(GUIPiece).IsAssignableFrom(t))))
+		{
+			GameObject go = Child(root, type.Name);
+			Component component = go.AddComponent(type);
+			GUIScreen screen = component as GUIScreen;
+			if (screen)
+			{
+				screen.Opening += s => log.WriteLine("open " + s.name);
+				screen.Closing += s => log.WriteLine("close " + s.name);
+			}
+		}
+		Child(root, "Title").AddComponent<GUIPiece>();
+		manager.initialScreen = root.GetComponentInChildren<GUIScreen_Launcher>(true);
+		Fill(root);
+		GUIScreen_Tutorials tutorials = root.GetComponentInChildren<GUIScreen_Tutorials>(true);
+		tutorials.maleCostume = s_items["costume"][0];
+		tutorials.femaleCostume = s_items["costume"][1];
+		tutorials.maleAvatar = s_items["avatar"][0];
+		tutorials.femaleAvatar = s_items["avatar"][1];
+		tutorials.defaultSkis = s_items["equipment"][0];
+		tutorials.defaultSnowboard = s_items["equipment"][1];
+		foreach (GUIMap map in root.GetComponentsInChildren<GUIMap>(true))
+			map.locations = new[] { new GUIMap.LocationConfig { name = LocationName } };
+		root.SetActive(true);
+	}
+
+	/// <summary>
+	/// The content no file holds, in its plainest form: one main mission on one location.
+	/// </summary>
+	static void BuildContent()
+	{
+		GameObject location = Prefab(typeof(Location));
+		location.name = LocationName;
+		Location locationComponent = location.GetComponent<Location>();
+		TerrainChunkSet chunks = ScriptableObject.CreateInstance<TerrainChunkSet>();
+		Spline slope = Prefab(typeof(Spline)).GetComponent<Spline>();
+		typeof(Spline).GetField("m_nodes", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(slope, new[]
+		{
+			new Spline.Node { pos = new Vector2(0f, 0f), autoTangent = true },
+			new Spline.Node { pos = new Vector2(100f, -40f), autoTangent = true },
+			new Spline.Node { pos = new Vector2(200f, -80f), autoTangent = true },
+		});
+		chunks.startChunk = new TerrainChunkSet.Chunk { category = "slope", prefab = slope };
+		chunks.chunks = new[] { chunks.startChunk };
+		locationComponent.spawnSettings.initialChunkSet = chunks;
+		Engine.AddResource("Locations/" + location.name, locationComponent);
+
+		GameObject mission = Prefab(typeof(Mission_Singleplayer));
+		mission.name = "mission_mountain";
+		Mission missionComponent = mission.GetComponent<Mission>();
+		missionComponent.locationName = location.name;
+		missionComponent.displayName = "MISSION_MOUNTAIN";
+		s_mission = missionComponent;
+
+		s_items["costume"] = Items(typeof(Item_Costume), "costume_male", "costume_female");
+		s_items["avatar"] = Items(typeof(Item), "avatar_male", "avatar_female");
+		s_items["equipment"] = Items(typeof(Item_Equipment), "skis", "snowboard");
+	}
+
+	static readonly Dictionary<string, Item[]> s_items = new Dictionary<string, Item[]>();
+
+	static Item[] Items(Type type, params string[] names)
+	{
+		return names.Select(name =>
+		{
+			Item item = (Item)Prefab(type).GetComponent(type);
+			item.name = name;
+			item.displayName = name.ToUpperInvariant();
+			item.iconName = name;
+			return item;
+		}).ToArray();
+	}
+
+	static Mission s_mission;
+	static readonly string[] s_itemSets = { "avatar", "costume", "equipment", "collection", "challenge_star" };
+
+	//---------------------------------------------------------------------
+	// Prefabs and placeholders
+
+	/// <summary>
+	/// A prefab holding one component of the type, with what its inspector would hold.
+	/// </summary>
+	static GameObject Prefab(Type type)
+	{
+		GameObject prefab = Engine.CreatePrefab(type.Name);
+		prefab.AddComponent(type);
+		Fill(prefab);
+		return prefab;
+	}
+
+	/// <summary>
+	/// Content a prefab refers to, which no placeholder stands in for.
+	/// </summary>
+	static readonly Type[] s_content = { typeof(Item), typeof(Player), typeof(Actor), typeof(Location), typeof(Reward), typeof(Challenge), typeof(Modifier), typeof(Threat), typeof(Powerup), typeof(Collectable) };
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+
+	static GameObject Find(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+	}
+
+	/// <summary>
+	/// Gives the hierarchy's components what a scene or prefab would: empty arrays and lists, the
+	/// settings objects of their [Serializable] classes and assets, a child object named after each
+	/// field that refers to a game object or a component, and blank art.
+	/// </summary>
+	static void Fill(GameObject root)
+	{
+		foreach (Transform transform in root.GetComponentsInChildren<Transform>(true).ToList())
+			FillObject(transform.gameObject, 0);
+		Engine.FillPlaceholders(root);
+	}
+
+	static void FillObject(GameObject go, int depth)
+	{
+		foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
+			FillFields(behaviour, go, depth);
+	}
+
+	static void FillFields(object target, GameObject go, int depth)
+	{
+		if (depth > PlaceholderDepth) return;
+		foreach (FieldInfo field in SerializedFields(target.GetType()))
+		{
+			object value = field.GetValue(target);
+			Type type = field.FieldType;
+			if (value is UnityEngine.Object ? (bool)(UnityEngine.Object)value : value != null)
+			{
+				if (!(value is UnityEngine.Object) && type.IsClass && !(value is IEnumerable))
+					FillFields(value, go, depth + 1);
+				continue;
+			}
+			if (type == typeof(GameObject) || type == typeof(Transform))
+			{
+				GameObject child = Child(go, field.Name);
+				field.SetValue(target, type == typeof(GameObject) ? (object)child : child.transform);
+			}
+			else if (typeof(Component).IsAssignableFrom(type) && !s_content.Any(c => c.IsAssignableFrom(type)))
+			{
+				GameObject child = target is ScriptableObject ? Engine.CreatePrefab(field.Name) : Child(go, field.Name);
+				field.SetValue(target, child.AddComponent(Concrete(type)));
+				FillObject(child, depth + 1);
+			}
+			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly == s_game)
+			{
+				ScriptableObject asset = ScriptableObject.CreateInstance(type);
+				asset.name = field.Name;
+				field.SetValue(target, asset);
+				FillFields(asset, go, depth + 1);
+			}
+			else if (!typeof(UnityEngine.Object).IsAssignableFrom(type))
+			{
+				object made = Default(type);
+				if (made == null) continue;
+				field.SetValue(target, made);
+				if (!(made is IEnumerable))
+					FillFields(made, go, depth + 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The component a prefab would hold for a field of an abstract engine type.
+	/// </summary>
+	static Type Concrete(Type type)
+	{
+		if (type == typeof(Renderer)) return typeof(MeshRenderer);
+		if (type == typeof(Collider2D)) return typeof(BoxCollider2D);
+		if (type == typeof(Collider)) return typeof(BoxCollider);
+		return type;
+	}
+
+	static object Default(Type type)
+	{
+		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+		if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(type))
+			return Activator.CreateInstance(type);
+		return null;
+	}
+
+	static IEnumerable<FieldInfo> SerializedFields(Type type)
+	{
+		for (Type t = type; t != null && t.Assembly != typeof(object).Assembly && t.Namespace != "UnityEngine"; t = t.BaseType)
+			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false))
+					yield return field;
+	}
+}
