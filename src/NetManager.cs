@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Brings the match's shared state to the screen. It follows the NetClient: when the blackboard
 /// moves to Loading it starts the multiplayer mission the blackboard names; during the game it
-/// shows the current challenge in the net challenge piece and pauses with the other players;
+/// shows the current challenge in the net challenge piece (in a challenge attack, the
+/// challenge-attack piece with its round timer) and pauses with the other players;
 /// when the connection drops it opens the reconnect screen, or the disconnected screen when the
 /// match itself is gone. A powerup the local player throws flies to its target's row. The local
 /// player's pausing and resuming go back to the blackboard.
@@ -29,6 +30,8 @@ public class NetManager : MonoBehaviour
 	public string disconnectedContentTermPrefix = "NET_DISCONNECTED_";
 
 	private bool m_wasPaused;
+	private Challenge m_attackChallenge;
+	private float m_attackChallengeDuration;
 
 	/// <summary>
 	/// The local player's UID in the match; 0 when not in one.
@@ -130,7 +133,11 @@ public class NetManager : MonoBehaviour
 			challenge = System.Array.Find(Mission.Instance.GetComponentsInChildren<Challenge>(true), c => c.name == blackboard.ChallengeName);
 		}
 
-		if (challenge)
+		if (Mission.Instance is Mission_MultiplayerChallengeAttack)
+		{
+			UpdateChallengeAttackPiece(blackboard, challenge);
+		}
+		else if (challenge)
 		{
 			challengePiece.ShowChallenge(challenge);
 			if (blackboard.IsPaused)
@@ -145,6 +152,36 @@ public class NetManager : MonoBehaviour
 		else if (challengePiece.IsShowing)
 		{
 			challengePiece.Hide();
+		}
+	}
+
+	/// <summary>
+	/// In a challenge attack each round's challenge shows in the challenge-attack piece with the
+	/// time left of the round; when the round ends the piece shows the points the local player
+	/// made in it.
+	/// </summary>
+	private void UpdateChallengeAttackPiece(ClientBlackboard blackboard, Challenge challenge)
+	{
+		GUIPiece_GameChallengeAttack attackPiece = GUIPiece.Get<GUIPiece_GameChallengeAttack>();
+		if (challenge != m_attackChallenge)
+		{
+			if (challenge)
+			{
+				attackPiece.Show();
+				attackPiece.SetChallenge(challenge);
+				m_attackChallengeDuration = blackboard.ChallengeEndTime - blackboard.GetCurrentGameTime();
+			}
+			else
+			{
+				attackPiece.ShowChallengePoints(blackboard.GetLocalPlayer().challengePoints);
+				attackPiece.HideChallenge();
+			}
+			m_attackChallenge = challenge;
+		}
+
+		if (m_attackChallenge && m_attackChallengeDuration > 0.0f)
+		{
+			attackPiece.UpdateTimer((blackboard.ChallengeEndTime - blackboard.GetCurrentGameTime()) / m_attackChallengeDuration);
 		}
 	}
 
