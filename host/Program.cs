@@ -105,7 +105,7 @@ public static class Program
 		typeof(StuntManager), typeof(GiftManager), typeof(ScreenshotManager), typeof(TrickShotManager), typeof(TutorialManager),
 		typeof(CommentManager), typeof(LeaderboardManager), typeof(ScreenTransitionManager), typeof(TimeSpelraTixager),
 		typeof(PowerupManager), typeof(PhysicsManager), typeof(Terrain), typeof(CollectableManager), typeof(BackgroundSpawnManager),
-		typeof(NetClient), typeof(NetServer),
+		typeof(NetClient), typeof(NetServer), typeof(NetManager),
 	};
 
 	static void BuildGameManager()
