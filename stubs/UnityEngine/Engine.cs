@@ -138,15 +138,15 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
-		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy),
+		/// the newest first, so the managers made at the start outlive the objects that use them.
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
-			foreach (GameObject go in SceneObjects())
-			{
-				if (go.transform.m_parent == null) DestroyGameObject(go);
-			}
+			List<GameObject> roots = new List<GameObject>(SceneObjects()).FindAll(go => go.transform.m_parent == null);
+			roots.Reverse();
+			foreach (GameObject go in roots) DestroyGameObject(go);
 			PlayerPrefs.Save();
 		}
 
