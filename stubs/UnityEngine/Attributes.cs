@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's attributes (inspector, serialization, component requirements) and the empty UnityEngine.UI namespace.
+// Stands in for UnityEngine's attributes (inspector, serialization, component requirements) and the UnityEngine.UI namespace (one holder type).
 using System;
 
 namespace UnityEngine

@@ -693,7 +693,7 @@ namespace UnityEngine
 				g.m_destroyed = true;
 				s_gameObjects.Remove(g);
 			}
-			if (go.transform.m_parent != null) go.transform.SetParentInternal(null, false);
+			if (go.transform.m_parent != null) go.transform.SetParentInternal(null);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)

@@ -186,7 +186,7 @@ namespace UnityEngine
 			if (go == null) go = comp.gameObject;
 
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-			GameObject clone = CopyHierarchy(go, map, true);
+			GameObject clone = CopyHierarchy(go, map);
 			clone.name = go.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in map)
 			{
@@ -199,7 +199,7 @@ namespace UnityEngine
 			Transform t = clone.transform;
 			if (position.HasValue)
 			{
-				if (parent != null) t.SetParentInternal(parent, false);
+				if (parent != null) t.SetParentInternal(parent);
 				t.position = position.Value;
 				t.rotation = rotation.Value;
 			}
@@ -209,13 +209,13 @@ namespace UnityEngine
 				{
 					Vector3 p = go.transform.position;
 					Quaternion r = go.transform.rotation;
-					t.SetParentInternal(parent, false);
+					t.SetParentInternal(parent);
 					t.position = p;
 					t.rotation = r;
 				}
 				else
 				{
-					t.SetParentInternal(parent, false);
+					t.SetParentInternal(parent);
 				}
 			}
 
@@ -224,7 +224,7 @@ namespace UnityEngine
 			return comp != null ? map[comp] : clone;
 		}
 
-		static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map, bool root)
+		static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
 		{
 			GameObject copy = new GameObject(source.name, false);
 			copy.m_activeSelf = source.m_activeSelf;
@@ -247,8 +247,8 @@ namespace UnityEngine
 			foreach (Transform child in st.m_children.ToArray())
 			{
 				if (!Object.IsAlive(child)) continue;
-				GameObject childCopy = CopyHierarchy(child.gameObject, map, false);
-				childCopy.transform.SetParentInternal(ct, false);
+				GameObject childCopy = CopyHierarchy(child.gameObject, map);
+				childCopy.transform.SetParentInternal(ct);
 			}
 			return copy;
 		}

@@ -144,7 +144,7 @@ namespace UnityEngine
 			Vector3 wp = position;
 			Quaternion wr = rotation;
 			Vector3 ws = lossyScale;
-			SetParentInternal(parent, false);
+			SetParentInternal(parent);
 			if (worldPositionStays)
 			{
 				position = wp;
@@ -155,7 +155,7 @@ namespace UnityEngine
 			Engine.UpdateActivation(gameObject);
 		}
 
-		internal void SetParentInternal(Transform parent, bool keepWorld)
+		internal void SetParentInternal(Transform parent)
 		{
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = parent;
