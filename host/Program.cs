@@ -114,7 +114,13 @@ public static class Program
 		root.SetActive(false);
 		GameManager manager = root.AddComponent<GameManager>();
 		manager.platformManagerPrefab = Prefab(typeof(PlatformManager)).GetComponent<PlatformManager>();
-		manager.managerPrefabs = s_managers.Select(Prefab).ToArray();
+		manager.managerPrefabs = s_managers.Select(Prefab).Concat(((SpawnLayer[])Enum.GetValues(typeof(SpawnLayer))).Select(layer =>
+		{
+			GameObject spawner = Prefab(typeof(SpawnManager));
+			spawner.name = "SpawnManager_" + layer;
+			spawner.GetComponent<SpawnManager>().layer = layer;
+			return spawner;
+		})).ToArray();
 		GameObject content = manager.managerPrefabs.First(p => p.GetComponent<MissionManager>());
 		content.GetComponent<MissionManager>().mainMissions.Add(s_mission);
 		manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets = s_itemSets
