@@ -528,7 +528,8 @@ public class OnlineManager : Singleton<OnlineManager>
 	{
 		base.Awake();
 
-		if (!GetComponent<OnlineClient>())
+		// The client may live on its own object; without one the manager brings its own.
+		if (!OnlineClient.Instance)
 			gameObject.AddComponent<OnlineClient>();
 	}
 }
