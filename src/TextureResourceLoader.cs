@@ -5,6 +5,7 @@ using UnityEngine;
 /// without one, into its renderer's material), releasing the one it held before. Loading finishes
 /// on a later frame; IsLoaded says when the texture is in place.
 /// </summary>
+[RequireComponent(typeof(UITexture))]
 public class TextureResourceLoader : MonoBehaviour
 {
 	[Tooltip("Resources folder the texture names are looked up in")]

@@ -138,15 +138,15 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
-		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy).
+		/// As Unity quits: OnApplicationQuit to all, then every scene object is destroyed (OnDisable, OnDestroy),
+		/// the newest first, so the managers made at the start outlive the objects that use them.
 		public static void Quit()
 		{
 			CallAll("OnApplicationQuit", true);
 			foreach (ScriptableObject so in s_scriptableObjects.ToArray()) SendMessageTo(so, "OnApplicationQuit");
-			foreach (GameObject go in SceneObjects())
-			{
-				if (go.transform.m_parent == null) DestroyGameObject(go);
-			}
+			List<GameObject> roots = new List<GameObject>(SceneObjects()).FindAll(go => go.transform.m_parent == null);
+			roots.Reverse();
+			foreach (GameObject go in roots) DestroyGameObject(go);
 			PlayerPrefs.Save();
 		}
 
@@ -189,6 +189,8 @@ namespace UnityEngine
 					if (blank != null) f.SetValue(mb, blank);
 				}
 			}
+			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true))
+				if (renderer.sharedMaterial == null) renderer.sharedMaterial = (Material)Resources.Placeholder(typeof(Material), renderer.name);
 		}
 
 		internal static Object GetResource(string path)
@@ -691,7 +693,7 @@ namespace UnityEngine
 				g.m_destroyed = true;
 				s_gameObjects.Remove(g);
 			}
-			if (go.transform.m_parent != null) go.transform.SetParentInternal(null, false);
+			if (go.transform.m_parent != null) go.transform.SetParentInternal(null);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)
