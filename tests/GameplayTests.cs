@@ -62,12 +62,14 @@ public class GameplayTests
 		actor.ActorLanded += (a, contact) => landings.Add(contact);
 		actor.ActorLeftGround += a => leftGround++;
 
+		// Gravity 10 times scale 2 over one step; then the speed cap.
 		Engine.Frame(Step);
 		Assert.Equal(-0.4f, actor.Velocity.y, 4);
 		Engine.RunFrames(50, Step);
 		Assert.False(actor.OnGround);
 		Assert.Equal(15f, actor.Velocity.magnitude, 3);
 
+		// On the slope falling 1 in 2: its normal, standing 0.5 above it, moving along it and turned to it.
 		Engine.RunFrames(100, Step);
 		Actor.ContactInfo landing = Assert.Single(landings);
 		Vector2 normal = new Vector2(0.5f, 1).normalized;
@@ -268,6 +270,9 @@ public class GameplayTests
 		Assert.Equal(FlamePowerup.Level.Red, yeti.IgnitionLevel);
 		Assert.Equal(0.75f, yeti.FlamePowerup.FlameRatio, 1);
 		Assert.Null(yeti.Mount(yetiPrefab, yeti.transform.position, Quaternion.identity, false, Vector2.zero));
+		// The replaced skier is out of play.
+		Assert.Null(skier.Mount(yetiPrefab, skier.transform.position, Quaternion.identity, false, Vector2.zero));
+		Assert.False(skier.TakeDamage(Player.DamageFlags.IgnoreInvulnerability));
 		Assert.False(yeti.TakeDamage(Player.DamageFlags.None));
 
 		Engine.RunFrames(30, Step);
