@@ -17,7 +17,9 @@ static class World
 		Engine.Reset();
 		Location.Loaded = null;
 		Location.Unloaded = null;
+		Location.PreOriginChanged = null;
 		Location.OriginChanged = null;
+		Location.PostOriginChanged = null;
 		Player.TrickFinished = null;
 		Player.Landed = null;
 		Player.LeftGround = null;
@@ -155,15 +157,12 @@ public class WorldTests
 		Assert.Equal(SlopeNormal.y, normal.y, 2);
 	}
 
-	/// <summary>Where the instances of the prefab under root are, as "x,y".</summary>
+	/// <summary>Where the active instances of the prefab under root are, as "x,y", left to right.</summary>
 	static string[] Positions(Component root, string name)
 	{
-		List<string> positions = new List<string>();
-		foreach (Transform t in root.GetComponentsInChildren<Transform>())
-		{
-			if (t.name.StartsWith(name)) positions.Add(t.position.x.ToString("0.#") + "," + t.position.y.ToString("0.#"));
-		}
-		return positions.ToArray();
+		Transform[] found = Array.FindAll(root.GetComponentsInChildren<Transform>(), t => t.name.StartsWith(name));
+		Array.Sort(found, (a, b) => a.position.x.CompareTo(b.position.x));
+		return Array.ConvertAll(found, t => t.position.x.ToString("0.#") + "," + t.position.y.ToString("0.#"));
 	}
 
 	static SpawnParams Params(string category, float separation, params GameObject[] prefabs)
@@ -295,6 +294,30 @@ public class WorldTests
 		Assert.Equal(new[] { "250,-124" }, Positions(spawner, "sign"));
 		Transform signInstance = Array.Find(spawner.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("sign"));
 		Assert.Equal(SlopeNormal.x, signInstance.up.x, 3);
+		World.AssertNoErrors();
+	}
+
+	[Fact]
+	public void OriginShiftMovesGroundAndSpawnsTogether()
+	{
+		World.Reset();
+		Terrain terrain = World.Managers();
+		SpawnManager spawner = Spawner();
+		Transform camera = World.PlaceCamera(0);
+		Location location = World.Load(new Location.SpawnSettings { initialChunkSet = World.ChunkSet(Slope()), spawnParams = new[] { Params("tree", 100, Engine.CreatePrefab("tree")) } });
+		camera.position = new Vector3(300.4f, 3.6f, 0);
+		Engine.Frame();
+
+		location.RecentreOrigin();
+		Assert.Equal(new Vector2(-300, -4), location.AccumulatedOriginOffset);
+		Assert.Equal(new[] { "-200,-53", "-100,-103", "0,-153", "100,-203" }, Positions(spawner, "tree"));
+		Assert.Equal(-154f, terrain.GetExtrapolatedHeight(0), 2);
+		AssertGround(200, -254, true);
+
+		// The camera moves with the world: the next tree keeps its spacing, those 100 behind it go.
+		camera.position = new Vector3(100.4f, -0.4f, 0);
+		Engine.Frame();
+		Assert.Equal(new[] { "100,-203", "200,-253" }, Positions(spawner, "tree"));
 		World.AssertNoErrors();
 	}
 
