@@ -125,6 +125,7 @@ public static class Program
 		content.GetComponent<MissionManager>().mainMissions.Add(s_mission);
 		manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets = s_itemSets
 			.Select(name => new ItemSet { name = name, displayName = name, canEquipItems = true, items = s_items.ContainsKey(name) ? s_items[name] : new Item[0] }).ToArray();
+		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
 		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
 			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
 		root.SetActive(true);
@@ -250,6 +251,24 @@ public static class Program
 	/// </summary>
 	static readonly Type[] s_content = { typeof(Item), typeof(Player), typeof(Actor), typeof(Location), typeof(Reward), typeof(Challenge), typeof(Modifier), typeof(Threat), typeof(Powerup), typeof(Collectable) };
 
+	/// <summary>
+	/// The element prefab each list of the GUI holds: owner.field=element type.
+	/// </summary>
+	static readonly string[] s_listElements =
+	{
+		"GUIElement_GameNetPlayerPoints.pointList=GUIElement_CommonToggleSprite", "GUIElement_ShopItemSet.categoryList=GUIElement_ShopItemSetCategory",
+		"GUIElement_ShopItemSetCategory.itemList=GUIElement_ShopItem", "GUILeaderboard.entryList=GUIElement_CommonLeaderboardEntry",
+		"GUILinkConflictPlayer.accountList=GUIElement_AccountLinkConflictAccount", "GUIPiece_GameChallengeList.list=GUIElement_GameChallenge",
+		"GUIPiece_GameNetChallenge.countToggleList=GUIElement_CommonToggleSprite", "GUIPiece_GameNetPoints.playerPointsList=GUIElement_GameNetPlayerPoints",
+		"GUIPlayerName.recentNamesList=GUIElement_RecentPlayer", "GUIScreen_GameDead.boosterList=GUIElement_GameBooster",
+		"GUIScreen_GameLoad.boosterList=GUIElement_GameBooster", "GUIScreen_GameNetPodium.playerPlacementList=GUIElement_GameNetPodiumPlacement",
+		"GUIScreen_HubMainMissions.missionList=GUIElement_ShopItem", "GUIScreen_HubPhotos.photoList=GUIElement_HubPhotoThumbnail",
+		"GUIScreen_HubShop.tabList=GUIElement_ShopTab", "GUIScreen_HubShop.itemSetList=GUIElement_ShopItemSet",
+		"GUIScreen_HubSupport.categoryList=GUIElement_HubSupportCategory", "GUIScreen_Promo.collectionItemList=GUIElement_Sprite",
+		"GUIScreen_Rank.objectiveList=GUIElement_RankUpObjective", "GUIShopItemPedestal.boosterCountList=GUIElement_CommonToggleSprite",
+		"GUIShopItemPedestal.statDetailsList=GUIElement_ShopItemStat",
+	};
+
 	static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
@@ -301,7 +320,11 @@ public static class Program
 			else if (typeof(Component).IsAssignableFrom(type) && !s_content.Any(c => c.IsAssignableFrom(type)))
 			{
 				GameObject child = target is ScriptableObject ? Engine.CreatePrefab(field.Name) : Child(go, field.Name);
-				field.SetValue(target, child.AddComponent(Concrete(type)));
+				Component component = child.AddComponent(Concrete(type));
+				field.SetValue(target, component);
+				string element = s_listElements.FirstOrDefault(e => e.StartsWith(target.GetType().Name + "." + field.Name + "="));
+				if (element != null)
+					((GUIElementList)component).elementPrefab = (GUIElement_Base)Prefab(s_game.GetType(element.Split('=')[1])).GetComponent<GUIElement_Base>();
 				FillObject(child, depth + 1);
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly == s_game)

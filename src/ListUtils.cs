@@ -45,13 +45,13 @@ public static class ListUtils
 	}
 
 	/// <summary>
-	/// The first item of exactly the given type (not a subclass of it), or null.
+	/// The first live object of exactly the given type (not a subclass of it), or null.
 	/// </summary>
-	public static T FindByType<T>(List<T> list, Type type) where T : class
+	public static T FindByType<T>(List<T> list, Type type) where T : UnityEngine.Object
 	{
 		for (int i = 0; i < list.Count; ++i)
 		{
-			if (list[i].GetType() == type)
+			if (list[i] && list[i].GetType() == type)
 			{
 				return list[i];
 			}
@@ -60,13 +60,13 @@ public static class ListUtils
 	}
 
 	/// <summary>
-	/// The first object with the given name, or null.
+	/// The first live object with the given name, or null.
 	/// </summary>
 	public static T FindByName<T>(List<T> list, string name) where T : UnityEngine.Object
 	{
 		for (int i = 0; i < list.Count; ++i)
 		{
-			if (list[i].name == name)
+			if (list[i] && list[i].name == name)
 			{
 				return list[i];
 			}
