@@ -106,6 +106,8 @@ public class SaveGameTests
 		SystemInfo.deviceUniqueIdentifier = "other-device";
 		downloaded.AddCoinsToCurrentDevice(40);
 		SystemInfo.deviceUniqueIdentifier = device;
+		// This device's record as last uploaded; the local one has moved on since.
+		downloaded.AddCoinsToCurrentDevice(5);
 		downloaded.AddCoins(100, "gift-1");
 		downloaded.SetProperty("runs", 9);
 		downloaded.SetChallengeValue("jump", 5);
