@@ -12,7 +12,6 @@ using Xunit;
 /// The online client against the stand-in server: login, the task queue, scores, the save game's
 /// upload and download, config, news and error results; and the unpaid store.
 /// </summary>
-[Collection("Engine")]
 public class OnlineTests
 {
 	const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
@@ -362,7 +361,6 @@ public class OnlineTests
 		using (StandInServer server = new StandInServer())
 		{
 			StartGame(server.BaseUrl);
-			entry = AddScore("m1", 1200);
 			LogIn();
 			int loggedIn = 0;
 			OnlineManager.Instance.LoggedIn += () => loggedIn++;

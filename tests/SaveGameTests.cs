@@ -7,7 +7,6 @@ using Xunit;
 /// The save document as the game uses it through SaveGameManager: saving and loading, coins by
 /// transaction, merging a downloaded copy, the compressed form and the leaderboards.
 /// </summary>
-[Collection("Engine")]
 public class SaveGameTests
 {
 	/// <summary>A fresh engine and save game in the data folder (a new one when null); returns the folder.</summary>
