@@ -209,6 +209,14 @@ public class OnlineTests
 			// Nothing new: Synchronise sends nothing.
 			SaveGameManager.Synchronise();
 			Assert.Null(OnlineManager.Instance.FindTask<OnlineTask>());
+
+			// A fresh install adds nothing, yet takes the account's progress and tells the game.
+			StartGame(server.BaseUrl);
+			PlayerPrefs.SetString(OnlineManager.DeviceIdKey, deviceId);
+			SaveGameManager.Synchronised += () => synchronised++;
+			LogIn();
+			Assert.Equal(2, synchronised);
+			Assert.Equal(130, SaveGameManager.Coins);
 		}
 	}
 
