@@ -9,8 +9,9 @@ public class GuiTests
 	static StandIn.StandInServer StartGame()
 	{
 		StandIn.StandInServer server = new StandIn.StandInServer();
+		NewProcess.Reset();
 		Program.Start(Path.Combine(Path.GetTempPath(), "gui-test-" + System.Guid.NewGuid()), server.BaseUrl, TextWriter.Null);
-		Engine.RunFrames(600, 1f / 60f);
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Tutorials>().IsOpen && !GUIScreenManager.IsBlocked));
 		return server;
 	}
 

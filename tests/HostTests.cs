@@ -11,9 +11,10 @@ public class HostTests
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
 			StringWriter log = new StringWriter();
+			NewProcess.Reset();
 			Program.Start(Path.Combine(Path.GetTempPath(), "host-test-" + System.Guid.NewGuid()), server.BaseUrl, log);
-			Engine.RunFrames(900, 1f / 60f);
 
+			Assert.True(NewProcess.RunUntil(() => log.ToString().Contains("open GUIScreen_Tutorials")));
 			Assert.Contains("open GUIScreen_Launcher", log.ToString());
 			Assert.Contains("open GUIScreen_TitleLoad", log.ToString());
 			Assert.False(GameManager.Instance.Initialising);

@@ -22,14 +22,8 @@ public class OnlineTests
 	/// </summary>
 	static string StartGame(string serverAddress, string dataPath = null)
 	{
-		Engine.Reset();
+		NewProcess.Reset();
 		Engine.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "online-" + Guid.NewGuid().ToString("N"));
-		// What a new process starts with.
-		typeof(SaveGameManager).GetField("s_saveGameToken", Statics).SetValue(null, null);
-		typeof(SaveGameManager).GetField("s_requireUploadSaveGame", Statics).SetValue(null, false);
-		typeof(OnlineManager).GetField("s_isGameUpdateRequiredForScores", Statics).SetValue(null, false);
-		SaveGameManager.Synchronised = null;
-		OnlineAccount.Instances.Clear();
 		PlayerPrefs.SetString(OnlineClient.ServerAddressKey, serverAddress);
 
 		new GameObject("SaveGameManager").AddComponent<SaveGameManager>();

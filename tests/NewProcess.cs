@@ -1,0 +1,46 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What a new start of the game begins with, for tests that share one process: a reset engine and
+/// the game's static state as a new process has it.
+/// </summary>
+static class NewProcess
+{
+	const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
+
+	public static void Reset()
+	{
+		Engine.Reset();
+		typeof(SaveGameManager).GetField("s_saveGameToken", Statics).SetValue(null, null);
+		typeof(SaveGameManager).GetField("s_requireUploadSaveGame", Statics).SetValue(null, false);
+		typeof(OnlineManager).GetField("s_isGameUpdateRequiredForScores", Statics).SetValue(null, false);
+		OnlineAccount.Instances.Clear();
+		// Static events and registries of live objects start empty, so a handler of a previous
+		// start's destroyed objects is never called.
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+				continue;
+			foreach (FieldInfo field in type.GetFields(Statics | BindingFlags.Public))
+			{
+				Type fieldType = field.FieldType;
+				if (typeof(Delegate).IsAssignableFrom(fieldType) && !field.IsInitOnly)
+					field.SetValue(null, null);
+				else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && typeof(UnityEngine.Object).IsAssignableFrom(fieldType.GetGenericArguments()[0]))
+					((System.Collections.IList)field.GetValue(null))?.Clear();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Runs frames until done, at most the given count; false if it never was.
+	/// </summary>
+	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++)
+			Engine.Frame(1f / 60f);
+		return done();
+	}
+}
