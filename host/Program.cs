@@ -213,6 +213,28 @@ public static class Program
 		s_items["costume"] = Items(typeof(Item_Costume), "costume_male", "costume_female");
 		s_items["avatar"] = Items(typeof(Item), "avatar_male", "avatar_female");
 		s_items["equipment"] = Items(typeof(Item_Equipment), "skis", "snowboard");
+
+		// The skier both pieces of equipment ride with, and the mount the mission starts on.
+		GameObject skier = Engine.CreatePrefab("skier");
+		skier.AddComponent<Actor_Skier>();
+		skier.AddComponent<Player_Skier>();
+		Fill(skier);
+		PlayerReference player = ScriptableObject.CreateInstance<PlayerReference>();
+		player.name = skier.name;
+		player.playerPrefab = skier.GetComponent<Player>();
+		Engine.AddResource("Players/" + player.name, player);
+		foreach (Item_Equipment equipment in s_items["equipment"])
+			equipment.playerReferenceName = player.name;
+
+		StartingMount mount = ScriptableObject.CreateInstance<StartingMount>();
+		mount.name = "on_foot";
+		mount.useDefaultPlayerNPC = true;
+		Engine.AddResource("StartingMounts/" + mount.name, mount);
+		GameObject mountConfig = new GameObject(mount.name);
+		mountConfig.transform.SetParent(mission.transform, false);
+		MissionStartingMount startingMount = mountConfig.AddComponent<MissionStartingMount>();
+		startingMount.startingMountName = mount.name;
+		missionComponent.startingMounts.Add(startingMount);
 	}
 
 	static readonly Dictionary<string, Item[]> s_items = new Dictionary<string, Item[]>();
