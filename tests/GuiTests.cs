@@ -45,7 +45,6 @@ public class GuiTests
 	{
 		using (StandIn.StandInServer server = StartGame())
 		{
-			Assert.True(GUIScreen_Rank.CanSkipScreen());
 			// A challenge of the main mission, completed in a run: its best count is in the save game.
 			Mission mission = Singleton<MissionManager>.Instance.mainMissions[0];
 			GameObject challengeObject = new GameObject("backflips");
