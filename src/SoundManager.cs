@@ -38,6 +38,10 @@ public class SoundManager : Singleton<SoundManager>
 	[Header("Buttons")]
 	public ButtonSoundMapping[] buttonSounds;
 
+	[Header("Cave reverb")]
+	[Tooltip("Blends the mixer's cave reverb in while the player is inside a cave")]
+	public CaveReverb caveReverb;
+
 	/// <summary>
 	/// Raised by StopAllSFX; objects playing effects on their own sources stop them.
 	/// </summary>
@@ -284,6 +288,7 @@ public class SoundManager : Singleton<SoundManager>
 		m_lowpassCutoff = lowpassOffCutoff;
 		audioMixer.SetFloat(musicLowpassParameter, m_lowpassCutoff);
 		ApplyVolumes();
+		caveReverb.Init(audioMixer);
 	}
 
 	private void Update()
@@ -310,5 +315,7 @@ public class SoundManager : Singleton<SoundManager>
 			m_lowpassCutoff = Mathf.MoveTowards(m_lowpassCutoff, target, step);
 			audioMixer.SetFloat(musicLowpassParameter, m_lowpassCutoff);
 		}
+
+		caveReverb.UpdateCaveReverb(Time.deltaTime);
 	}
 }
