@@ -313,6 +313,7 @@ public class WorldTests
 		Assert.Equal(new[] { "-200,-53", "-100,-103", "0,-153", "100,-203" }, Positions(spawner, "tree"));
 		Assert.Equal(-154f, terrain.GetExtrapolatedHeight(0), 2);
 		AssertGround(200, -254, true);
+		Assert.False(terrain.IsPositionInBounds(800));
 
 		// The camera moves with the world: the next tree keeps its spacing, those 100 behind it go.
 		camera.position = new Vector3(100.4f, -0.4f, 0);
