@@ -421,6 +421,71 @@ public class WorldTests
 		World.AssertNoErrors();
 	}
 
+	static CollectableChain_Line Line(string collectable, int count, float radius, CollectableChain.SpawnSettings spawnSettings)
+	{
+		GameObject prefab = Engine.CreatePrefab(collectable);
+		prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+		CollectableChain_Line line = Engine.CreatePrefab("chain of " + collectable).AddComponent<CollectableChain_Line>();
+		line.collectablePrefab = prefab.AddComponent<Collectable_Coin>();
+		line.lineCount = count;
+		line.radius = radius;
+		line.chainSettings = new CollectableChain.ChainSettings();
+		line.spawnSettings = spawnSettings;
+		return line;
+	}
+
+	[Fact]
+	public void ChainsSkipClearRegionsAndLaunchChainsFollowTheFlight()
+	{
+		World.Reset();
+		World.Managers();
+		CollectableManager collectables = new GameObject("CollectableManager").AddComponent<CollectableManager>();
+		Transform camera = World.PlaceCamera(0);
+		World.Load(new Location.SpawnSettings());
+		collectables.AddChainPrefabs(new List<CollectableChain>
+		{
+			Line("coin", 3, 2, new CollectableChain.SpawnSettings { minSeparation = 50, maxSeparation = 50, minHeightAboveGround = 2, maxInitialHeightAboveGround = 2 }),
+			Line("gem", 3, 5, new CollectableChain.SpawnSettings { minDistanceAfterLaunch = 10, maxDistanceAfterLaunch = 10 }),
+		});
+		GameObject region = new GameObject("clear");
+		region.SetActive(false);
+		region.transform.position = new Vector3(105, 0, 0);
+		region.AddComponent<CollectableClearRegion>().size = new Vector2(130, 100);
+		region.SetActive(true);
+
+		// Due at 50, in the region (to 170): laid past its end once the camera is near.
+		Engine.Frame();
+		Assert.Empty(Positions(collectables, "coin"));
+		camera.position = new Vector3(20, 0, 0);
+		Engine.Frame();
+		camera.position = new Vector3(40, 0, 0);
+		Engine.Frame();
+		string[] coins = Positions(collectables, "coin");
+		Assert.Equal(3, coins.Length);
+		Assert.InRange(float.Parse(coins[0].Split(',')[0]), 170f, 180f);
+
+		// Leaving the ground: gems along the flight under gravity alone, from 10 ahead, 5 apart.
+		Physics2D.gravity = new Vector2(0, -20);
+		GameObject skier = Engine.CreatePrefab("skier");
+		skier.AddComponent<Actor>();
+		Player player = PlayerManager.SpawnPlayer(skier.AddComponent<Player>(), PlayerManager.PlayerType.Human_Local, new Vector3(200, 0.5f, 0), Quaternion.identity);
+		Engine.Frame();
+		Vector3 from = Vector3.zero;
+		Vector2 velocity = Vector2.zero;
+		Player.LeftGround += p => { from = p.transform.position; velocity = p.Actor.Velocity; };
+		player.Actor.Velocity = new Vector2(20, 10);
+		Engine.Frame();
+
+		Assert.NotEqual(Vector2.zero, velocity);
+		string[] path = Array.ConvertAll(new[] { 10f, 15f, 20f }, dx =>
+		{
+			float t = dx / velocity.x;
+			return (from.x + dx).ToString("0.#") + "," + (from.y + velocity.y * t - 10 * t * t).ToString("0.#");
+		});
+		Assert.Equal(path, Positions(collectables, "gem"));
+		World.AssertNoErrors();
+	}
+
 	[Fact]
 	public void ThreatSetBehindThePlayerMeasuresFromItsEdgeAndCatchesInItsCore()
 	{
