@@ -119,7 +119,7 @@ public abstract class Challenge : MonoBehaviour, IObjective
 
     public void DeleteSaveGameState()
     {
-        SaveGameManager.DeleteProperty(name);
+        SaveGameManager.SetChallengeValue(name, 0);
     }
 
     public void Load()
