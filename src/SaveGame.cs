@@ -81,8 +81,8 @@ public class SaveGame
 
 	/// <summary>
 	/// Reads the document from the file, replacing everything held. The file may be written by Save
-	/// or hold CompressedBytes, as a download does. False when the file is missing or cannot be
-	/// read; the document is then left empty.
+	/// or hold CompressedBytes, as a download does. False when the file is missing (the document
+	/// is left as it was) or cannot be read (the document is then left empty).
 	/// </summary>
 	public bool Load(string path)
 	{
