@@ -57,6 +57,12 @@ public class Actor : MonoBehaviour
 	[Header("Burning")]
 	public BurnSettings burnSettings = new BurnSettings();
 
+	[Header("Surface effects")]
+	[Tooltip("Plays the move sound of the surface; needed with a SurfaceEffectSet on this object")]
+	public AudioSource surfaceAudio;
+	public Transform moveEffectsTransform;
+	public Transform hoverEffectsTransform;
+
 	/// <summary>
 	/// Invoked by subclasses when they jump.
 	/// </summary>
@@ -106,6 +112,9 @@ public class Actor : MonoBehaviour
 
 	private bool m_isBurning;
 	private float m_burnTimer;
+
+	private SurfaceEffectInstance[] m_surfaceEffects = new SurfaceEffectInstance[0];
+	private SurfaceEffectInstance m_currentSurfaceEffect;
 
 	private Collider2D[] m_colliders;
 	private HashSet<Collider2D> m_ignoredColliders = new HashSet<Collider2D>();
@@ -276,6 +285,7 @@ public class Actor : MonoBehaviour
 
 	private void Update()
 	{
+		UpdateSurfaceEffects(Time.deltaTime);
 		OnUpdateVisuals();
 	}
 
@@ -662,6 +672,73 @@ public class Actor : MonoBehaviour
 	}
 
 	//------------------------------------------------------------------------------------------
+	// Surface effects
+	//------------------------------------------------------------------------------------------
+
+	/// <summary>
+	/// The surface effect of the material of the ground last stood on, or null.
+	/// </summary>
+	private SurfaceEffectInstance FindSurfaceEffect()
+	{
+		return Array.Find(m_surfaceEffects, s => s.SurfaceConfig.material == m_lastGroundContactMaterial);
+	}
+
+	/// <summary>
+	/// Drives the effect of the surface under the actor, deactivating the one it leaves. Every
+	/// effect is updated, so a left surface's sticky particles still fade out.
+	/// </summary>
+	private void UpdateSurfaceEffects(float deltaTime)
+	{
+		SurfaceEffectInstance surfaceEffect = FindSurfaceEffect();
+
+		if (m_currentSurfaceEffect != null && m_currentSurfaceEffect != surfaceEffect)
+		{
+			m_currentSurfaceEffect.Deactivate();
+		}
+
+		m_currentSurfaceEffect = surfaceEffect;
+
+		if (surfaceEffect != null)
+		{
+			surfaceEffect.IsMovingOnSurface = m_onGround;
+			surfaceEffect.HeightAboveGround = m_heightAboveGround;
+		}
+
+		foreach (SurfaceEffectInstance instance in m_surfaceEffects)
+		{
+			instance.UpdateEffects(deltaTime);
+		}
+	}
+
+	private void OnSurfaceJumped(Actor actor)
+	{
+		SurfaceEffectInstance surfaceEffect = FindSurfaceEffect();
+
+		if (surfaceEffect != null)
+		{
+			SoundManager.Instance.PlaySound(surfaceEffect.SurfaceConfig.jumpSound, SoundGroup.World);
+		}
+	}
+
+	/// <summary>
+	/// Plays a land sound of the surface landed on and spawns its impact effect at the contact.
+	/// </summary>
+	private void OnSurfaceLanded(Actor actor, ContactInfo contactInfo)
+	{
+		SurfaceEffectInstance surfaceEffect = FindSurfaceEffect();
+
+		if (surfaceEffect != null)
+		{
+			SoundManager.Instance.PlayRandomSound(surfaceEffect.SurfaceConfig.landSounds, SoundGroup.World);
+
+			if (surfaceEffect.SurfaceConfig.impactEffect)
+			{
+				Pool.Spawn(surfaceEffect.SurfaceConfig.impactEffect, contactInfo.position, GeometryUtils.QuaternionFromUp(contactInfo.normal));
+			}
+		}
+	}
+
+	//------------------------------------------------------------------------------------------
 	// Triggers of collision handlers
 	//------------------------------------------------------------------------------------------
 
@@ -689,9 +766,26 @@ public class Actor : MonoBehaviour
 	// MonoBehaviour
 	//------------------------------------------------------------------------------------------
 
+	/// <summary>
+	/// A SurfaceEffectSet on the object gives the actor one effect per entry.
+	/// </summary>
 	protected virtual void Awake()
 	{
 		m_colliders = GetComponentsInChildren<Collider2D>();
+
+		SurfaceEffectSet surfaceEffectSet = GetComponent<SurfaceEffectSet>();
+		if (surfaceEffectSet)
+		{
+			m_surfaceEffects = new SurfaceEffectInstance[surfaceEffectSet.list.Count];
+			for (int i = 0; i < m_surfaceEffects.Length; ++i)
+			{
+				m_surfaceEffects[i] = new SurfaceEffectInstance();
+				m_surfaceEffects[i].Initialise(surfaceEffectSet.list[i], surfaceAudio, moveEffectsTransform, hoverEffectsTransform);
+			}
+		}
+
+		ActorJumped += OnSurfaceJumped;
+		ActorLanded += OnSurfaceLanded;
 	}
 
 	/// <summary>
@@ -714,6 +808,25 @@ public class Actor : MonoBehaviour
 		if (burnSettings.burnEffect)
 		{
 			burnSettings.burnEffect.SetActive(false);
+		}
+
+		foreach (SurfaceEffectInstance surfaceEffect in m_surfaceEffects)
+		{
+			SoundManager.StopSFX += surfaceEffect.OnStopSFX;
+		}
+	}
+
+	/// <summary>
+	/// Surface effects stop and their particles clear.
+	/// </summary>
+	protected virtual void OnDisable()
+	{
+		m_currentSurfaceEffect = null;
+
+		foreach (SurfaceEffectInstance surfaceEffect in m_surfaceEffects)
+		{
+			SoundManager.StopSFX -= surfaceEffect.OnStopSFX;
+			surfaceEffect.Clear();
 		}
 	}
 
