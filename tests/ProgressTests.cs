@@ -6,6 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Rank, items, medals, rewards, challenges and tutorials, kept in the save game.</summary>
+[Collection("Engine")]
 public class ProgressTests
 {
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
