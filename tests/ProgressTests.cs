@@ -21,6 +21,7 @@ public class ProgressTests
 		CollectableChain.ChainCollected = null;
 		Collectable.OnPlayerCollect = null;
 		Player.HitHazard = null;
+		((System.Collections.IList)typeof(GUIPiece).GetField("s_pieces", All).GetValue(null)).Clear();
 		Engine.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "progress-" + Guid.NewGuid().ToString("N"));
 		new GameObject("SaveGameManager").AddComponent<SaveGameManager>();
 		return Engine.DataPath;
@@ -265,16 +266,19 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void LockedEquippedItemsGiveWayToTheDefault()
+	public void ItemSetsFallBackToTheirDefaultAndItemsAreFoundByNameOrProduct()
 	{
 		NewGame();
 		Ranks(10);
 		Item coat = Asset<Item>("coat", 100);
 		Item scarf = Asset<Item>("scarf");
 		Item_Booster magnet = Asset<Item_Booster>("magnet");
+		Item_CoinDoubler pack = Asset<Item_CoinDoubler>("pack");
+		pack.productId = "com.game.pack";
+		pack.discountedProductId = "com.game.pack_sale";
 		ItemManager items = Items(new ItemSet { name = "costume", canEquipItems = true, items = new Item[] { coat, scarf } },
-			new ItemSet { name = "booster", items = new Item[] { magnet } });
-		items.RefreshCurrentCosts();
+			new ItemSet { name = "booster", items = new Item[] { magnet, pack } });
+		items.itemSets[0].items[0].RefreshCurrentCost();
 		ItemSet costumes = items.GetItemSet("costume");
 		ItemSet boosters = items.GetItemSet("booster");
 
@@ -290,24 +294,12 @@ public class ProgressTests
 		boosters.EquipItem("magnet");
 		Assert.Null(boosters.EquippedItem);
 		Assert.False(items.IsItemEquipped(magnet));
-	}
 
-	[Fact]
-	public void ItemsAreFoundByNameAndByEitherProductId()
-	{
-		NewGame();
-		Item hat = Asset<Item>("hat");
-		Item_CoinDoubler pack = Asset<Item_CoinDoubler>("pack");
-		pack.productId = "com.game.pack";
-		pack.discountedProductId = "com.game.pack_sale";
-		ItemManager items = Items(new ItemSet { name = "costume", items = new Item[] { hat } },
-			new ItemSet { name = "store", items = new Item[] { pack } });
-
-		Assert.Equal(hat, items.GetItem("hat"));
-		Assert.Equal(hat, items.GetItem("costume", "hat"));
-		Assert.Null(items.GetItem("store", "hat"));
-		Assert.Null(items.GetItem("no_set", "hat"));
-		Assert.Equal("store", items.GetItemSet(pack).name);
+		Assert.Equal(scarf, items.GetItem("scarf"));
+		Assert.Equal(scarf, items.GetItem("costume", "scarf"));
+		Assert.Null(items.GetItem("booster", "scarf"));
+		Assert.Null(items.GetItem("no_set", "scarf"));
+		Assert.Equal(boosters, items.GetItemSet(magnet));
 		Assert.Equal(pack, items.FindProduct("com.game.pack"));
 		Assert.Equal(pack, items.FindProduct("com.game.pack_sale"));
 		Assert.Null(items.FindProduct("com.game.other"));
@@ -441,5 +433,99 @@ public class ProgressTests
 		tutorials = new GameObject("TutorialManager").AddComponent<TutorialManager>();
 		tutorials.pageSets = new[] { new TutorialManager.PageSet { name = "intro" }, new TutorialManager.PageSet { name = "tricks" }, new TutorialManager.PageSet { name = "boosters" } };
 		Assert.Equal(new[] { "intro", "tricks" }, tutorials.GetViewedPageSets().ConvertAll(s => s.name));
+	}
+
+	[Fact]
+	public void CommentatorSaysLinesInTurnAndItemCommentsByRunInterval()
+	{
+		NewGame();
+		Ranks(10);
+		GameObject screens = new GameObject("GUIScreenManager");
+		screens.SetActive(false);
+		GUIScreenManager.Instance = screens.AddComponent<GUIScreenManager>();
+		GameObject pieceObject = new GameObject("Commentator");
+		pieceObject.SetActive(false);
+		GUIPiece_Commentator commentator = pieceObject.AddComponent<GUIPiece_Commentator>();
+		Engine.FillPlaceholders(pieceObject);
+		pieceObject.SetActive(true);
+		CommentManager comments = new GameObject("CommentManager").AddComponent<CommentManager>();
+		UILabel label = comments.messageLabel = new GameObject("label").AddComponent<UILabel>();
+		CommentMessage late = new CommentMessage { term = "LATE", delay = 0.5f, duration = 1f };
+		CommentMessage next = new CommentMessage { term = "NEXT", duration = 1f };
+		CommentMessage cancelled = new CommentMessage { term = "CANCELLED" };
+		Engine.Frame();
+
+		// A line waits for its delay; one that follows at once keeps the commentator up.
+		comments.ShowMessage(late);
+		comments.ShowMessage(cancelled);
+		comments.ShowMessage(next);
+		comments.CancelMessage(cancelled);
+		Engine.RunFrames(20);
+		Assert.False(commentator.IsShowing);
+		Engine.RunFrames(15);
+		Assert.True(commentator.IsShowing);
+		Assert.Equal("LATE", label.text);
+		Engine.RunFrames(62);
+		Assert.True(commentator.IsShowing);
+		Assert.Equal("NEXT", label.text);
+		Engine.RunFrames(62);
+		Assert.False(commentator.IsShowing);
+
+		// The worn item's comments take turns, each on the runs its interval allows.
+		Item hat = Asset<Item>("hat");
+		hat.comments = new List<Comment>
+		{
+			new Comment { runInterval = 1, messages = new[] { new CommentMessage { term = "EVERY_RUN", duration = 0.1f } } },
+			new Comment { runInterval = 3, messages = new[] { new CommentMessage { term = "THIRD_RUN", duration = 0.1f } } },
+		};
+		Items(new ItemSet { name = "costume", canEquipItems = true, items = new Item[] { hat } });
+		comments.SyncComments();
+		List<string> said = new List<string>();
+		for (int run = 0; run < 3; ++run)
+		{
+			comments.IncrementRuns();
+			Engine.RunFrames(2);
+			said.Add(label.text);
+			Engine.RunFrames(60);
+		}
+		Assert.Equal(new[] { "EVERY_RUN", "EVERY_RUN", "THIRD_RUN" }, said);
+	}
+
+	[Fact]
+	public void PickedUpTrickShotIsOfferedInRealTimeUntilTheRunStops()
+	{
+		NewGame();
+		RunningMission(false);
+		GameObject timerObject = new GameObject("TrickShotTimer");
+		timerObject.SetActive(false);
+		GUIPiece_GameTrickShotTimer timer = timerObject.AddComponent<GUIPiece_GameTrickShotTimer>();
+		timer.showSoundDelay = 100f;
+		Engine.FillPlaceholders(timerObject);
+		timerObject.SetActive(true);
+		TrickShotManager shots = new GameObject("TrickShotManager").AddComponent<TrickShotManager>();
+		Collectable_Coin pickup = Engine.CreatePrefab("camera").AddComponent<Collectable_Coin>();
+		pickup.category = shots.pickupCategory;
+		Collectable_Coin coin = Engine.CreatePrefab("coin").AddComponent<Collectable_Coin>();
+		coin.category = "coin";
+		Engine.Frame();
+
+		Collectable.OnPlayerCollect(null, coin);
+		Assert.Equal(TrickShotManager.State.Hidden, shots.CurrentState);
+		Collectable.OnPlayerCollect(null, pickup);
+		Assert.Equal(TrickShotManager.State.Offering, shots.CurrentState);
+		Assert.True(timer.IsShowing);
+
+		// The offer runs on while the game is paused; another pickup does not restart it.
+		Time.timeScale = 0f;
+		Engine.RunFrames(60);
+		Collectable.OnPlayerCollect(null, pickup);
+		Assert.Equal(1f, shots.OfferingTimer, 2);
+
+		// No photo outside a running mission; a stopped run drops the offer.
+		shots.TakePauseTrickShot();
+		Assert.Equal(TrickShotManager.State.Offering, shots.CurrentState);
+		Mission.Stopped();
+		Assert.Equal(TrickShotManager.State.Hidden, shots.CurrentState);
+		Assert.True(timer.IsHiding);
 	}
 }
