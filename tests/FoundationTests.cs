@@ -228,8 +228,8 @@ public class FoundationTests
 		toggle.inactiveSprite = new GameObject("off");
 		Assert.Equal(0f, Mixer(sound, sound.musicVolumeParameter));
 
-		toggle.DoClick();
 		sound.SFXEnabled = false;
+		toggle.DoClick();
 		Assert.False(toggle.activeSprite.activeSelf);
 		Assert.Equal(-80f, Mixer(sound, sound.musicVolumeParameter));
 		Assert.Equal(-80f, Mixer(sound, sound.sfxVolumeParameter));
@@ -406,19 +406,17 @@ public class FoundationTests
 	public void TextureScaleBlendsNeighbouringPixels()
 	{
 		NewEngine();
-		Texture2D texture = new Texture2D(2, 1);
-		texture.SetPixels(new[] { Color.black, Color.white });
+		Texture2D texture = new Texture2D(2, 2);
+		texture.SetPixels(new[] { Color.black, Color.white, Color.white, Color.white });
 		texture.Apply();
 
-		TextureScale.Bilinear(texture, 4, 2);
+		// Edge pixels keep the source's; the others blend the four around their centre.
+		TextureScale.Bilinear(texture, 4, 4);
 		Assert.Equal(4, texture.width);
-		Assert.Equal(2, texture.height);
-		float[] row = Array.ConvertAll(new[] { 0, 1, 2, 3 }, x => texture.GetPixel(x, 1).r);
+		Assert.Equal(4, texture.height);
+		float[] row = Array.ConvertAll(new[] { 0, 1, 2, 3 }, x => texture.GetPixel(x, 0).r);
 		Assert.Equal(new[] { 0f, 0.25f, 0.75f, 1f }, row, new Close(0.01f));
-
-		TextureScale.Bilinear(texture, 2, 1);
-		Assert.Equal(0.125f, texture.GetPixel(0, 0).r, 1);
-		Assert.Equal(0.875f, texture.GetPixel(1, 0).r, 1);
+		Assert.Equal(0.4375f, texture.GetPixel(1, 1).r, 2);
 	}
 
 	class Close : IEqualityComparer<float>

@@ -94,7 +94,7 @@ public class ProgressTests
 		Item hat = Asset<Item>("hat", 500);
 		Item missionKey = Asset<Item>("mission_key", 1000);
 		Items(new ItemSet { name = "booster", items = new Item[] { magnet } },
-			new ItemSet { name = "costume", canEquipItems = true, items = new Item[] { hat, missionKey } });
+			new ItemSet { name = "costume", canEquipItems = true, items = new Item[] { hat, missionKey } }).RefreshCurrentCosts();
 		GiftManager gifts = new GameObject("GiftManager").AddComponent<GiftManager>();
 		Reward_Coins coinPack = gifts.gameObject.AddComponent<Reward_Coins>();
 		coinPack.coins = 100;
@@ -291,7 +291,12 @@ public class ProgressTests
 		Assert.Equal(scarf, costumes.EquippedItem);
 
 		// Sets that do not equip wear nothing.
+		int equips = 0;
+		Action<Item> listener = i => equips++;
+		ItemManager.ItemEquipped += listener;
 		boosters.EquipItem("magnet");
+		ItemManager.ItemEquipped -= listener;
+		Assert.Equal(0, equips);
 		Assert.Null(boosters.EquippedItem);
 		Assert.False(items.IsItemEquipped(magnet));
 
@@ -348,6 +353,7 @@ public class ProgressTests
 
 		// Chains outside a run, or of another category, do not count.
 		CollectableChain.ChainCollected(null, "coin", "coins");
+		Assert.Equal(0, challenge.Count);
 		RunningMission(true);
 		Mission.MissionStarted(Mission.Instance);
 		CollectableChain.ChainCollected(null, "coin", "tokens");
@@ -361,6 +367,7 @@ public class ProgressTests
 		Mission.MissionStarted(Mission.Instance);
 		CollectableChain.ChainCollected(null, "coin", "coins");
 		Assert.Equal(1, challenge.Count);
+		Assert.Equal(2f / 3f, challenge.BestCompletionRatio, 4);
 		CollectableChain.ChainCollected(null, "coin", "coins");
 		CollectableChain.ChainCollected(null, "coin", "coins");
 		Assert.True(challenge.IsComplete);
@@ -380,17 +387,21 @@ public class ProgressTests
 		distance.collectableCategories = new[] { "coin" };
 		Collectable_Coin coin = Engine.CreatePrefab("coin").AddComponent<Collectable_Coin>();
 		coin.category = "coin";
+		time.hazardCategories.Add("rock");
+		Hazard rock = Engine.CreatePrefab("rock").AddComponent<Hazard>();
+		rock.category = "rock";
 		Mission.MissionStarted(mission);
 
-		// Half a second, then the run stops: the best time and stretch are kept.
-		SetDistance(mission, 60);
+		// Streaks broken by a hazard and a coin; when the run stops the longest are kept.
+		SetDistance(mission, 80);
 		Engine.RunFrames(30);
+		Player.HitHazard(null, rock, new Player.HitHazardInfo());
 		Collectable.OnPlayerCollect(null, coin);
 		SetDistance(mission, 150);
-		Engine.Frame();
+		Engine.RunFrames(6);
 		Mission.Stopped();
 		Assert.Equal(0.5f, time.BestCompletionRatio, 1);
-		Assert.Equal(0.9f, distance.BestCompletionRatio, 4);
+		Assert.Equal(0.8f, distance.BestCompletionRatio, 4);
 		Assert.False(time.IsComplete || distance.IsComplete);
 
 		// A longer run completes both.
@@ -453,6 +464,8 @@ public class ProgressTests
 		CommentMessage late = new CommentMessage { term = "LATE", delay = 0.5f, duration = 1f };
 		CommentMessage next = new CommentMessage { term = "NEXT", duration = 1f };
 		CommentMessage cancelled = new CommentMessage { term = "CANCELLED" };
+		int hides = 0;
+		commentator.Hiding += () => hides++;
 		Engine.Frame();
 
 		// A line waits for its delay; one that follows at once keeps the commentator up.
@@ -468,6 +481,7 @@ public class ProgressTests
 		Engine.RunFrames(62);
 		Assert.True(commentator.IsShowing);
 		Assert.Equal("NEXT", label.text);
+		Assert.Equal(0, hides);
 		Engine.RunFrames(62);
 		Assert.False(commentator.IsShowing);
 
