@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
@@ -13,10 +12,8 @@ public class FoundationTests
 {
 	static string NewEngine(string dataPath = null)
 	{
-		Engine.Reset();
+		NewProcess.Reset();
 		Engine.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "foundation-" + Guid.NewGuid().ToString("N"));
-		// Pieces of earlier tests went without OnDestroy, so the piece registry starts empty.
-		((IList)typeof(GUIPiece).GetField("s_pieces", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		return Engine.DataPath;
 	}
 
@@ -31,6 +28,7 @@ public class FoundationTests
 		sound.sfxSourceSettings = new[] { ui, world };
 		sound.musicSourceSettings = ScriptableObject.CreateInstance<AudioSourceSettings>();
 		sound.audioMixer = new AudioMixer();
+		sound.caveReverb = go.AddComponent<CaveReverb>();
 		go.SetActive(true);
 		return sound;
 	}

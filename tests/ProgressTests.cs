@@ -11,17 +11,10 @@ public class ProgressTests
 {
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-	/// <summary>A fresh engine and save game in a new data folder; returns the folder.</summary>
+	/// <summary>A new start of the game with its save game in the given (or a new) data folder; returns the folder.</summary>
 	static string NewGame(string dataPath = null)
 	{
-		Engine.Reset();
-		// Objects of earlier tests went without OnDisable, so the game's static events are cleared.
-		Mission.MissionStarted = null;
-		Mission.Stopped = null;
-		CollectableChain.ChainCollected = null;
-		Collectable.OnPlayerCollect = null;
-		Player.HitHazard = null;
-		((System.Collections.IList)typeof(GUIPiece).GetField("s_pieces", All).GetValue(null)).Clear();
+		NewProcess.Reset();
 		Engine.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "progress-" + Guid.NewGuid().ToString("N"));
 		new GameObject("SaveGameManager").AddComponent<SaveGameManager>();
 		return Engine.DataPath;
@@ -67,10 +60,12 @@ public class ProgressTests
 		return challenge;
 	}
 
-	/// <summary>A mission asset set as the current mission, running or not.</summary>
+	/// <summary>A mission set as the current one, running or not; inactive, so only its state counts.</summary>
 	static Mission RunningMission(bool running)
 	{
-		Mission mission = Asset<Mission_Singleplayer>("mission_test");
+		GameObject go = new GameObject("mission_test");
+		go.SetActive(false);
+		Mission mission = go.AddComponent<Mission_Singleplayer>();
 		Mission.Instance = mission;
 		object stateMachine = typeof(Mission).GetField("m_stateMachine", All).GetValue(mission);
 		Type state = stateMachine.GetType().GetGenericArguments()[0];
@@ -194,29 +189,22 @@ public class ProgressTests
 
 		// Choosing a difficulty saves it and tells the listeners once.
 		List<Difficulty> changes = new List<Difficulty>();
-		Action<Difficulty> listener = d => changes.Add(d);
-		RankManager.DifficultyChanged += listener;
-		try
-		{
-			ranks.CurrentDifficulty = Difficulty.Hard;
-			ranks.CurrentDifficulty = Difficulty.Hard;
-			Assert.Equal(new[] { Difficulty.Hard }, changes);
-			SaveGameManager.Save();
+		RankManager.DifficultyChanged += d => changes.Add(d);
+		ranks.CurrentDifficulty = Difficulty.Hard;
+		ranks.CurrentDifficulty = Difficulty.Hard;
+		Assert.Equal(new[] { Difficulty.Hard }, changes);
+		SaveGameManager.Save();
 
-			// A loaded save game brings it back and tells the listeners too.
-			NewGame(data);
-			Items(new ItemSet { name = "costume", items = new Item[0] });
-			new GameObject("MissionManager").AddComponent<MissionManager>();
-			new GameObject("ChallengeManager").AddComponent<ChallengeManager>();
-			RankManager loaded = Ranks(3, 4);
-			loaded.Load();
-			Assert.Equal(Difficulty.Hard, loaded.CurrentDifficulty);
-			Assert.Equal(new[] { Difficulty.Hard, Difficulty.Hard }, changes);
-		}
-		finally
-		{
-			RankManager.DifficultyChanged -= listener;
-		}
+		// A loaded save game brings it back and tells the listeners too.
+		NewGame(data);
+		RankManager.DifficultyChanged += d => changes.Add(d);
+		Items(new ItemSet { name = "costume", items = new Item[0] });
+		new GameObject("MissionManager").AddComponent<MissionManager>();
+		new GameObject("ChallengeManager").AddComponent<ChallengeManager>();
+		RankManager loaded = Ranks(3, 4);
+		loaded.Load();
+		Assert.Equal(Difficulty.Hard, loaded.CurrentDifficulty);
+		Assert.Equal(new[] { Difficulty.Hard, Difficulty.Hard }, changes);
 	}
 
 	[Fact]
@@ -239,17 +227,9 @@ public class ProgressTests
 		Assert.False(challenge.HasBasicRequirements);
 
 		List<Item> equipped = new List<Item>();
-		Action<Item> listener = i => equipped.Add(i);
-		ItemManager.ItemEquipped += listener;
-		try
-		{
-			items.EquipItem(hat);
-			costumes.EquipItem("no_such_item");
-		}
-		finally
-		{
-			ItemManager.ItemEquipped -= listener;
-		}
+		ItemManager.ItemEquipped += i => equipped.Add(i);
+		items.EquipItem(hat);
+		costumes.EquipItem("no_such_item");
 		Assert.Equal(new[] { hat }, equipped);
 		Assert.True(items.IsItemEquipped(hat));
 		Assert.True(challenge.HasBasicRequirements);
@@ -292,10 +272,8 @@ public class ProgressTests
 
 		// Sets that do not equip wear nothing.
 		int equips = 0;
-		Action<Item> listener = i => equips++;
-		ItemManager.ItemEquipped += listener;
+		ItemManager.ItemEquipped += i => equips++;
 		boosters.EquipItem("magnet");
-		ItemManager.ItemEquipped -= listener;
 		Assert.Equal(0, equips);
 		Assert.Null(boosters.EquippedItem);
 		Assert.False(items.IsItemEquipped(magnet));
