@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rank, items, medals, rewards, challenges and tutorials, kept in the save game.</summary>
+/// <summary>Rewards, rank, items, medals, challenges and tutorials kept in the save game; the commentator and trick shots.</summary>
 [Collection("Engine")]
 public class ProgressTests
 {
@@ -33,11 +33,8 @@ public class ProgressTests
 
 	static RankManager Ranks(params int[] starsToComplete)
 	{
-		GameObject go = new GameObject("RankManager");
-		go.SetActive(false);
-		RankManager ranks = go.AddComponent<RankManager>();
+		RankManager ranks = new GameObject("RankManager").AddComponent<RankManager>();
 		ranks.ranks = Array.ConvertAll(starsToComplete, s => new RankManager.RankDescriptor { starsToComplete = s });
-		go.SetActive(true);
 		return ranks;
 	}
 
@@ -48,11 +45,10 @@ public class ProgressTests
 		return items;
 	}
 
-	static T Challenge<T>(string name, Transform parent = null) where T : Challenge
+	static T Challenge<T>(string name) where T : Challenge
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		if (parent) go.transform.SetParent(parent, false);
 		T challenge = go.AddComponent<T>();
 		challenge.baseRequirements = new Challenge.BaseRequirements { items = new Item[0], missions = new Mission[0] };
 		challenge.tipMessages = new Challenge.TipMessages { playerCategories = new string[0] };
