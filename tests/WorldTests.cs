@@ -11,40 +11,19 @@ static class World
 {
 	public const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-	/// <summary>A fresh engine. Objects of earlier tests went without OnDisable, so the game's static events and lists they sat in are cleared.</summary>
+	/// <summary>A new process's start, with no mission, game manager, threat, camera or player left from earlier tests.</summary>
 	public static void Reset()
 	{
-		Engine.Reset();
-		Location.Loaded = null;
-		Location.Unloaded = null;
-		Location.PreOriginChanged = null;
-		Location.OriginChanged = null;
-		Location.PostOriginChanged = null;
-		Player.TrickFinished = null;
-		Player.Landed = null;
-		Player.LeftGround = null;
-		Player.Mounted = null;
-		Player.Dismounted = null;
-		Player.DamageTaken = null;
-		Player.HitHazard = null;
-		Stunt_Backflip.OnBackflipLanded = null;
-		Collectable_Coin.Collected = null;
-		CollectableChain.ChainCollected = null;
-		Collectable.OnPlayerCollect = null;
-		RankManager.DifficultyChanged = null;
+		NewProcess.Reset();
 		Mission.Instance = null;
-		Mission.CoinsCommitted = null;
 		GameManager.Instance = null;
 		Threat.Instance = null;
 		MainCamera.Instance = null;
-		typeof(PlayerManager).GetField("PlayerAdded", All).SetValue(null, null);
-		typeof(PlayerManager).GetField("PlayerRemoved", All).SetValue(null, null);
 		PlayerManager.RemovePlayer(PlayerManager.PlayerType.Human_Local);
 		foreach (Type type in new[] { typeof(Modifier_SpawnParamsPreventSpawning), typeof(Modifier_SpawnParamsIgnoreRequiredDistance), typeof(Modifier_SpawnParamsMaxActiveSpawns), typeof(Modifier_SpawnParamsSeparationMultiplier) })
 		{
 			((IList)typeof(Modifier_List<>).MakeGenericType(type).GetField("s_instances", All).GetValue(null)).Clear();
 		}
-		((IList)typeof(GUIPiece).GetField("s_pieces", All).GetValue(null)).Clear();
 	}
 
 	/// <summary>Game code threw nothing inside the engine's messages (the engine only logs it).</summary>
