@@ -166,7 +166,8 @@ public class CollectableManager : Singleton<CollectableManager>
 	}
 
 	/// <summary>
-	/// The clear region holding the point, or null.
+	/// The clear region holding the point, or null; its right edge is outside, where a chain may
+	/// start again.
 	/// </summary>
 	private CollectableClearRegion FindClearRegion(Vector3 position)
 	{
@@ -174,7 +175,7 @@ public class CollectableManager : Singleton<CollectableManager>
 		{
 			Bounds bounds = region.WorldBounds;
 
-			if (position.x >= bounds.min.x && position.x <= bounds.max.x && position.y >= bounds.min.y && position.y <= bounds.max.y)
+			if (position.x >= bounds.min.x && position.x < bounds.max.x && position.y >= bounds.min.y && position.y <= bounds.max.y)
 			{
 				return region;
 			}
