@@ -101,18 +101,7 @@ public class PhysicsManager : Singleton<PhysicsManager>
 	/// </summary>
 	public bool GetDynamicHeightAndNormal(Vector2 point, LayerMask layerMask, out float height, out Vector2 normal)
 	{
-		RaycastHit2D hit = Physics2D.Raycast(point, Vector2.down, dynamicProbeDistance, layerMask.value);
-
-		if (hit.collider != null)
-		{
-			height = hit.point.y;
-			normal = hit.normal;
-			return true;
-		}
-
-		height = 0.0f;
-		normal = Vector2.up;
-		return false;
+		return RaycastDown(point, dynamicProbeDistance, layerMask, out height, out normal);
 	}
 
 	/// <summary>
@@ -126,7 +115,15 @@ public class PhysicsManager : Singleton<PhysicsManager>
 		float top = (m_surfaces.Count > 0) ? m_surfaces[m_surfaces.Count - 1].height : Singleton<Terrain>.Instance.GetExtrapolatedHeight(x);
 		Vector2 origin = new Vector2(x, top + dynamicProbeHeight);
 
-		RaycastHit2D hit = Physics2D.Raycast(origin, Vector2.down, dynamicProbeHeight + dynamicProbeDistance, layerMask.value);
+		return RaycastDown(origin, dynamicProbeHeight + dynamicProbeDistance, layerMask, out height, out normal);
+	}
+
+	/// <summary>
+	/// First collider of the layers straight below the origin, within the distance.
+	/// </summary>
+	private static bool RaycastDown(Vector2 origin, float distance, LayerMask layerMask, out float height, out Vector2 normal)
+	{
+		RaycastHit2D hit = Physics2D.Raycast(origin, Vector2.down, distance, layerMask.value);
 
 		if (hit.collider != null)
 		{
