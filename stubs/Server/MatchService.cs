@@ -116,20 +116,8 @@ namespace StandIn
 
 		private Response Join(Request request)
 		{
-			JObject body = Body(request);
-			if (body == null)
+			return InMatch(request, (body, match, uid) =>
 			{
-				return Error("bad_request", 400);
-			}
-			lock (m_lock)
-			{
-				Match match;
-				Response error = FindMatch(body, out match);
-				if (error != null)
-				{
-					return error;
-				}
-				int uid = (int?)body["uid"] ?? 0;
 				Player player = match.Players.Find(p => p.Uid == uid);
 				if (player == null)
 				{
@@ -144,25 +132,13 @@ namespace StandIn
 				player.LastSeen = match.Time;
 				Merge(player.Record, body["player"] as JObject);
 				return Response.Text(new JObject { ["uid"] = player.Uid, ["time"] = match.Time }.ToString());
-			}
+			});
 		}
 
 		private Response Sync(Request request)
 		{
-			JObject body = Body(request);
-			if (body == null)
+			return InMatch(request, (body, match, uid) =>
 			{
-				return Error("bad_request", 400);
-			}
-			lock (m_lock)
-			{
-				Match match;
-				Response error = FindMatch(body, out match);
-				if (error != null)
-				{
-					return error;
-				}
-				int uid = (int?)body["uid"] ?? 0;
 				Player player = match.Players.Find(p => p.Uid == uid && p.Connected);
 				if (player == null)
 				{
@@ -201,25 +177,13 @@ namespace StandIn
 				};
 				player.Inbox.Clear();
 				return Response.Text(answer.ToString());
-			}
+			});
 		}
 
 		private Response Leave(Request request)
 		{
-			JObject body = Body(request);
-			if (body == null)
+			return InMatch(request, (body, match, uid) =>
 			{
-				return Error("bad_request", 400);
-			}
-			lock (m_lock)
-			{
-				Match match;
-				Response error = FindMatch(body, out match);
-				if (error != null)
-				{
-					return error;
-				}
-				int uid = (int?)body["uid"] ?? 0;
 				Player player = match.Players.Find(p => p.Uid == uid);
 				if (player != null)
 				{
@@ -227,7 +191,7 @@ namespace StandIn
 					player.Inbox.Clear();
 				}
 				return Response.Text("{}");
-			}
+			});
 		}
 
 		private Response Shutdown(Request request)
@@ -245,6 +209,29 @@ namespace StandIn
 					match.Closed = true;
 				}
 				return Response.Text("{}");
+			}
+		}
+
+		/// <summary>
+		/// Runs the handler under the lock with the request's body, the open match it names and the
+		/// uid it gives (0 for none).
+		/// </summary>
+		private Response InMatch(Request request, Func<JObject, Match, int, Response> handler)
+		{
+			JObject body = Body(request);
+			if (body == null)
+			{
+				return Error("bad_request", 400);
+			}
+			lock (m_lock)
+			{
+				Match match;
+				Response error = FindMatch(body, out match);
+				if (error != null)
+				{
+					return error;
+				}
+				return handler(body, match, (int?)body["uid"] ?? 0);
 			}
 		}
 
