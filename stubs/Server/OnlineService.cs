@@ -224,6 +224,18 @@ namespace StandIn
 		// Endpoints
 		//--------------------------------------------------------------------------------
 
+		/// <summary>Runs the handler under the lock with the session's player; without one, not_logged_in.</summary>
+		private Response AsPlayer(Request request, Func<Player, Response> handler)
+		{
+			lock (m_lock)
+			{
+				Player player = GetSessionPlayer(request);
+				if (player == null)
+					return Error("not_logged_in", 401);
+				return handler(player);
+			}
+		}
+
 		/// <summary>{device_id, platform, version} → {player, session}; a new device gets a new player.</summary>
 		private Response Login(Request request)
 		{
@@ -276,11 +288,8 @@ namespace StandIn
 		private Response SubmitScore(Request request)
 		{
 			JObject body = ParseBody(request);
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
 				if (ScoresRequireUpdate)
 					return Error("game_update_required_for_scores", 426);
 
@@ -296,7 +305,7 @@ namespace StandIn
 
 				Score best = RecordScore(player.Id, leaderboardId, (int?)body["score"] ?? 0, (int?)body["difficulty"] ?? 0, (string)body["extradata"] ?? string.Empty);
 				return Json(new JObject { ["lb_id"] = leaderboardId, ["score"] = best.Value, ["rank"] = Rank(leaderboardId, best.Value) });
-			}
+			});
 		}
 
 		/// <summary>?lb_id=&amp;score= → {rank}: the rank the score would reach.</summary>
@@ -470,17 +479,13 @@ namespace StandIn
 		private Response SubmitRating(Request request)
 		{
 			JObject body = ParseBody(request);
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
-
 				string category = (string)body["category"];
 				m_ratings.RemoveAll(r => (string)r["player_id"] == player.Id && (string)r["category"] == category);
 				m_ratings.Add(new JObject { ["player_id"] = player.Id, ["category"] = category, ["rating"] = body["rating"] });
 				return Json(new JObject());
-			}
+			});
 		}
 
 		/// <summary>{ticket_id, category, body}; taken without a session too (player_id null then).</summary>
@@ -501,35 +506,27 @@ namespace StandIn
 		private Response UpdateDevice(Request request)
 		{
 			JObject body = ParseBody(request);
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
-
 				foreach (JProperty property in body.Properties())
 					player.Device[property.Name] = property.Value.DeepClone();
 				return Json(new JObject());
-			}
+			});
 		}
 
 		/// <summary>The player hashtable (+ device_player_name) → the stored player.</summary>
 		private Response UpdateProfile(Request request)
 		{
 			JObject body = ParseBody(request);
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
-
 				foreach (string key in new[] { "name", "avatar", "rank", "stars", "coins", "gold_medals", "silver_medals", "bronze_medals", "device_player_name" })
 				{
 					if (body[key] != null)
 						player.Profile[key] = body[key].DeepClone();
 				}
 				return Json(PlayerJson(player));
-			}
+			});
 		}
 
 		/// <summary>
@@ -539,11 +536,8 @@ namespace StandIn
 		private Response StoreSaveGame(Request request)
 		{
 			string token = Query(request, "token");
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
 				if (token != player.SaveToken)
 					return Error("data_conflict", 409);
 
@@ -553,22 +547,18 @@ namespace StandIn
 				Response response = Json(new JObject());
 				response.Headers[SaveTokenHeader] = player.SaveToken;
 				return response;
-			}
+			});
 		}
 
 		/// <summary>The stored save game bytes (none: empty) with their x-game-save-token.</summary>
 		private Response LoadSaveGame(Request request)
 		{
-			lock (m_lock)
+			return AsPlayer(request, player =>
 			{
-				Player player = GetSessionPlayer(request);
-				if (player == null)
-					return Error("not_logged_in", 401);
-
 				Response response = new Response { ContentType = "application/octet-stream", Body = player.SaveGame ?? new byte[0] };
 				response.Headers[SaveTokenHeader] = player.SaveToken;
 				return response;
-			}
+			});
 		}
 
 		//--------------------------------------------------------------------------------
