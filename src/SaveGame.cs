@@ -50,11 +50,7 @@ public class SaveGame
 
 	public void SetId(string id)
 	{
-		if (m_id != id)
-		{
-			m_id = id;
-			m_isModified = true;
-		}
+		SetModified(ref m_id, id);
 	}
 
 	/// <summary>
@@ -408,12 +404,7 @@ public class SaveGame
 
 	public void SetChallengeValue(string challengeName, int value)
 	{
-		SaveGameChallenge challenge = GetChallenge(challengeName);
-		if (challenge.value != value)
-		{
-			challenge.value = value;
-			m_isModified = true;
-		}
+		SetModified(ref GetChallenge(challengeName).value, value);
 	}
 
 	public int GetChallengeValue(string challengeName)
@@ -424,12 +415,7 @@ public class SaveGame
 
 	public void SetChallengeIsNew(string challengeName, bool isNew)
 	{
-		SaveGameChallenge challenge = GetChallenge(challengeName);
-		if (challenge.isNew != isNew)
-		{
-			challenge.isNew = isNew;
-			m_isModified = true;
-		}
+		SetModified(ref GetChallenge(challengeName).isNew, isNew);
 	}
 
 	/// <summary>
@@ -443,12 +429,7 @@ public class SaveGame
 
 	public void SetChallengeIsFinalised(string challengeName, bool isFinalised)
 	{
-		SaveGameChallenge challenge = GetChallenge(challengeName);
-		if (challenge.isFinalised != isFinalised)
-		{
-			challenge.isFinalised = isFinalised;
-			m_isModified = true;
-		}
+		SetModified(ref GetChallenge(challengeName).isFinalised, isFinalised);
 	}
 
 	public bool GetChallengeIsFinalised(string challengeName)
@@ -906,6 +887,18 @@ public class SaveGame
 		int changes = (device.coins != localDevice.coins || device.tokens != localDevice.tokens) ? 1 : 0;
 		m_devices[index] = localDevice.Copy();
 		return changes;
+	}
+
+	/// <summary>
+	/// Sets the field, marking the document modified when the value changes.
+	/// </summary>
+	private void SetModified<T>(ref T field, T value)
+	{
+		if (!EqualityComparer<T>.Default.Equals(field, value))
+		{
+			field = value;
+			m_isModified = true;
+		}
 	}
 
 	private SaveGameChallenge GetChallenge(string challengeName)
