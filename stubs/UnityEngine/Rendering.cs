@@ -397,40 +397,32 @@ namespace UnityEngine
 
 		public Color Evaluate(float time)
 		{
-			Color c = Color.white;
-			if (colorKeys.Length > 0)
-			{
-				c = colorKeys[0].color;
-				for (int i = 0; i < colorKeys.Length; i++)
-				{
-					if (time <= colorKeys[i].time)
-					{
-						if (i == 0) { c = colorKeys[0].color; break; }
-						GradientColorKey a = colorKeys[i - 1], b = colorKeys[i];
-						c = Color.Lerp(a.color, b.color, Mathf.InverseLerp(a.time, b.time, time));
-						break;
-					}
-					c = colorKeys[i].color;
-				}
-			}
-			float alpha = 1f;
-			if (alphaKeys.Length > 0)
-			{
-				alpha = alphaKeys[0].alpha;
-				for (int i = 0; i < alphaKeys.Length; i++)
-				{
-					if (time <= alphaKeys[i].time)
-					{
-						if (i == 0) { alpha = alphaKeys[0].alpha; break; }
-						GradientAlphaKey a = alphaKeys[i - 1], b = alphaKeys[i];
-						alpha = Mathf.Lerp(a.alpha, b.alpha, Mathf.InverseLerp(a.time, b.time, time));
-						break;
-					}
-					alpha = alphaKeys[i].alpha;
-				}
-			}
-			c.a = alpha;
+			Color c = EvaluateKeys(colorKeys, time, Color.white, k => k.time, k => k.color, Color.Lerp);
+			c.a = EvaluateKeys(alphaKeys, time, 1f, k => k.time, k => k.alpha, Mathf.Lerp);
 			return c;
+		}
+
+		/// The keys' value at time, linear between keys; the first key's before it, the last key's
+		/// after it, and none without keys.
+		static T EvaluateKeys<TKey, T>(TKey[] keys, float time, T none, Func<TKey, float> timeOf, Func<TKey, T> valueOf, Func<T, T, float, T> lerp)
+		{
+			T value = none;
+			if (keys.Length > 0)
+			{
+				value = valueOf(keys[0]);
+				for (int i = 0; i < keys.Length; i++)
+				{
+					if (time <= timeOf(keys[i]))
+					{
+						if (i == 0) { value = valueOf(keys[0]); break; }
+						TKey a = keys[i - 1], b = keys[i];
+						value = lerp(valueOf(a), valueOf(b), Mathf.InverseLerp(timeOf(a), timeOf(b), time));
+						break;
+					}
+					value = valueOf(keys[i]);
+				}
+			}
+			return value;
 		}
 	}
 
