@@ -10,26 +10,22 @@ public static class HashtableUtils
 {
 	public static string GetString(Hashtable table, string key, string defaultValue)
 	{
-		object value = table[key];
-		return value != null ? Convert.ToString(value, CultureInfo.InvariantCulture) : defaultValue;
+		return Get(table, key, defaultValue, Convert.ToString);
 	}
 
 	public static int GetInt(Hashtable table, string key, int defaultValue)
 	{
-		object value = table[key];
-		return value != null ? Convert.ToInt32(value, CultureInfo.InvariantCulture) : defaultValue;
+		return Get(table, key, defaultValue, Convert.ToInt32);
 	}
 
 	public static float GetFloat(Hashtable table, string key, float defaultValue)
 	{
-		object value = table[key];
-		return value != null ? Convert.ToSingle(value, CultureInfo.InvariantCulture) : defaultValue;
+		return Get(table, key, defaultValue, Convert.ToSingle);
 	}
 
 	public static bool GetBool(Hashtable table, string key, bool defaultValue)
 	{
-		object value = table[key];
-		return value != null ? Convert.ToBoolean(value, CultureInfo.InvariantCulture) : defaultValue;
+		return Get(table, key, defaultValue, Convert.ToBoolean);
 	}
 
 	/// <summary>
@@ -46,6 +42,15 @@ public static class HashtableUtils
 	public static ArrayList GetArrayList(Hashtable table, string key)
 	{
 		return table[key] as ArrayList;
+	}
+
+	/// <summary>
+	/// The value under key converted with the invariant culture, or the default if it is missing.
+	/// </summary>
+	private static T Get<T>(Hashtable table, string key, T defaultValue, Func<object, IFormatProvider, T> convert)
+	{
+		object value = table[key];
+		return value != null ? convert(value, CultureInfo.InvariantCulture) : defaultValue;
 	}
 
 	/// <summary>
