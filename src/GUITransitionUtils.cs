@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,22 +8,12 @@ public static class GUITransitionUtils
 {
 	public static float ShowAll(GUITransition[] transitions)
 	{
-		float duration = 0f;
-		foreach (GUITransition transition in transitions)
-		{
-			duration = Mathf.Max(duration, transition.Show());
-		}
-		return duration;
+		return Longest(transitions, transition => transition.Show());
 	}
 
 	public static float HideAll(GUITransition[] transitions)
 	{
-		float duration = 0f;
-		foreach (GUITransition transition in transitions)
-		{
-			duration = Mathf.Max(duration, transition.Hide());
-		}
-		return duration;
+		return Longest(transitions, transition => transition.Hide());
 	}
 
 	/// <summary>
@@ -30,15 +21,7 @@ public static class GUITransitionUtils
 	/// </summary>
 	public static float AutoShowAll(GUITransition[] transitions)
 	{
-		float duration = 0f;
-		foreach (GUITransition transition in transitions)
-		{
-			if (transition.autoShow)
-			{
-				duration = Mathf.Max(duration, transition.Show());
-			}
-		}
-		return duration;
+		return Longest(transitions, transition => transition.autoShow ? transition.Show() : 0f);
 	}
 
 	public static void SnapHideAll(GUITransition[] transitions)
@@ -47,5 +30,18 @@ public static class GUITransitionUtils
 		{
 			transition.SnapHide();
 		}
+	}
+
+	/// <summary>
+	/// Makes the call on every transition and returns the longest duration it gave (0 for none).
+	/// </summary>
+	private static float Longest(GUITransition[] transitions, Func<GUITransition, float> call)
+	{
+		float duration = 0f;
+		foreach (GUITransition transition in transitions)
+		{
+			duration = Mathf.Max(duration, call(transition));
+		}
+		return duration;
 	}
 }
