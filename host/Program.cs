@@ -155,6 +155,7 @@ public static class Program
 		GameObject uiCamera = Child(root, "UICamera");
 		uiCamera.AddComponent<Camera>();
 		manager.uiCamera = uiCamera.AddComponent<UICamera>();
+		uiCamera.AddComponent<GUICustomInput>();
 
 		foreach (Type type in s_game.GetTypes().Where(t => !t.IsAbstract && (typeof(GUIScreen).IsAssignableFrom(t) || typeof(GUIPiece).IsAssignableFrom(t))))
 		{
@@ -234,6 +235,7 @@ public static class Program
 		mountConfig.transform.SetParent(mission.transform, false);
 		MissionStartingMount startingMount = mountConfig.AddComponent<MissionStartingMount>();
 		startingMount.startingMountName = mount.name;
+		Fill(mountConfig);
 		missionComponent.startingMounts.Add(startingMount);
 	}
 

@@ -91,22 +91,15 @@ public class OnlineTests
 			server.Service<OnlineService>().Status = "all good";
 
 			OnlineManager.Instance.Init();
-			List<string> started = new List<string>();
-			RunUntil(delegate
-			{
-				OnlineTask current = OnlineManager.Instance.CurrentTask;
-				if (current != null && (started.Count == 0 || started[started.Count - 1] != current.GetType().Name))
-				{
-					started.Add(current.GetType().Name);
-				}
-				return IsIdle();
-			});
+			RunUntil(IsIdle);
 
 			Assert.Equal(1, loggedIn);
 			string playerId = OnlineManager.Instance.Player.id;
 			Assert.Contains(playerId, server.Service<OnlineService>().PlayerIds);
 			Assert.Equal(playerId, OnlineManager.Instance.LastPlayerId);
-			Assert.Equal(new[] { "OnlineTask_DownloadSaveGame", "OnlineTask_UploadSaveGame", "OnlineTask_ServerStatus", "OnlineTask_UpdateDevice", "OnlineTask_SubmitHighScore" }, started);
+			// The tasks' requests reached the server one at a time, in the order of their priority.
+			string[] taskPaths = { "/savegame/load", "/savegame/store", "/serverstatus", "/device/update", "/scores/submit" };
+			Assert.Equal(taskPaths, server.RequestPaths.FindAll(p => System.Array.IndexOf(taskPaths, p) >= 0));
 			Assert.Equal("all good", status.ServerStatus);
 			Assert.Equal(10, server.Service<OnlineService>().GetScores("m1")[0].Value);
 		}

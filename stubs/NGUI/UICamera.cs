@@ -192,6 +192,8 @@ public class UICamera : MonoBehaviour
 
 	private void Update()
 	{
+		// Cameras destroyed without being disabled (an engine reset) leave the list here.
+		s_list.RemoveAll(c => c == null);
 		if (s_list.Count == 0 || s_list[0] != this)
 		{
 			return;

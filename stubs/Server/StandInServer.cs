@@ -51,6 +51,7 @@ namespace StandIn
 		private readonly HttpListener m_listener = new HttpListener();
 		private readonly Dictionary<string, Func<Request, Response>> m_routes = new Dictionary<string, Func<Request, Response>>();
 		private readonly List<IStandInService> m_services = new List<IStandInService>();
+		private readonly List<string> m_requestPaths = new List<string>();
 		private Thread m_thread;
 
 		public int Port { get; private set; }
@@ -70,6 +71,12 @@ namespace StandIn
 			m_listener.Start();
 			m_thread = new Thread(Serve) { IsBackground = true, Name = "StandInServer" };
 			m_thread.Start();
+		}
+
+		/// <summary>The paths of the requests served so far, in the order they came.</summary>
+		public List<string> RequestPaths
+		{
+			get { lock (m_requestPaths) return new List<string>(m_requestPaths); }
 		}
 
 		/// <summary>The registered service of the given type.</summary>
@@ -125,6 +132,8 @@ namespace StandIn
 					context.Request.InputStream.CopyTo(body);
 					request.Body = body.ToArray();
 				}
+				lock (m_requestPaths)
+					m_requestPaths.Add(request.Path);
 				Func<Request, Response> handler;
 				lock (m_routes)
 					m_routes.TryGetValue(request.Path, out handler);

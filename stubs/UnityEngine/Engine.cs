@@ -24,7 +24,7 @@
 //
 // Awake and OnEnable run at once when an object becomes active (AddComponent, Instantiate, SetActive).
 // Time follows the frames run: Time.realtimeSinceStartup adds each frame's unscaled deltaTime, so runs repeat exactly.
-// While WWW requests are in flight a frame lasts at least its deltaTime of wall time, so network timeouts count real time.
+// A frame first waits (up to Engine.NetworkWait real seconds) for the WWW requests in flight, so answers from a local server arrive on the next frame and runs repeat exactly.
 // Camera.main is the first enabled camera tagged "MainCamera", as in Unity.
 using System;
 using System.Collections;
@@ -52,6 +52,9 @@ namespace UnityEngine
 		internal static int Version;
 
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		/// Real seconds a frame waits at most for the HTTP requests in flight, so a request to a
+		/// server that answers (the stand-in on this machine) is done by the next frame.
+		public const float NetworkWait = 5f;
 		public static Action<string> LevelLoaded;
 		public static IList<string> OpenedUrls { get { return Application.OpenedUrls; } }
 		public static bool QuitRequested { get { return Application.QuitRequested; } }
@@ -108,7 +111,7 @@ namespace UnityEngine
 
 		public static void Frame(float deltaTime = 1f / 60f)
 		{
-			WWW.WaitForRequests(deltaTime);
+			WWW.WaitForRequests(NetworkWait);
 			Time.BeginFrame(deltaTime);
 			Input.BeginFrame();
 			RunPendingStarts();
