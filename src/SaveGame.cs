@@ -22,8 +22,6 @@ public class SaveGame
 	/// records of earlier installs on the same device.
 	/// </summary>
 	private const string DeviceInstanceIdKey = "savegame_device_instance_id";
-	private const int MaxRecentPlayerNames = 5;
-
 	private string m_id = string.Empty;
 	private bool m_isModified;
 
@@ -706,7 +704,7 @@ public class SaveGame
 	}
 
 	/// <summary>
-	/// Most recent first, at most MaxRecentPlayerNames.
+	/// Most recent first.
 	/// </summary>
 	public List<string> RecentPlayerNames
 	{
@@ -717,10 +715,6 @@ public class SaveGame
 	{
 		m_recentPlayerNames.Remove(playerName);
 		m_recentPlayerNames.Insert(0, playerName);
-		if (m_recentPlayerNames.Count > MaxRecentPlayerNames)
-		{
-			m_recentPlayerNames.RemoveRange(MaxRecentPlayerNames, m_recentPlayerNames.Count - MaxRecentPlayerNames);
-		}
 		m_isModified = true;
 	}
 
