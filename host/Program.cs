@@ -87,6 +87,10 @@ public static class Program
 		Directory.CreateDirectory(dataPath);
 		Engine.DataPath = dataPath;
 		PlayerPrefs.SetString(OnlineClient.ServerAddressKey, serverUrl);
+		PlayerPrefs.SetString(NetClient.ServerAddressKey, serverUrl);
+		Uri server = new Uri(serverUrl);
+		calroLia.gardeBexRuntime.protocol = server.Scheme + "://";
+		calroLia.gardeBexRuntime.gardeBexDomain = server.Authority + "/v1/";
 
 		BuildContent();
 		BuildCamera();
