@@ -127,6 +127,7 @@ public static class Program
 		})).ToArray();
 		GameObject content = manager.managerPrefabs.First(p => p.GetComponent<MissionManager>());
 		content.GetComponent<MissionManager>().mainMissions.Add(s_mission);
+		manager.managerPrefabs.First(p => p.GetComponent<NetManager>()).GetComponent<NetManager>().multiplayerMissions.Add(s_match);
 		manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets = s_itemSets
 			.Select(name => new ItemSet { name = name, displayName = name, canEquipItems = true, items = s_items.ContainsKey(name) ? s_items[name] : new Item[0] }).ToArray();
 		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
@@ -208,13 +209,6 @@ public static class Program
 		locationComponent.spawnSettings.initialChunkSet = chunks;
 		Engine.AddResource("Locations/" + location.name, locationComponent);
 
-		GameObject mission = Prefab(typeof(Mission_Singleplayer));
-		mission.name = "mission_mountain";
-		Mission missionComponent = mission.GetComponent<Mission>();
-		missionComponent.locationName = location.name;
-		missionComponent.displayName = "MISSION_MOUNTAIN";
-		s_mission = missionComponent;
-
 		s_items["costume"] = Items(typeof(Item_Costume), "costume_male", "costume_female");
 		s_items["avatar"] = Items(typeof(Item), "avatar_male", "avatar_female");
 		s_items["equipment"] = Items(typeof(Item_Equipment), "skis", "snowboard");
@@ -235,12 +229,25 @@ public static class Program
 		mount.name = "on_foot";
 		mount.useDefaultPlayerNPC = true;
 		Engine.AddResource("StartingMounts/" + mount.name, mount);
+
+		// The main mission, and the match the multiplayer client starts, both on the one slope.
+		s_mission = MissionOn(typeof(Mission_Singleplayer), "mission_mountain", mount);
+		s_match = MissionOn(typeof(Mission_MultiplayerChallengeAttack), "match_mountain", mount);
+	}
+
+	static Mission MissionOn(Type type, string name, StartingMount mount)
+	{
+		Mission mission = (Mission)Prefab(type).GetComponent(type);
+		mission.name = name;
+		mission.locationName = LocationName;
+		mission.displayName = name.ToUpperInvariant();
 		GameObject mountConfig = new GameObject(mount.name);
 		mountConfig.transform.SetParent(mission.transform, false);
 		MissionStartingMount startingMount = mountConfig.AddComponent<MissionStartingMount>();
 		startingMount.startingMountName = mount.name;
 		Fill(mountConfig);
-		missionComponent.startingMounts.Add(startingMount);
+		mission.startingMounts.Add(startingMount);
+		return mission;
 	}
 
 	static readonly Dictionary<string, Item[]> s_items = new Dictionary<string, Item[]>();
@@ -258,6 +265,7 @@ public static class Program
 	}
 
 	static Mission s_mission;
+	static Mission s_match;
 	static readonly string[] s_itemSets = { "avatar", "costume", "equipment", "collection", "challenge_star" };
 
 	//---------------------------------------------------------------------
@@ -352,7 +360,10 @@ public static class Program
 				field.SetValue(target, component);
 				string element = s_listElements.FirstOrDefault(e => e.StartsWith(target.GetType().Name + "." + field.Name + "="));
 				if (element != null)
+				{
 					((GUIElementList)component).elementPrefab = (GUIElement_Base)Prefab(s_game.GetType(element.Split('=')[1])).GetComponent<GUIElement_Base>();
+					((GUIElementList)component).maxElementCount = 100;
+				}
 				FillObject(child, depth + 1);
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly == s_game)

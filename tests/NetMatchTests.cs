@@ -8,7 +8,7 @@ using Xunit;
 // cannot run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Two clients join a match on the stand-in match server and a thrown powerup reaches its target.</summary>
+/// <summary>Matches on the stand-in match server: clients join and relay powerups; the blackboard drives the net screens.</summary>
 public class NetMatchTests
 {
 	static void RunUntil(Func<bool> done)
@@ -81,6 +81,33 @@ public class NetMatchTests
 			RunUntil(() => reasons.Count == 2);
 			Assert.All(reasons, r => Assert.Equal(NetDisconnectReason.ServerShutdown, r));
 			Assert.False(ann.IsConnected || bob.IsConnected);
+		}
+	}
+
+	[Fact]
+	public void TheMatchStartsItsMissionAndItsEndOpensTheDisconnectedScreen()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			NewProcess.Reset();
+			Program.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "net-test-" + Guid.NewGuid()), server.BaseUrl, System.IO.TextWriter.Null);
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Tutorials>().IsOpen && !GUIScreenManager.IsBlocked));
+
+			NetServer host = Singleton<NetServer>.Instance;
+			host.Host("GAME2");
+			Assert.True(NewProcess.RunUntil(() => host.IsRunning));
+			NetClient client = Singleton<NetClient>.Instance;
+			Assert.True(client.Connect("GAME2", "Ann", "avatar_male"));
+			Assert.True(NewProcess.RunUntil(() => client.IsConnected));
+
+			// The blackboard moving to Loading starts the match's mission.
+			client.ClientBlackboard.SetScreenState(BlackboardScreenState.Loading);
+			Assert.True(NewProcess.RunUntil(() => Mission.Instance is Mission_MultiplayerChallengeAttack && Mission.Instance.IsRunning && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+
+			host.Shutdown();
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameNetDisconnected>().IsOpen));
+			Assert.False(client.IsConnected);
+			Engine.Reset();
 		}
 	}
 }
