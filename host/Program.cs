@@ -274,7 +274,7 @@ public static class Program
 	/// <summary>
 	/// A prefab holding one component of the type, with what its inspector would hold.
 	/// </summary>
-	static GameObject Prefab(Type type)
+	public static GameObject Prefab(Type type)
 	{
 		GameObject prefab = Engine.CreatePrefab(type.Name);
 		prefab.AddComponent(type);

@@ -85,7 +85,7 @@ public class NetMatchTests
 	}
 
 	[Fact]
-	public void TheMatchStartsItsMissionAndItsEndOpensTheDisconnectedScreen()
+	public void TheMatchStartsItsMissionShowsItsRoundsAndItsEndOpensTheDisconnectedScreen()
 	{
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
@@ -103,6 +103,20 @@ public class NetMatchTests
 			// The blackboard moving to Loading starts the match's mission.
 			client.ClientBlackboard.SetScreenState(BlackboardScreenState.Loading);
 			Assert.True(NewProcess.RunUntil(() => Mission.Instance is Mission_MultiplayerChallengeAttack && Mission.Instance.IsRunning && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+
+			// A round of the challenge attack shows in its piece with the time left, then its points.
+			Challenge challenge = UnityEngine.Object.Instantiate(Program.Prefab(typeof(Challenge_Backflip)), Mission.Instance.transform).GetComponent<Challenge>();
+			challenge.name = "flips";
+			StandIn.MatchService match = server.Service<StandIn.MatchService>();
+			double now = match.SetBoardValue("GAME2", "challengeName", "flips");
+			match.SetBoardValue("GAME2", "challengeEndTime", now + 1.0);
+			GUIPiece_GameChallengeAttack attack = GUIPiece.Get<GUIPiece_GameChallengeAttack>();
+			Assert.True(NewProcess.RunUntil(() => attack.IsShowing && attack.challengeElement.Challenge == challenge));
+			// The match's clock is the server's, in real seconds.
+			RunUntil(() => { System.Threading.Thread.Sleep(5); return attack.timerSprite.fillAmount < 0.75f; });
+			RunUntil(() => { System.Threading.Thread.Sleep(5); return attack.timerFailSprite.enabled; });
+			match.SetBoardValue("GAME2", "challengeName", string.Empty);
+			Assert.True(NewProcess.RunUntil(() => attack.scoreLabel.enabled));
 
 			host.Shutdown();
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameNetDisconnected>().IsOpen));

@@ -72,6 +72,20 @@ namespace StandIn
 			}
 		}
 
+		/// <summary>
+		/// Sets a value of a match's board, as the game's server does when it runs the match (its
+		/// challenges, for one); the stand-in runs no match logic itself. Returns the match's time.
+		/// </summary>
+		public double SetBoardValue(string gameCode, string key, JToken value)
+		{
+			lock (m_lock)
+			{
+				Match match = m_matches[gameCode];
+				match.Board[key] = value;
+				return match.Time;
+			}
+		}
+
 		/// <summary>The players of a match as the clients see them.</summary>
 		public JArray GetPlayers(string gameCode)
 		{
