@@ -9,9 +9,7 @@ public class GuiTests
 	static StandIn.StandInServer StartGame()
 	{
 		StandIn.StandInServer server = new StandIn.StandInServer();
-		NewProcess.Reset();
-		Program.Start(Path.Combine(Path.GetTempPath(), "gui-test-" + System.Guid.NewGuid()), server.BaseUrl, TextWriter.Null);
-		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Tutorials>().IsOpen && !GUIScreenManager.IsBlocked));
+		NewProcess.StartGame(server, TextWriter.Null);
 		return server;
 	}
 

@@ -11,10 +11,7 @@ public class HostTests
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
 			StringWriter log = new StringWriter();
-			NewProcess.Reset();
-			Program.Start(Path.Combine(Path.GetTempPath(), "host-test-" + System.Guid.NewGuid()), server.BaseUrl, log);
-
-			Assert.True(NewProcess.RunUntil(() => log.ToString().Contains("open GUIScreen_Tutorials")));
+			NewProcess.StartGame(server, log);
 			Assert.Contains("open GUIScreen_Launcher", log.ToString());
 			Assert.Contains("open GUIScreen_TitleLoad", log.ToString());
 			Assert.False(GameManager.Instance.Initialising);

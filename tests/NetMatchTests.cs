@@ -89,9 +89,7 @@ public class NetMatchTests
 	{
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
-			NewProcess.Reset();
-			Program.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "net-test-" + Guid.NewGuid()), server.BaseUrl, System.IO.TextWriter.Null);
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Tutorials>().IsOpen && !GUIScreenManager.IsBlocked));
+			NewProcess.StartGame(server, System.IO.TextWriter.Null);
 
 			NetServer host = Singleton<NetServer>.Instance;
 			host.Host("GAME2");

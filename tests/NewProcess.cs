@@ -35,6 +35,16 @@ static class NewProcess
 	}
 
 	/// <summary>
+	/// The start as the host does it, on a new data folder, run until the intro waits for the player.
+	/// </summary>
+	public static void StartGame(StandIn.StandInServer server, System.IO.TextWriter log)
+	{
+		Reset();
+		Program.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid()), server.BaseUrl, log);
+		Xunit.Assert.True(RunUntil(() => GUIScreen.Get<GUIScreen_Tutorials>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	/// <summary>
 	/// Runs frames until done, at most the given count; false if it never was.
 	/// </summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
