@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The world map: lists the main missions, shows the selected one on the map with its name and
@@ -35,7 +36,10 @@ public class GUIScreen_HubMainMissions : GUIScreen
 
 		if (!m_selectedMission)
 		{
-			m_selectedMission = Mission.Instance && !Mission.Instance.IsTemporary ? Mission.Instance : Singleton<MissionManager>.Instance.mainMissions[0];
+			// The main mission being played, found among the main missions by its name.
+			List<Mission> missions = Singleton<MissionManager>.Instance.mainMissions;
+			Mission current = Mission.Instance ? missions.Find(m => m.name == Mission.Instance.name) : null;
+			m_selectedMission = current ? current : missions[0];
 		}
 
 		missionList.ClearElements();
