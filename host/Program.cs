@@ -14,7 +14,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Program
+public static partial class Program
 {
 	const int PlaceholderDepth = 3;
 	const float FrameTime = 1f / 60f;
@@ -32,6 +32,7 @@ public static class Program
 			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
 			else if (args[i] == "--data") data = args[i + 1];
 			else if (args[i] == "--server") server = args[i + 1];
+			else Option(args[i], args[i + 1]);
 		}
 
 		StandIn.StandInServer standIn = server == null ? new StandIn.StandInServer() : null;
@@ -69,7 +70,9 @@ public static class Program
 				if (standIn != null) standIn.Dispose();
 				return 0;
 			default:
-				Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
+				bool handled = false;
+				Command(words[0], argument, ref handled);
+				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
 				break;
 			}
 		}
@@ -97,6 +100,17 @@ public static class Program
 		BuildGUI(log);
 		BuildGameManager();
 	}
+
+	// The start's areas, each in a file of its own beside this one.
+	static partial void Option(string name, string value);
+	static partial void Command(string verb, string argument, ref bool handled);
+	static partial void BuildRunContent(Location location, GameObject skier);
+	static partial void BuildProgressContent();
+	static partial void BuildScene(GameObject gui);
+	static partial void ConfigureProgress(GameManager manager);
+	static partial void ConfigurePlatform(GameManager manager);
+	static partial void ConfigureMatch(GameManager manager);
+	static partial void ConfigureOnline(GameManager manager);
 
 	//---------------------------------------------------------------------
 	// Scene
@@ -133,6 +147,10 @@ public static class Program
 		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
 		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
 			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
+		ConfigureProgress(manager);
+		ConfigurePlatform(manager);
+		ConfigureMatch(manager);
+		ConfigureOnline(manager);
 		root.SetActive(true);
 	}
 
@@ -185,6 +203,7 @@ public static class Program
 		tutorials.defaultSnowboard = s_items["equipment"][1];
 		foreach (GUIMap map in root.GetComponentsInChildren<GUIMap>(true))
 			map.locations = new[] { new GUIMap.LocationConfig { name = LocationName } };
+		BuildScene(root);
 		root.SetActive(true);
 	}
 
@@ -233,6 +252,8 @@ public static class Program
 		// The main mission, and the match the multiplayer client starts, both on the one slope.
 		s_mission = MissionOn(typeof(Mission_Singleplayer), "mission_mountain", mount);
 		s_match = MissionOn(typeof(Mission_MultiplayerChallengeAttack), "match_mountain", mount);
+		BuildRunContent(locationComponent, skier);
+		BuildProgressContent();
 	}
 
 	static Mission MissionOn(Type type, string name, StartingMount mount)
