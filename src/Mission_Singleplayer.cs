@@ -103,11 +103,19 @@ public class Mission_Singleplayer : Mission
 		GUIPiece.Get<GUIPiece_GameChallengeList>().SetChallenges(GenerateChallengeList(), ChallengeManager.Instance.AutoShowChallenges);
 	}
 
+	/// <summary>
+	/// A finished run ends on game over, except the credits mission's (the temporary one), which
+	/// ends on the credits: their home button leads through the restart screen back to the main
+	/// mission.
+	/// </summary>
 	protected override void OnStopMission(StopMissionResult result)
 	{
 		Singleton<StuntManager>.Instance.PointsAdded -= OnPointsAdded;
 		Singleton<StuntManager>.Instance.ComboBroken -= OnComboBroken;
-		base.OnStopMission(result);
+		if (result == StopMissionResult.Finish && IsTemporary)
+			GUIScreenManager.SetScreen<GUIScreen_GameCredits>();
+		else
+			base.OnStopMission(result);
 	}
 
 	protected override void OnUpdateMission()

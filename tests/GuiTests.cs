@@ -49,7 +49,7 @@ public class GuiTests
 			challengeObject.transform.SetParent(mission.transform, false);
 			Challenge_Backflip challenge = challengeObject.AddComponent<Challenge_Backflip>();
 			challenge.backflipRequirements = new Challenge_Backflip.BackflipRequirements();
-			challenge.rewardStars = 2;
+			challenge.rewardStars = 1;
 			challenge.countRequirements = new Challenge_Count.CountRequirements();
 			mission.challenges.Add(challenge);
 			SaveGameManager.SetChallengeValue(challenge.name, 1);
@@ -60,7 +60,7 @@ public class GuiTests
 			Assert.True(GUIScreen.Get<GUIScreen_Rank>().IsOpen);
 			Assert.True(challenge.IsFinalised);
 			Assert.True(GUIScreen_Rank.CanSkipScreen());
-			Assert.Equal(2, Singleton<RankManager>.Instance.StarsForCurrentRank);
+			Assert.Equal(1, Singleton<RankManager>.Instance.StarsForCurrentRank);
 			Engine.Reset();
 		}
 	}

@@ -1,0 +1,191 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start's progress and shop: challenges and the rank, the shop, boosters and the credits.</summary>
+public class HostProgressTests
+{
+	const float FrameTime = 1f / 60f;
+
+	[Fact]
+	public void ARunCompletesChallengesAndTheRankScreenRaisesTheRankAndGivesItsReward()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			NewProcess.StartGame(server, new StringWriter());
+			PlayIntroRun(900);
+
+			// Three of the mission's challenges are done: three stars, one past rank 2's two.
+			GUIScreen_Rank rank = GUIScreen.Get<GUIScreen_Rank>();
+			Assert.Equal("2", rank.rankLabel.text);
+			Assert.Equal("1/4", rank.starsLabel.text);
+			Assert.Equal(3, ChallengeManager.Instance.TotalCurrentStars);
+			Assert.True(MissionManager.Instance.mainMissions[1].Unlocked);
+
+			// With three stars the mission's next starting mount is the next rank screen's reward.
+			Assert.True(TakeGiftAndContinue());
+			Assert.True(NewProcess.RunUntil(() => rank.IsOpen && !GUIScreenManager.IsBlocked));
+			Assert.Equal(1, rank.objectiveList.ElementCount);
+			Assert.True(TakeGiftAndContinue());
+			Assert.Equal("running_start", PlayerPrefs.GetString(Mission.Instance.SelectedStartingMountKey));
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void TheShopSellsForCoinsAndRefusesWhatCostsMoreAndWhatTheStoreSells()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			OpenShopWithCoins(server, 1000);
+
+			// Bought and equipped, with the avatar that goes with it.
+			TapItem("costume_ninja");
+			UICamera.Press(GUIScreen.Get<GUIScreen_HubShop>().itemPedestal.buyButton.gameObject);
+			Assert.True(NewProcess.RunUntil(() => ItemManager.Instance.GetItemSet("costume").EquippedItem.name == "costume_ninja"));
+			Assert.Equal(700, SaveGameManager.Coins);
+			Assert.Equal("avatar_ninja", ItemManager.Instance.GetItemSet("avatar").EquippedItem.name);
+
+			// Too dear: the prompt to get coins instead.
+			Engine.RunFrames(300, FrameTime);
+			TapItem("costume_yeti");
+			UICamera.Press(GUIScreen.Get<GUIScreen_HubShop>().itemPedestal.buyButton.gameObject);
+			Engine.RunFrames(60, FrameTime);
+			Assert.False(ItemManager.Instance.GetItem("costume_yeti").Unlocked);
+			Assert.True(GUIPiece.Get<GUIPiece_HubGetCoins>().IsShowing);
+			Assert.Equal(700, SaveGameManager.Coins);
+
+			// The store is unpaid: its products are refused, and it offers no restore.
+			GUIPiece.Get<GUIPiece_HubGetCoins>().Hide();
+			TapTab("tab_store");
+			TapItem("coin_pack");
+			UICamera.Press(GUIScreen.Get<GUIScreen_HubShop>().itemPedestal.buyProductButton.gameObject);
+			Engine.RunFrames(60, FrameTime);
+			Assert.Equal("IAP is not supported on this device", GUIScreen.Get<GUIScreen_HubShop>().errorLabel.text);
+			Assert.False(GUIScreen.Get<GUIScreen_HubShop>().restoreTransactionsButton.gameObject.activeSelf);
+			Assert.Equal(700, SaveGameManager.Coins);
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void ABoosterBoughtIsOfferedWhenTheGameLoadsAndAppliesInTheRun()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			OpenShopWithCoins(server, 1000);
+			TapTab("tab_boosters");
+			TapItem("booster_magnet");
+			UICamera.Press(GUIScreen.Get<GUIScreen_HubShop>().itemPedestal.buyButton.gameObject);
+			Engine.RunFrames(60, FrameTime);
+			Assert.Equal(1, ((Item_Booster)ItemManager.Instance.GetItem("booster_magnet")).CurrentCount);
+
+			Assert.True(GUIScreen.Get<GUIScreen_HubShop>().OnBack());
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
+			UICamera.Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+			GUIElement_GameBooster booster = null;
+			Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked && (booster = Object.FindObjectsOfType<GUIElement_GameBooster>().FirstOrDefault()) != null));
+			Assert.Equal("booster_magnet", booster.BoosterItem.name);
+			UICamera.Press(booster.button.gameObject);
+
+			// The magnet lasts its time, and the modifier it carries adds to the player's speed.
+			Assert.True(NewProcess.RunUntil(() => Item_Booster.Instance && Player.Instance));
+			Engine.RunFrames(2, FrameTime);
+			Assert.Equal(40f, Player.Instance.Actor.basePhysics.maxSpeed.Value);
+			Assert.Equal(0, ((Item_Booster)ItemManager.Instance.GetItem("booster_magnet")).CurrentCount);
+			Assert.True(NewProcess.RunUntil(() => !Item_Booster.Instance));
+			Assert.Equal(30f, Player.Instance.Actor.basePhysics.maxSpeed.Value);
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void WithEveryStarTheCreditsMissionRunsAndEndsOnTheCredits()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			StringWriter log = new StringWriter();
+			NewProcess.StartGame(server, log);
+			PlayIntroRun(300);
+			PassRankScreens();
+
+			ChallengeManager.Instance.DebugCompleteAll();
+			Assert.True(NewProcess.RunUntil(() => Mission.Instance.name == "mission_credits" && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+			Mission.Instance.Finish();
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameCredits>().IsOpen && !GUIScreenManager.IsBlocked));
+			UICamera.Press(GUIScreen.Get<GUIScreen_GameCredits>().homeButton.gameObject);
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && Mission.Instance.name == "mission_mountain"));
+			Assert.DoesNotContain("open GUIScreen_GameOver", log.ToString());
+			Engine.Reset();
+		}
+	}
+
+	//---------------------------------------------------------------------
+
+	/// <summary>
+	/// The intro's choices, then its run for the frames given, left from the pause screen.
+	/// </summary>
+	static void PlayIntroRun(int frames)
+	{
+		foreach (string name in new[] { "skisButton", "maleButton", "easyButton" })
+		{
+			UICamera.Press(GameObject.Find(name));
+			Engine.RunFrames(60, FrameTime);
+		}
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
+		Engine.RunFrames(frames, FrameTime);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Frame(FrameTime);
+		Engine.ReleaseKey(KeyCode.Escape);
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+		UICamera.Press(GUIScreen.Get<GUIScreen_GamePause>().homeButton.gameObject);
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Rank>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	/// <summary>
+	/// Opens the gift the rank screen shows, then continues; true once the rank screen is left.
+	/// </summary>
+	static bool TakeGiftAndContinue()
+	{
+		if (!GUIScreen.Get<GUIScreen_Rank>().IsOpen)
+			return false;
+		UICamera.Press(GUIPiece.Get<GUIPiece_Gift>().giftButton.gameObject);
+		Engine.RunFrames(300, FrameTime);
+		UICamera.Press(GUIPiece.Get<GUIPiece_Gift>().continueButton.gameObject);
+		Engine.RunFrames(300, FrameTime);
+		UICamera.Press(GUIScreen.Get<GUIScreen_Rank>().continueButton.gameObject);
+		return NewProcess.RunUntil(() => !GUIScreen.Get<GUIScreen_Rank>().IsOpen, 600);
+	}
+
+	static void PassRankScreens()
+	{
+		for (int i = 0; i < 5 && NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen || (GUIScreen.Get<GUIScreen_Rank>().IsOpen && !GUIScreenManager.IsBlocked)); i++)
+			if (!TakeGiftAndContinue())
+				break;
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	static void OpenShopWithCoins(StandIn.StandInServer server, int coins)
+	{
+		NewProcess.StartGame(server, new StringWriter());
+		PlayIntroRun(300);
+		PassRankScreens();
+		SaveGameManager.AddCoins(coins, "test-coins");
+		Assert.True(GUIScreenManager.PushScreen(GUIScreen.Get<GUIScreen_HubShop>()));
+		Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked));
+		Engine.RunFrames(60, FrameTime);
+	}
+
+	static void TapItem(string name)
+	{
+		UICamera.Press(Object.FindObjectsOfType<GUIElement_ShopItem>().First(e => e.Item && e.Item.name == name).button.gameObject);
+		Engine.RunFrames(120, FrameTime);
+	}
+
+	static void TapTab(string icon)
+	{
+		UICamera.Press(Object.FindObjectsOfType<GUIElement_ShopTab>().First(e => e.iconSprite.spriteName == icon).button.gameObject);
+		Engine.RunFrames(90, FrameTime);
+	}
+}
