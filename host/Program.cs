@@ -111,6 +111,7 @@ public static partial class Program
 	static partial void ConfigurePlatform(GameManager manager);
 	static partial void ConfigureMatch(GameManager manager);
 	static partial void ConfigureOnline(GameManager manager);
+	static partial void ConfigureScene(GameManager manager);
 
 	//---------------------------------------------------------------------
 	// Scene
@@ -151,6 +152,7 @@ public static partial class Program
 		ConfigurePlatform(manager);
 		ConfigureMatch(manager);
 		ConfigureOnline(manager);
+		ConfigureScene(manager);
 		root.SetActive(true);
 	}
 

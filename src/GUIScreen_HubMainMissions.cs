@@ -65,6 +65,14 @@ public class GUIScreen_HubMainMissions : GUIScreen
 		unlockButton.Clicked -= OnUnlockClicked;
 	}
 
+	/// <summary>
+	/// Back leaves the screen for the one beneath it.
+	/// </summary>
+	public override bool OnBack()
+	{
+		return GUIScreenManager.PopScreen();
+	}
+
 	private void UpdateSelection(bool snap)
 	{
 		missionList.ForEachElement<GUIElement_ShopItem>(e => e.IsSelected = e.Item == m_selectedMission);

@@ -55,6 +55,14 @@ public class GUIScreen_HubSupport : GUIScreen
 		m_ticketId = string.Empty;
 	}
 
+	/// <summary>
+	/// Back leaves the screen for the one beneath it.
+	/// </summary>
+	public override bool OnBack()
+	{
+		return GUIScreenManager.PopScreen();
+	}
+
 	private void OnCategoryClicked(GUIButton button)
 	{
 		int index = categoryList.FindElementIndex<GUIElement_HubSupportCategory>(e => e.button == button);
