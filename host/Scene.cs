@@ -20,31 +20,99 @@ public static partial class Program
 	};
 
 	/// <summary>
+	/// The run's HUD: shown on the game screen and kept on the screens pushed over it.
+	/// </summary>
+	static readonly Type[] s_hud =
+	{
+		typeof(GUIPiece_GameScore), typeof(GUIPiece_GameCoinCount), typeof(GUIPiece_GameDistance), typeof(GUIPiece_GamePauseToggle),
+		typeof(GUIPiece_GameChallengeList), typeof(GUIPiece_GameNotification), typeof(GUIPiece_GameBooster),
+	};
+
+	/// <summary>
+	/// The match's pieces, which its code shows as the match goes; the screens that end a match
+	/// hold them, so they hide as it ends.
+	/// </summary>
+	static readonly Type[] s_matchPieces =
+	{
+		typeof(GUIPiece_GameNetPoints), typeof(GUIPiece_GameChallengeAttack), typeof(GUIPiece_GamePowerup), typeof(GUIPiece_GameNetPowerupLabels),
+	};
+
+	/// <summary>
 	/// The pieces each screen shows while it is open: screen type, then its pieces' types.
 	/// </summary>
 	static readonly Type[][] s_screenPieces =
 	{
+		new[] { typeof(GUIScreen_Game) }.Concat(s_hud).ToArray(),
+		new[] { typeof(GUIScreen_GamePause) }.Concat(s_hud).ToArray(),
+		new[] { typeof(GUIScreen_GameNetChallengeIntro) }.Concat(s_hud).ToArray(),
+		new[] { typeof(GUIScreen_GameNetChallengeResult) }.Concat(s_hud).ToArray(),
+		new[] { typeof(GUIScreen_GameNetReconnect) }.Concat(s_hud).ToArray(),
+		new[] { typeof(GUIScreen_GameDead), typeof(GUIPiece_GameScore), typeof(GUIPiece_GameCoinCount), typeof(GUIPiece_GameDistance) },
+		new[] { typeof(GUIScreen_GameOver), typeof(GUIPiece_GameCoinCount) },
+		new[] { typeof(GUIScreen_GameNetPodium) }.Concat(s_matchPieces).ToArray(),
+		new[] { typeof(GUIScreen_GameNetDisconnected) }.Concat(s_matchPieces).ToArray(),
 		new[] { typeof(GUIScreen_Hub), typeof(GUIPiece_Hub), typeof(GUIPiece_HubCoinCount), typeof(GUIPiece_HubTokenCount) },
 		new[] { typeof(GUIScreen_HubMainMissions), typeof(GUIPiece_CommonBackButton), typeof(GUIPiece_HubCoinCount) },
 		new[] { typeof(GUIScreen_HubShop), typeof(GUIPiece_HubScreenTitle), typeof(GUIPiece_HubCoinCount), typeof(GUIPiece_HubTokenCount) },
 		new[] { typeof(GUIScreen_HubPhotos), typeof(GUIPiece_HubScreenTitle) },
 		new[] { typeof(GUIScreen_HubNews), typeof(GUIPiece_HubCoinCount) },
 		new[] { typeof(GUIScreen_HubGift), typeof(GUIPiece_HubCoinCount) },
+		new[] { typeof(GUIScreen_HubOffer), typeof(GUIPiece_HubCoinCount) },
 		new[] { typeof(GUIScreen_HubSupport), typeof(GUIPiece_CommonBackButton) },
+		new[] { typeof(GUIScreen_Promo), typeof(GUIPiece_CommonBackButton) },
 	};
+
+	/// <summary>
+	/// The buttons the code reads as switches (IsSelected after a click): owner type, field.
+	/// </summary>
+	static readonly (Type owner, string field)[] s_switches =
+	{
+		(typeof(GUIScreen_GamePause), "musicButton"), (typeof(GUIScreen_GamePause), "sfxButton"),
+		(typeof(GUIPlayerName), "avatarEditButton"), (typeof(GUIPlayerName), "nameEditButton"), (typeof(GUIShopItemPedestal), "infoButton"),
+	};
+
+	/// <summary>
+	/// The transitions held in fields that no code shows: they show with the screen or piece.
+	/// </summary>
+	static readonly string[] s_autoShownTransitions = { "descriptionTransition", "lastScoreTransition", "giftWindowTransition" };
 
 	static partial void BuildScene(GameObject gui)
 	{
 		BuildWorldHub(gui);
 		foreach (Type[] screen in s_screenPieces)
 			Get<GUIScreen>(gui, screen[0]).pieces = screen.Skip(1).Select(piece => Get<GUIPiece>(gui, piece)).ToArray();
+		MonoBehaviour[] behaviours = gui.GetComponentsInChildren<MonoBehaviour>(true);
 
-		// A transition a screen or piece holds in a field is one its code shows when its turn comes
-		// (those few it never shows show with their owner).
-		foreach (MonoBehaviour owner in gui.GetComponentsInChildren<MonoBehaviour>(true))
-			foreach (FieldInfo field in SerializedFields(owner.GetType()).Where(f => !s_autoShownTransitions.Contains(f.Name)))
-				foreach (GUITransition transition in Transitions(field.GetValue(owner)))
-					transition.autoShow = false;
+		// A transition a screen or piece holds in a field is one its code shows when its turn comes.
+		// A button sits under the transition its owner shows it with (fooButton or foo under
+		// fooTransition), so a button not shown can't be pressed.
+		foreach (MonoBehaviour owner in behaviours)
+			foreach (FieldInfo field in SerializedFields(owner.GetType()))
+			{
+				if (!s_autoShownTransitions.Contains(field.Name))
+					foreach (GUITransition transition in Transitions(field.GetValue(owner)))
+						transition.autoShow = false;
+				if (field.FieldType != typeof(GUITransition) || !field.Name.EndsWith("Transition"))
+					continue;
+				string stem = field.Name.Substring(0, field.Name.Length - "Transition".Length);
+				FieldInfo button = owner.GetType().GetField(stem + "Button") ?? owner.GetType().GetField(stem);
+				if (button != null && button.GetValue(owner) is GUIButton part && part.transform.parent == owner.transform)
+					Under((GUITransition)field.GetValue(owner), part);
+			}
+		foreach (var (owner, field) in s_switches)
+			foreach (Component component in gui.GetComponentsInChildren(owner, true))
+				((GUIButton)owner.GetField(field).GetValue(component)).toggleMode = GUIButton.ToggleMode.Toggle;
+
+		// The intro: each choice's buttons under the panel shown when its turn comes, the page's
+		// button under its transition.
+		GUIScreen_Tutorials intro = Get<GUIScreen_Tutorials>(gui);
+		Under(intro.chooseCostumeTransition, intro.maleButton, intro.femaleButton);
+		Under(intro.chooseEquipmentTransition, intro.skisButton, intro.snowboardButton);
+		Under(intro.chooseDifficultyTransition, intro.easyButton, intro.hardButton);
+		GUITransition pageButtonTransition = Child(intro.gameObject, "pageButtonTransition").AddComponent<GUITransition>();
+		pageButtonTransition.autoShow = false;
+		intro.pageButtonTransitions = new[] { pageButtonTransition };
+		Under(pageButtonTransition, intro.pageButton);
 
 		// The shop's tabs, one for each item set the intro offers.
 		Get<GUIScreen_HubShop>(gui).tabs = new[] { "costume", "equipment" }
@@ -58,6 +126,30 @@ public static partial class Program
 		Get<GUIPiece_HubScreenTitle>(gui).closeButtonObject.AddComponent<GUIButton_Back>();
 		Fill(Child(Get<GUIScreen_Hub>(gui).backButtonTransition.gameObject, "backButton").AddComponent<GUIButton_Back>().gameObject);
 		Fill(Child(Get<GUIScreen_HubGift>(gui).backButtonTransition.gameObject, "backButton").AddComponent<GUIButton_Back>().gameObject);
+
+		// The components the code looks up beside others: a texture loader draws on a UITexture,
+		// a world-space label follows its object.
+		foreach (GameObject go in behaviours.Select(b => b.gameObject)
+			.Concat(gui.GetComponentsInChildren<GUIElementList>(true).Where(l => l.elementPrefab).SelectMany(l => l.elementPrefab.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))))
+		{
+			if (go.GetComponent<TextureResourceLoader>() && !go.GetComponent<UITexture>() && !go.GetComponent<Renderer>())
+				go.AddComponent<UITexture>();
+			if (go.GetComponent<GUIWorldSpaceLabel>() && !go.GetComponent<GUIGameObjectFollower>())
+				Fill(go.AddComponent<GUIGameObjectFollower>().gameObject);
+		}
+	}
+
+	/// <summary>
+	/// label NAME: prints the text of the active label of that name (e.g. distanceText).
+	/// </summary>
+	static partial void Command(string verb, string argument, ref bool handled)
+	{
+		if (verb != "label")
+			return;
+		handled = true;
+		GameObject go = Find(argument);
+		UILabel label = go ? go.GetComponent<UILabel>() : null;
+		Console.WriteLine(label ? argument + " " + label.text : "no active label named " + argument);
 	}
 
 	/// <summary>
@@ -69,12 +161,19 @@ public static partial class Program
 		ItemManager items = manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>();
 		items.itemSets = items.itemSets.Concat(new[] { "vehicle", "booster" }.Where(name => !items.itemSets.Any(set => set.name == name))
 			.Select(name => new ItemSet { name = name, displayName = name, items = new Item[0] })).ToArray();
+
+		manager.managerPrefabs.First(p => p.GetComponent<TutorialManager>()).GetComponent<TutorialManager>().pageSets = new[]
+		{
+			new TutorialManager.PageSet { name = "intro", pages = new[] { "tutorial_ride", "tutorial_jump" }
+				.Select(name => new TutorialManager.Page { textureName = name, description = name.ToUpperInvariant(), commentMessages = new CommentMessage[0] }).ToArray() },
+		};
 	}
 
-	/// <summary>
-	/// The transitions held in fields that no code shows: they show with the screen or piece.
-	/// </summary>
-	static readonly string[] s_autoShownTransitions = { "descriptionTransition", "lastScoreTransition", "giftWindowTransition" };
+	static void Under(GUITransition transition, params Component[] parts)
+	{
+		foreach (Component part in parts)
+			part.transform.SetParent(transition.transform, false);
+	}
 
 	static System.Collections.Generic.IEnumerable<GUITransition> Transitions(object value)
 	{
