@@ -200,8 +200,8 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The world hub: its button on the title, its root with an object for each hub screen, and
-	/// the anchor it stands at in the location, at the mission's start.
+	/// The world hub: its button on the title with the hint that points at it, its root with an
+	/// object for each hub screen and the starting mount's sign, and the anchor it stands at in the location, at the mission's start.
 	/// </summary>
 	static void BuildWorldHub(GameObject gui)
 	{
@@ -209,10 +209,12 @@ public static partial class Program
 		GUIWorldHub hub = go.AddComponent<GUIWorldHub>();
 		hub.hubButton = Child(go, "hubButton");
 		hub.hubButton.AddComponent<GUIButton_WorldHub>();
+		Child(hub.hubButton, "hubHint").AddComponent<GUIWorldHubHint>();
 		hub.root = Child(go, "root").transform;
 		hub.giftButton = HubObject(gui, hub.root, "giftButton", typeof(GUIScreen_HubGift), "gift");
 		foreach (var hubObject in s_hubObjects)
 			HubObject(gui, hub.root, hubObject.name, hubObject.screen, hubObject.background);
+		Child(hub.root.gameObject, "mountButton").AddComponent<GUIButton_WorldHubStartingMount>();
 		Fill(go);
 
 		// The backgrounds the hub screens show behind them, one for each name they ask for.
