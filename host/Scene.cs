@@ -129,8 +129,7 @@ public static partial class Program
 
 		// The components the code looks up beside others: a texture loader draws on a UITexture,
 		// a world-space label follows its object.
-		foreach (GameObject go in behaviours.Select(b => b.gameObject)
-			.Concat(gui.GetComponentsInChildren<GUIElementList>(true).Where(l => l.elementPrefab).SelectMany(l => l.elementPrefab.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))))
+		foreach (GameObject go in behaviours.Select(b => b.gameObject).Distinct())
 		{
 			if (go.GetComponent<TextureResourceLoader>() && !go.GetComponent<UITexture>() && !go.GetComponent<Renderer>())
 				go.AddComponent<UITexture>();
