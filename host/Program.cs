@@ -71,7 +71,8 @@ public static partial class Program
 				return 0;
 			default:
 				bool handled = false;
-				Command(words[0], argument, ref handled);
+				SceneCommand(words[0], argument, ref handled);
+				if (!handled) Command(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
 				break;
 			}
@@ -104,6 +105,7 @@ public static partial class Program
 	// The start's areas, each in a file of its own beside this one.
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
+	static partial void SceneCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
 	static partial void BuildProgressContent();
 	static partial void BuildScene(GameObject gui);

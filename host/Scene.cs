@@ -141,7 +141,7 @@ public static partial class Program
 	/// <summary>
 	/// label NAME: prints the text of the active label of that name (e.g. distanceText).
 	/// </summary>
-	static partial void Command(string verb, string argument, ref bool handled)
+	static partial void SceneCommand(string verb, string argument, ref bool handled)
 	{
 		if (verb != "label")
 			return;
