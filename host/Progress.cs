@@ -6,7 +6,6 @@
 //
 // Commands:  tap ICON  taps the shop tab, shop item or game booster of that icon (an item's is its
 //                      name) once it shows
-//            label NAME  prints the text of the shown labels of that name (e.g. rankLabel)
 //            status    prints coins, tokens, rank, stars, the items owned and equipped, the
 //                      mission's challenges and the player's boosted state
 using System;
@@ -180,12 +179,6 @@ public static partial class Program
 			Console.WriteLine(button ? "tapped " + argument : "no shown element of " + argument);
 			if (button) UICamera.Press(button.gameObject);
 			Engine.RunFrames(60, FrameTime);
-		}
-		else if (verb == "label")
-		{
-			handled = true;
-			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == argument && l.gameObject.activeInHierarchy))
-				Console.WriteLine(label.name + ": " + label.text);
 		}
 		else if (verb == "status")
 		{

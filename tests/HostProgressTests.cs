@@ -81,7 +81,9 @@ public class HostProgressTests
 			Engine.RunFrames(60, FrameTime);
 			Assert.Equal(1, ((Item_Booster)ItemManager.Instance.GetItem("booster_magnet")).CurrentCount);
 
-			Assert.True(GUIScreen.Get<GUIScreen_HubShop>().OnBack());
+			Press("closeButtonObject");
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Hub>().IsOpen && !GUIScreenManager.IsBlocked));
+			Press("backButton");
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
 			UICamera.Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
 			GUIElement_GameBooster booster = null;
@@ -128,11 +130,8 @@ public class HostProgressTests
 	/// </summary>
 	static void PlayIntroRun(int frames)
 	{
-		foreach (string name in new[] { "skisButton", "maleButton", "easyButton" })
-		{
-			UICamera.Press(GameObject.Find(name));
-			Engine.RunFrames(60, FrameTime);
-		}
+		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
+			Press(name);
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
 		Engine.RunFrames(frames, FrameTime);
 		Engine.PressKey(KeyCode.Escape);
@@ -172,8 +171,16 @@ public class HostProgressTests
 		PlayIntroRun(300);
 		PassRankScreens();
 		SaveGameManager.AddCoins(coins, "test-coins");
-		Assert.True(GUIScreenManager.PushScreen(GUIScreen.Get<GUIScreen_HubShop>()));
-		Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked));
+		Press("hubButton");
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Hub>().IsOpen && !GUIScreenManager.IsBlocked));
+		Press("shopObject");
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_HubShop>().IsOpen && !GUIScreenManager.IsBlocked));
+		Engine.RunFrames(60, FrameTime);
+	}
+
+	static void Press(string name)
+	{
+		UICamera.Press(GameObject.Find(name));
 		Engine.RunFrames(60, FrameTime);
 	}
 
