@@ -6,7 +6,7 @@
 //
 // Commands:  tap ICON  taps the shop tab, shop item or game booster of that icon (an item's is its
 //                      name) once it shows
-//            status    prints coins, tokens, rank, stars, the items owned and equipped, the
+//            progress  prints coins, tokens, rank, stars, the items owned and equipped, the
 //                      mission's challenges and the player's boosted state
 using System;
 using System.Collections.Generic;
@@ -24,6 +24,8 @@ public static partial class Program
 		StartingMount onFoot = Resources.Load<StartingMount>("StartingMounts/on_foot");
 		s_escapeMission = MissionOn(typeof(Mission_Escape), "mission_escape", onFoot);
 		s_creditsMission = MissionOn(typeof(Mission_Singleplayer), "mission_credits", onFoot);
+		foreach (Mission mission in new[] { s_mission, s_escapeMission, s_creditsMission })
+			mission.iconName = mission.name;
 		foreach (Mission mission in new[] { s_escapeMission, s_creditsMission })
 		{
 			// The run's content (threat, chains, second chances, stings) is the first mission's.
@@ -40,7 +42,7 @@ public static partial class Program
 		Item[] equipment = Items(typeof(Item_Equipment), "skis_pro");
 		costumes[0].cost = 300;
 		costumes[1].cost = 20000;
-		costumes[2].requirements.rank = 3;
+		costumes[2].requirements.rank = 2;
 		avatars[0].requirements.item = costumes[0];
 		equipment[0].cost = 1000;
 		equipment[0].statLines = new[] { "STAT_SPEED" };
@@ -114,8 +116,9 @@ public static partial class Program
 		s_mission.startingMounts.Add(startingMount);
 		s_escapeMission.startingMounts[0].requiredStars = 1;
 
-		// The second mission opens at rank 2; the missions start with the boosters and modifiers.
-		s_escapeMission.requirements.rank = 2;
+		// The second mission is unlocked with coins on the map; the missions start with the
+		// boosters and modifiers.
+		s_escapeMission.cost = 500;
 		foreach (Mission mission in new[] { s_mission, s_escapeMission })
 			mission.startingBoosters.AddRange(new Item_Booster[] { magnet, superBlue, instantMount });
 		s_mission.modifiers.Add((Modifier)Prefab(typeof(Modifier_PlayerTrickCoins)).GetComponent<Modifier>());
@@ -166,7 +169,7 @@ public static partial class Program
 		shop.itemPedestal.iceHitSounds = new[] { shop.itemPedestal.coinRainCompleteSound };
 	}
 
-	static partial void Command(string verb, string argument, ref bool handled)
+	static partial void ProgressCommand(string verb, string argument, ref bool handled)
 	{
 		if (verb == "tap")
 		{
@@ -180,7 +183,7 @@ public static partial class Program
 			if (button) UICamera.Press(button.gameObject);
 			Engine.RunFrames(60, FrameTime);
 		}
-		else if (verb == "status")
+		else if (verb == "progress")
 		{
 			handled = true;
 			PrintStatus();

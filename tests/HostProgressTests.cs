@@ -21,7 +21,7 @@ public class HostProgressTests
 			Assert.Equal("2", rank.rankLabel.text);
 			Assert.Equal("1/4", rank.starsLabel.text);
 			Assert.Equal(3, ChallengeManager.Instance.TotalCurrentStars);
-			Assert.True(MissionManager.Instance.mainMissions[1].Unlocked);
+			Assert.True(ItemManager.Instance.GetItem("costume_king").Unlocked);
 
 			// With three stars the mission's next starting mount is the next rank screen's reward.
 			Assert.True(TakeGiftAndContinue());
