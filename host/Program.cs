@@ -105,6 +105,7 @@ public static partial class Program
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
+	static partial void ConfigureRun(GameManager manager);
 	static partial void BuildProgressContent();
 	static partial void BuildScene(GameObject gui);
 	static partial void ConfigureProgress(GameManager manager);
@@ -147,6 +148,7 @@ public static partial class Program
 		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
 		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
 			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
+		ConfigureRun(manager);
 		ConfigureProgress(manager);
 		ConfigurePlatform(manager);
 		ConfigureMatch(manager);

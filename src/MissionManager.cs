@@ -64,8 +64,8 @@ public class MissionManager : Singleton<MissionManager>
 	}
 	
 	/// <summary>
-	/// Makes sure the save game holds every mission and medal, refreshes the mission costs and
-	/// loads the selected main mission in place of the current one.
+	/// Makes sure the save game holds every mission and medal and the leaderboards every mission's
+	/// group, refreshes the mission costs and loads the selected main mission in place of the current one.
 	/// </summary>
 	public void Load()
 	{
@@ -115,6 +115,7 @@ public class MissionManager : Singleton<MissionManager>
 		}
 		mission.Init();
 		mission.RefreshCurrentCost();
+		Singleton<LeaderboardManager>.Instance.AddLeaderboardGroup(mission.MissionId, mission);
 	}
 	
 	/// <summary>

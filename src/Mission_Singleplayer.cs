@@ -131,8 +131,16 @@ public class Mission_Singleplayer : Mission
 		GUIScreenManager.SetScreen<GUIScreen_Game>();
 	}
 
+	/// <summary>
+	/// The mission's threat starts each run behind the player just spawned.
+	/// </summary>
 	protected override void OnPlayerSpawned()
 	{
+		foreach (Modifier_Threat threat in GetComponentsInChildren<Modifier_Threat>())
+		{
+			threat.enabled = false;
+			threat.enabled = true;
+		}
 		GUIPiece.Get<GUIPiece_GameChallengeList>().ShowForGame();
 	}
 
