@@ -72,6 +72,7 @@ public static partial class Program
 			default:
 				bool handled = false;
 				SceneCommand(words[0], argument, ref handled);
+				if (!handled) RunCommand(words[0], argument, ref handled);
 				if (!handled) Command(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
 				break;
@@ -106,6 +107,7 @@ public static partial class Program
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
 	static partial void SceneCommand(string verb, string argument, ref bool handled);
+	static partial void RunCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
 	static partial void ConfigureRun(GameManager manager);
 	static partial void BuildProgressContent();

@@ -3,7 +3,7 @@
 // finish sting, the slope's jump, and the location's spawns (a mountable NPC, a hazard, a prop
 // and a background object).
 //
-// Typed commands it adds:  status (the run's values and the HUD's) | hold KEYCODE FRAMES
+// Typed commands it adds:  run (the run's values) | hold KEYCODE FRAMES (a key held down)
 using System;
 using System.Linq;
 using System.Reflection;
@@ -45,6 +45,18 @@ public static partial class Program
 		widget.AddComponent<GUIThreatWidget>();
 		Fill(widget);
 		notification.threatWidgets = new[] { widget.GetComponent<GUIThreatWidget>() };
+		// The leaderboard the game-over screen places under its own, once it has shown the score.
+		GUIScreen.Get<GUIScreen_GameOver>().leaderboardRef.prefab = Prefab(typeof(GUILeaderboard));
+		// The score piece's art a stunt's points need: the sprite of each flame level a stunt scored
+		// while burning shows, and the renderers of the combo meter's fill.
+		GUIPiece_GameScore score = GUIPiece.Get<GUIPiece_GameScore>();
+		score.stuntPrefab.flameLevelSpriteNames = new[] { "flame_red", "flame_yellow", "flame_blue", "flame_superblue" };
+		score.comboFillRenderers = Enumerable.Range(0, 3).Select(i =>
+		{
+			MeshRenderer fill = Child(score.comboTransition.gameObject, "comboFill" + i).AddComponent<MeshRenderer>();
+			fill.sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+			return fill;
+		}).ToArray();
 
 		manager.managerPrefabs.First(p => p.GetComponent<StuntManager>()).GetComponent<StuntManager>().stunts = new Stunt[]
 		{
@@ -230,7 +242,7 @@ public static partial class Program
 	//---------------------------------------------------------------------
 	// Commands
 
-	static partial void Command(string verb, string argument, ref bool handled)
+	static partial void RunCommand(string verb, string argument, ref bool handled)
 	{
 		if (verb == "hold")
 		{
@@ -245,7 +257,7 @@ public static partial class Program
 			Engine.Frame(FrameTime);
 			handled = true;
 		}
-		else if (verb == "status")
+		else if (verb == "run")
 		{
 			Player player = Player.Instance;
 			Mission mission = Mission.Instance;

@@ -1,14 +1,9 @@
 /// <summary>
-/// What is left of the player once the threat has caught it: it takes no more damage, does no
-/// tricks and can't die again.
+/// What is left of the player once the threat has caught it: it takes no more damage and does no
+/// tricks.
 /// </summary>
 public class Player_Dead : Player
 {
-	public override bool CanDieByAvalanche()
-	{
-		return false;
-	}
-
 	public override bool TakeDamage(DamageFlags flags)
 	{
 		return false;

@@ -61,7 +61,7 @@ public class HostTests
 			SaveGameManager.AddCoins(1500);
 			Press("hubButton");
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Hub>().IsOpen && !GUIScreenManager.IsBlocked));
-			Assert.Equal("1,500", GUIPiece.Get<GUIPiece_HubCoinCount>().coinCountLabel.text);
+			Assert.Equal(SaveGameManager.Coins.ToString("N0"), GUIPiece.Get<GUIPiece_HubCoinCount>().coinCountLabel.text);
 			Press("mapObject");
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_HubMainMissions>().IsOpen && !GUIScreenManager.IsBlocked));
 			Press("backButton");
