@@ -121,6 +121,7 @@ public static partial class Program
 
 		Sound sting = ScriptableObject.CreateInstance<Sound>();
 		sting.name = "sting_finish";
+		sting.clip = AudioClip.Create(sting.name, 88200, 1, 44100, false);
 		mission.finishStings = new[] { sting };
 	}
 
@@ -242,15 +243,18 @@ public static partial class Program
 	//---------------------------------------------------------------------
 	// Commands
 
+	/// <summary>
+	/// run: the run's distance, score, combo and coins (as the HUD counts them), the player's form,
+	/// whether it is in the air, its flame, the threat's distance behind it, the time scale, and how
+	/// many of the location's spawns are about. hold KEYCODE FRAMES: the key held down that long.
+	/// </summary>
 	static partial void RunCommand(string verb, string argument, ref bool handled)
 	{
-		if (verb == "hold")
+		string[] words = argument.Split(' ');
+		KeyCode key;
+		int frames;
+		if (verb == "hold" && words.Length == 2 && Enum.TryParse(words[0], true, out key) && int.TryParse(words[1], out frames))
 		{
-			// A key held down for the frames given, then released.
-			string[] words = argument.Split(' ');
-			KeyCode key;
-			int frames;
-			if (words.Length != 2 || !Enum.TryParse(words[0], true, out key) || !int.TryParse(words[1], out frames)) { Console.WriteLine("hold KEYCODE FRAMES"); handled = true; return; }
 			Engine.PressKey(key);
 			Engine.RunFrames(frames, FrameTime);
 			Engine.ReleaseKey(key);
@@ -261,11 +265,16 @@ public static partial class Program
 		{
 			Player player = Player.Instance;
 			Mission mission = Mission.Instance;
+			string[] spawned = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name).ToArray();
 			Console.WriteLine("distance " + (mission ? mission.CurrentDistance : 0) + " score " + (mission ? mission.Score : 0)
 				+ " combo " + Singleton<StuntManager>.Instance.Combo + " coins " + GUIPiece.Get<GUIPiece_GameCoinCount>().coinCountText.text
 				+ " player " + (player ? player.Category + (player.Actor.OnGround ? " ground" : " air") + " flame " + player.IgnitionLevel : "none")
-				+ (player && Threat.Instance ? " threat " + Mathf.RoundToInt(Threat.Instance.transform.position.x - player.transform.position.x) : ""));
+				+ (player && Threat.Instance ? " threat " + Mathf.RoundToInt(Threat.Instance.transform.position.x - player.transform.position.x) : "")
+				+ " time " + Time.timeScale.ToString("0.##")
+				+ string.Concat(s_spawnNames.Select(name => " " + name + " " + spawned.Count(n => n == name + "(Clone)"))));
 			handled = true;
 		}
 	}
+
+	static readonly string[] s_spawnNames = { MountName + "_npc", "rock", "tree", "mountain" };
 }

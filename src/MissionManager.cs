@@ -64,8 +64,9 @@ public class MissionManager : Singleton<MissionManager>
 	}
 	
 	/// <summary>
-	/// Makes sure the save game holds every mission and medal and the leaderboards every mission's
-	/// group, refreshes the mission costs and loads the selected main mission in place of the current one.
+	/// Makes sure the save game holds every mission and medal and the leaderboards a group for each
+	/// mission, refreshes the mission costs and loads the selected main mission in place of the
+	/// current one.
 	/// </summary>
 	public void Load()
 	{

@@ -15,6 +15,9 @@ public class HostRunTests
 			foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
 				Press(name);
 			Assert.True(NewProcess.RunUntil(() => Player.Instance));
+			// Background objects and props along the slope.
+			Assert.NotEmpty(Object.FindObjectsOfType<BackgroundObject>());
+			Assert.NotNull(GameObject.Find("tree(Clone)"));
 			// The player owns a second chance, as a booster reward gives one.
 			SaveGameManager.BuyItem(0, "second_chance", 1, "reward-test");
 
@@ -44,8 +47,10 @@ public class HostRunTests
 			Assert.Equal("skier", Player.Instance.Category);
 			Assert.Equal(-200f, Threat.Instance.transform.position.x - Player.Instance.transform.position.x, 0);
 
-			// Caught again, with no chance left, the run ends showing its score, which reaches the server.
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameOver>().IsOpen && !GUIScreenManager.IsBlocked, 6000));
+			// Caught again, with no chance left, the run ends with its sting, showing its score, which reaches the server.
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameOver>().IsOpen, 6000));
+			Assert.True(SoundManager.Instance.IsPlayingSting());
+			Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked));
 			int score = Mission.Instance.Score;
 			Assert.Equal(score.ToString("N0"), GUIScreen.Get<GUIScreen_GameOver>().scoreLabel.text);
 			Press("submitButton");
