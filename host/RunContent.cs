@@ -1,7 +1,7 @@
 // The start's content for a run, in its plainest form: the skier's body and the forms it takes
 // (tumble, piledrive, dead), the stunts, the mission's coin chains, threat, second chance and
-// finish sting, the slope's jump, and the location's spawns (a mountable NPC, a hazard, a prop
-// and a background object).
+// finish sting, the slope's jump, the location's spawns (a mountable NPC, a hazard, a prop and a
+// background object), and what the run's pieces of the GUI show of them.
 //
 // Typed commands it adds:  run (the run's values) | hold KEYCODE FRAMES (a key held down)
 using System;
@@ -16,7 +16,7 @@ public static partial class Program
 		// The skier, what it becomes when it crashes or lands hard, and what is left once caught.
 		Player_Skier player = skier.GetComponent<Player_Skier>();
 		player.category = player.modelCategory = skier.name;
-		Body(skier, false, 0.5f);
+		Body(skier);
 		Player_Tumble tumble = PlayerPrefab<Player_Tumble>("skier_tumble", typeof(Actor));
 		tumble.GetComponent<Actor>().basePhysics.maxSpeed = 2f;
 		tumble.recoverySettings.recoveryTime = 4f;
@@ -210,7 +210,7 @@ public static partial class Program
 		go.AddComponent(actor);
 		T player = go.AddComponent<T>();
 		player.category = player.modelCategory = name;
-		Body(go, false, 0.5f);
+		Body(go);
 		Fill(go);
 		return player;
 	}
@@ -219,10 +219,10 @@ public static partial class Program
 	/// The body a player touches things with: a kinematic rigidbody (the actor moves it) and a
 	/// circle collider.
 	/// </summary>
-	static void Body(GameObject go, bool trigger, float radius)
+	static void Body(GameObject go)
 	{
 		go.AddComponent<Rigidbody2D>().isKinematic = true;
-		Trigger(go, radius).isTrigger = trigger;
+		Trigger(go, 0.5f).isTrigger = false;
 	}
 
 	static CircleCollider2D Trigger(GameObject go, float radius)
