@@ -41,10 +41,11 @@ public class HostProgressTests
 			OpenShopWithCoins(server, 1000);
 
 			// Bought and equipped, with the avatar that goes with it.
+			int coins = SaveGameManager.Coins;
 			TapItem("costume_ninja");
 			UICamera.Press(GUIScreen.Get<GUIScreen_HubShop>().itemPedestal.buyButton.gameObject);
 			Assert.True(NewProcess.RunUntil(() => ItemManager.Instance.GetItemSet("costume").EquippedItem.name == "costume_ninja"));
-			Assert.Equal(700, SaveGameManager.Coins);
+			Assert.Equal(coins - 300, SaveGameManager.Coins);
 			Assert.Equal("avatar_ninja", ItemManager.Instance.GetItemSet("avatar").EquippedItem.name);
 
 			// Too dear: the prompt to get coins instead.
@@ -54,7 +55,7 @@ public class HostProgressTests
 			Engine.RunFrames(60, FrameTime);
 			Assert.False(ItemManager.Instance.GetItem("costume_yeti").Unlocked);
 			Assert.True(GUIPiece.Get<GUIPiece_HubGetCoins>().IsShowing);
-			Assert.Equal(700, SaveGameManager.Coins);
+			Assert.Equal(coins - 300, SaveGameManager.Coins);
 
 			// The store is unpaid: its products are refused, and it offers no restore.
 			GUIPiece.Get<GUIPiece_HubGetCoins>().Hide();
@@ -64,7 +65,7 @@ public class HostProgressTests
 			Engine.RunFrames(60, FrameTime);
 			Assert.Equal("IAP is not supported on this device", GUIScreen.Get<GUIScreen_HubShop>().errorLabel.text);
 			Assert.False(GUIScreen.Get<GUIScreen_HubShop>().restoreTransactionsButton.gameObject.activeSelf);
-			Assert.Equal(700, SaveGameManager.Coins);
+			Assert.Equal(coins - 300, SaveGameManager.Coins);
 			Engine.Reset();
 		}
 	}
