@@ -6,6 +6,7 @@
 //
 // Commands:  tap ICON  taps the shop tab, shop item or game booster of that icon (an item's is its
 //                      name) once it shows
+//            complete  completes every objective with the game's debug call (the credits follow)
 //            progress  prints coins, tokens, rank, stars, the items owned and equipped, the
 //                      mission's challenges and the player's boosted state
 using System;
@@ -44,7 +45,7 @@ public static partial class Program
 		costumes[1].cost = 20000;
 		costumes[2].requirements.rank = 2;
 		avatars[0].requirements.item = costumes[0];
-		equipment[0].cost = 1000;
+		equipment[0].cost = 300;
 		equipment[0].statLines = new[] { "STAT_SPEED" };
 		// Ad gifts give coins, not items.
 		foreach (Item item in costumes.Concat(equipment))
@@ -92,7 +93,9 @@ public static partial class Program
 		string skierCategory = Resources.Load<PlayerReference>("Players/" + instantMount.playerReferenceName).playerPrefab.category;
 		s_mission.challenges.Add(NewChallenge(typeof(Challenge_AvoidMounts), "challenge_stay_on_skis", c => { ((Challenge_AvoidMounts)c).desiredCategory = skierCategory; ((Challenge_AvoidMounts)c).timeRequirements.time = 5f; }));
 		s_mission.challenges.Add(NewChallenge(typeof(Challenge_AvoidCollect), "challenge_skip_coins", c => ((Challenge_AvoidCollect)c).collectableCategories = new[] { "coin" }));
-		s_mission.challenges.Add(NewChallenge(typeof(Challenge_AvoidHazards), "challenge_no_hazards", c => ((Challenge_AvoidHazards)c).timeRequirements.time = 20f));
+		List<string> hazards = Resources.Load<Location>("Locations/" + LocationName).spawnSettings.spawnParams.SelectMany(p => p.prefabs)
+			.Select(p => p.GetComponent<Hazard>()).Where(h => h).Select(h => h.category).ToList();
+		s_mission.challenges.Add(NewChallenge(typeof(Challenge_AvoidHazards), "challenge_no_hazards", c => { ((Challenge_AvoidHazards)c).hazardCategories = hazards; ((Challenge_AvoidHazards)c).timeRequirements.time = 20f; }));
 		s_mission.challenges.Add(NewChallenge(typeof(Challenge_AvoidTriggerEffect), "challenge_no_effects", c => ((Challenge_AvoidTriggerEffect)c).distanceRequirements.distance = 200));
 		foreach (Type type in new[] { typeof(Challenge_Backflip), typeof(Challenge_CollectChain), typeof(Challenge_BypassMount), typeof(Challenge_Burn), typeof(Challenge_BurnOnBypass), typeof(Challenge_BreakSnowball) })
 			s_escapeMission.challenges.Add(NewChallenge(type, type.Name.ToLowerInvariant(), null));
@@ -160,13 +163,16 @@ public static partial class Program
 			new GUIScreen_HubShop.Tab { iconName = "tab_collections", itemSetNames = new[] { "collection" }, hasProducts = true },
 			new GUIScreen_HubShop.Tab { iconName = "tab_store", itemSetNames = new[] { "product" }, hasProducts = true, showOffers = true },
 		};
-		// A buy button still answers a tap when it can't buy: with the prompt to get more coins, or
-		// with the store's refusal.
-		shop.itemPedestal.buyButton.allowDisabledClicks = true;
-		shop.itemPedestal.buyDiscountedButton.allowDisabledClicks = true;
-		shop.itemPedestal.buyProductButton.allowDisabledClicks = true;
-		shop.itemPedestal.buyDiscountedProductButton.allowDisabledClicks = true;
-		shop.itemPedestal.iceHitSounds = new[] { shop.itemPedestal.coinRainCompleteSound };
+		// The pedestal's buttons are inside the containers it shows and hides; a buy button still
+		// answers a tap when it can't buy: with the prompt to get more coins, or the store's refusal.
+		GUIShopItemPedestal pedestal = shop.itemPedestal;
+		foreach ((GameObject container, GUIButton button) in new[] { (pedestal.buyContainer, pedestal.buyButton), (pedestal.buyDiscountedContainer, pedestal.buyDiscountedButton),
+			(pedestal.selectContainer, pedestal.selectButton), (pedestal.lockedContainer, pedestal.lockedButton), (pedestal.buyProductContainer, pedestal.buyProductButton),
+			(pedestal.buyDiscountedProductContainer, pedestal.buyDiscountedProductButton) })
+			button.transform.SetParent(container.transform, false);
+		pedestal.buyButton.allowDisabledClicks = pedestal.buyDiscountedButton.allowDisabledClicks = true;
+		pedestal.buyProductButton.allowDisabledClicks = pedestal.buyDiscountedProductButton.allowDisabledClicks = true;
+		pedestal.iceHitSounds = new[] { pedestal.coinRainCompleteSound };
 	}
 
 	static partial void ProgressCommand(string verb, string argument, ref bool handled)
@@ -181,6 +187,13 @@ public static partial class Program
 				Engine.Frame(FrameTime);
 			Console.WriteLine(button ? "tapped " + argument : "no shown element of " + argument);
 			if (button) UICamera.Press(button.gameObject);
+			Engine.RunFrames(120, FrameTime);
+		}
+		else if (verb == "complete")
+		{
+			// The game's debug completion: every challenge, medal and starting mount, finalised.
+			handled = true;
+			ChallengeManager.Instance.DebugCompleteAll();
 			Engine.RunFrames(60, FrameTime);
 		}
 		else if (verb == "progress")

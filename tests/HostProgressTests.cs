@@ -114,9 +114,10 @@ public class HostProgressTests
 			PassRankScreens();
 
 			ChallengeManager.Instance.DebugCompleteAll();
-			Assert.True(NewProcess.RunUntil(() => Mission.Instance.name == "mission_credits" && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
-			Mission.Instance.Finish();
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameCredits>().IsOpen && !GUIScreenManager.IsBlocked));
+			Assert.True(NewProcess.RunUntil(() => Mission.Instance.name == "mission_credits" && GUIScreen.Get<GUIScreen_Game>().IsOpen));
+
+			// The credits' run ends when the threat catches the player: on the credits, not game over.
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameCredits>().IsOpen && !GUIScreenManager.IsBlocked, 6000));
 			UICamera.Press(GUIScreen.Get<GUIScreen_GameCredits>().homeButton.gameObject);
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && Mission.Instance.name == "mission_mountain"));
 			Assert.DoesNotContain("open GUIScreen_GameOver", log.ToString());
