@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// A networked run. The shared blackboard drives it: the player respawns after each death,
@@ -36,6 +37,8 @@ public class Mission_Multiplayer : Mission
 	{
 		m_screenState = Singleton<NetClient>.Instance.ClientBlackboard.ScreenState;
 		Singleton<NetClient>.Instance.BlackboardUpdated += OnBlackboardUpdated;
+		// Each match starts with an empty powerup slot.
+		GUIPiece.Get<GUIPiece_GamePowerup>().Reset();
 	}
 
 	protected override void OnStopMission(StopMissionResult result)
@@ -45,7 +48,7 @@ public class Mission_Multiplayer : Mission
 		{
 			GUIScreen_GameNetPodium podiumScreen = GUIScreen.Get<GUIScreen_GameNetPodium>();
 			podiumScreen.FinishedShowingPodium += OnFinishedShowingPodium;
-			GUIScreenManager.SetScreen<GUIScreen_GameNetPodium>();
+			StartCoroutine(ShowPodium());
 		}
 		else
 		{
@@ -98,6 +101,7 @@ public class Mission_Multiplayer : Mission
 	protected override void OnGameScreenOpening(GUIScreen screen)
 	{
 		GUIPiece.Get<GUIPiece_GameNetPoints>().Show();
+		GUIPiece.Get<GUIPiece_GamePowerup>().Show();
 	}
 
 	//-------------------------------------------------------------------------
@@ -131,11 +135,26 @@ public class Mission_Multiplayer : Mission
 	}
 
 	/// <summary>
-	/// Leaving the podium leaves the game and brings back the main mission.
+	/// The match may end during a screen transition, while the screen manager refuses a new
+	/// screen: the podium opens once it is taken.
+	/// </summary>
+	private IEnumerator ShowPodium()
+	{
+		while (!GUIScreenManager.SetScreen<GUIScreen_GameNetPodium>())
+		{
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// Leaving the podium leaves the game, with the match's pieces, and brings back the main
+	/// mission.
 	/// </summary>
 	private void OnFinishedShowingPodium()
 	{
 		GUIScreen.Get<GUIScreen_GameNetPodium>().FinishedShowingPodium -= OnFinishedShowingPodium;
+		GUIPiece.Get<GUIPiece_GameNetPoints>().Hide();
+		GUIPiece.Get<GUIPiece_GamePowerup>().Hide();
 		Singleton<NetClient>.Instance.Disconnect();
 		Singleton<MissionManager>.Instance.Load();
 		GUIScreenManager.SetScreen<GUIScreen_TitleLoad>();
