@@ -2,7 +2,8 @@
 // It keeps what the clients report (each player's record, the match's screen state) and relays
 // BlackboardMessages to their addressees in their own serialised form (base64 of the bytes the
 // game's BlackboardMessage.Serialise writes, with the sender's message id beside them). It runs
-// no match logic of its own: no challenges, points or placements are decided here.
+// no match logic of its own: what the game's server decides (the board, points, placements, a
+// message from the server) is set from outside, by a test or by the program's typed commands.
 //
 //   POST /match/host     {gameCode}                                   -> {gameCode}
 //   POST /match/join     {gameCode, uid (0: new), player {...}}        -> {uid, time}
@@ -18,6 +19,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -52,6 +54,7 @@ namespace StandIn
 
 		private readonly object m_lock = new object();
 		private readonly Dictionary<string, Match> m_matches = new Dictionary<string, Match>();
+		private int m_nextMessageId = 1;
 
 		public void Register(StandInServer server)
 		{
@@ -83,6 +86,53 @@ namespace StandIn
 				Match match = m_matches[gameCode];
 				match.Board[key] = value;
 				return match.Time;
+			}
+		}
+
+		/// <summary>
+		/// Sets a value of a player's record (points, placements, winner), as the game's server
+		/// does when it counts a match. Returns the match's time.
+		/// </summary>
+		public double SetPlayerValue(string gameCode, int uid, string key, JToken value)
+		{
+			lock (m_lock)
+			{
+				Match match = m_matches[gameCode];
+				match.Players.Single(p => p.Uid == uid).Record[key] = value;
+				return match.Time;
+			}
+		}
+
+		/// <summary>
+		/// Sends a BlackboardMessage from the server (sender 0) to every connected player, written
+		/// as the game's BlackboardMessage.Serialise writes it: type byte, two strings, an int.
+		/// </summary>
+		public void SendMessage(string gameCode, byte type, string dataString, string extraDataString, int dataInt)
+		{
+			MemoryStream stream = new MemoryStream();
+			using (BinaryWriter writer = new BinaryWriter(stream))
+			{
+				writer.Write(type);
+				writer.Write(dataString);
+				writer.Write(extraDataString);
+				writer.Write(dataInt);
+			}
+			lock (m_lock)
+			{
+				JObject message = new JObject { ["from"] = 0, ["id"] = m_nextMessageId++, ["data"] = Convert.ToBase64String(stream.ToArray()) };
+				foreach (Player player in m_matches[gameCode].Players.Where(p => p.Connected))
+				{
+					player.Inbox.Add(message);
+				}
+			}
+		}
+
+		/// <summary>The match's time: seconds since it was hosted.</summary>
+		public double GetTime(string gameCode)
+		{
+			lock (m_lock)
+			{
+				return m_matches[gameCode].Time;
 			}
 		}
 
