@@ -41,7 +41,7 @@ public static partial class Program
 		Engine.RunFrames(frames, FrameTime);
 
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while ((line = ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
