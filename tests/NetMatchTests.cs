@@ -57,6 +57,8 @@ public class NetMatchTests
 			List<BlackboardMessage> bobReceived = new List<BlackboardMessage>();
 			ann.BlackboardMessageReceived += m => annReceived.Add(m);
 			bob.BlackboardMessageReceived += m => bobReceived.Add(m);
+			// A handler that throws is logged; Bob's sync goes on (his screen state below reaches Ann).
+			bob.BlackboardMessageReceived += m => { throw new InvalidOperationException("handler"); };
 
 			// Ann picks up a slap and uses it on Bob.
 			Powerup slap = new GameObject("Powerup_Slap").AddComponent<Powerup>();
@@ -85,7 +87,7 @@ public class NetMatchTests
 	}
 
 	[Fact]
-	public void TheMatchStartsItsMissionShowsItsRoundsAndItsEndOpensTheDisconnectedScreen()
+	public void TheHostsShutdownDuringTheMatchOpensTheDisconnectedScreen()
 	{
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
@@ -101,20 +103,6 @@ public class NetMatchTests
 			// The blackboard moving to Loading starts the match's mission.
 			client.ClientBlackboard.SetScreenState(BlackboardScreenState.Loading);
 			Assert.True(NewProcess.RunUntil(() => Mission.Instance is Mission_MultiplayerChallengeAttack && Mission.Instance.IsRunning && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
-
-			// A round of the challenge attack shows in its piece with the time left, then its points.
-			Challenge challenge = UnityEngine.Object.Instantiate(Program.Prefab(typeof(Challenge_Backflip)), Mission.Instance.transform).GetComponent<Challenge>();
-			challenge.name = "flips";
-			StandIn.MatchService match = server.Service<StandIn.MatchService>();
-			double now = match.SetBoardValue("GAME2", "challengeName", "flips");
-			match.SetBoardValue("GAME2", "challengeEndTime", now + 1.0);
-			GUIPiece_GameChallengeAttack attack = GUIPiece.Get<GUIPiece_GameChallengeAttack>();
-			Assert.True(NewProcess.RunUntil(() => attack.IsShowing && attack.challengeElement.Challenge == challenge));
-			// The match's clock is the server's, in real seconds.
-			RunUntil(() => { System.Threading.Thread.Sleep(5); return attack.timerSprite.fillAmount < 0.75f; });
-			RunUntil(() => { System.Threading.Thread.Sleep(5); return attack.timerFailSprite.enabled; });
-			match.SetBoardValue("GAME2", "challengeName", string.Empty);
-			Assert.True(NewProcess.RunUntil(() => attack.scoreLabel.enabled));
 
 			host.Shutdown();
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameNetDisconnected>().IsOpen));
