@@ -18,7 +18,7 @@ public static partial class Program
 {
 	static Mission s_escapeMission;
 	static Mission s_creditsMission;
-	static readonly List<Reward_Coins> s_giftRewards = new List<Reward_Coins>();
+	static List<Reward_Coins> s_giftRewards;
 
 	static partial void BuildProgressContent()
 	{
@@ -127,7 +127,7 @@ public static partial class Program
 		s_mission.modifiers.Add((Modifier)Prefab(typeof(Modifier_PlayerTrickCoins)).GetComponent<Modifier>());
 		s_escapeMission.modifiers.Add((Modifier)Prefab(typeof(Modifier_PlayerEscapeBoost)).GetComponent<Modifier>());
 
-		s_giftRewards.AddRange(new[] { 100, 250, 500 }.Select(coins => NewReward<Reward_Coins>(r => r.coins = coins)));
+		s_giftRewards = new[] { 100, 250, 500 }.Select(coins => NewReward<Reward_Coins>(r => r.coins = coins)).ToList();
 	}
 
 	static partial void ConfigureProgress(GameManager manager)
