@@ -119,7 +119,7 @@ public class HostProgressTests
 			// The credits' run ends when the threat catches the player: on the credits, not game over.
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameCredits>().IsOpen && !GUIScreenManager.IsBlocked, 6000));
 			UICamera.Press(GUIScreen.Get<GUIScreen_GameCredits>().homeButton.gameObject);
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && Mission.Instance.name == "mission_mountain"));
+			Assert.True(NewProcess.RunUntil(() => GUIScreenManager.IsScreenInStack(GUIScreen.Get<GUIScreen_Title>()) && Mission.Instance.name == "mission_mountain"));
 			Assert.DoesNotContain("open GUIScreen_GameOver", log.ToString());
 			Engine.Reset();
 		}
