@@ -1,5 +1,5 @@
-// Stand-in for I2 Localization: a source of languages and translated terms. The game ships
-// none, so LocalizationManager.Sources starts empty.
+// Stand-in for I2 Localization: a source of languages and translated terms. A source in the
+// scene registers itself with LocalizationManager when it wakes; the game's files hold none.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +30,11 @@ namespace I2.Loc
 	{
 		public List<LanguageData> mLanguages = new List<LanguageData>();
 		public List<TermData> mTerms = new List<TermData>();
+
+		private void Awake()
+		{
+			LocalizationManager.AddSource(this);
+		}
 
 		/// <summary>
 		/// Languages match when their names agree without the region part, ignoring case:

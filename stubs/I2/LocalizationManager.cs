@@ -66,11 +66,27 @@ namespace I2.Loc
 		}
 
 		/// <summary>
-		/// The first use takes the language stored by an earlier run, else English.
+		/// Adds a source; the first one of a scene (the others gone) has the language chosen again
+		/// from the languages it holds.
+		/// </summary>
+		public static void AddSource(LanguageSource source)
+		{
+			Sources.RemoveAll(s => !s);
+			if (Sources.Count == 0)
+			{
+				s_language = null;
+			}
+			Sources.Add(source);
+		}
+
+		/// <summary>
+		/// The first use takes the language stored by an earlier run, else the device's
+		/// (Application.systemLanguage), else the first language of the sources, else English.
 		/// </summary>
 		private static void EnsureLanguage()
 		{
-			if (s_language == null && !SetLanguage(PlayerPrefs.GetString(LanguageKey, "English")))
+			if (s_language == null && !SetLanguage(PlayerPrefs.GetString(LanguageKey, null)) && !SetLanguage(Application.systemLanguage.ToString())
+				&& !(Sources.Count > 0 && Sources[0].mLanguages.Count > 0 && SetLanguage(Sources[0].mLanguages[0].Name)))
 			{
 				s_language = "English";
 				s_code = "en";

@@ -1,6 +1,7 @@
 // Stand-in for the platforms' sign-in services (the accounts OnlineAccount links to the player):
-// an account exists only when a test registers it, a sign-in succeeds only for a registered
-// account, and the service's own pages are recorded instead of shown.
+// an account exists only when the device's setting (UseDeviceAccount, which the start passes on)
+// or a test registers it, a sign-in succeeds only for a registered account, and the service's own
+// pages are recorded instead of shown.
 using System;
 using System.Collections.Generic;
 
@@ -38,6 +39,18 @@ public static class SignInService
 				s_signedIn.Remove(accountType);
 		}
 		return account;
+	}
+
+	/// <summary>
+	/// The device is signed in with the account the setting names: "type:id:name[:friendId,friendId...]".
+	/// </summary>
+	public static SignInAccount UseDeviceAccount(string setting)
+	{
+		string[] parts = setting.Split(':');
+		if (parts.Length < 3)
+			throw new ArgumentException("account setting: type:id:name[:friendId,...]");
+		string[] friendIds = parts.Length > 3 ? parts[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+		return Register(parts[0], parts[1], parts[2], true, friendIds);
 	}
 
 	/// <summary>Test side: removes every account.</summary>

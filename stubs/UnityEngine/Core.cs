@@ -166,7 +166,8 @@ namespace UnityEngine
 		public static string productName { get; set; } = "Game";
 		public static string companyName { get; set; } = "Company";
 		public static string cloudProjectId { get { return ""; } }
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		/// The machine's locale (LANG, e.g. fr_FR.UTF-8 is French); English when it names none (C, POSIX, unset).
+		public static SystemLanguage systemLanguage { get; set; } = LocaleLanguage();
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
 		public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.DeveloperBuild; } }
@@ -207,6 +208,22 @@ namespace UnityEngine
 			targetFrameRate = -1;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			isFocused = true;
+			systemLanguage = LocaleLanguage();
+		}
+
+		static SystemLanguage LocaleLanguage()
+		{
+			string code = (Environment.GetEnvironmentVariable("LANG") ?? "").Split('_', '.', '@')[0];
+			if (code.Length < 2 || code == "C" || code == "POSIX") return SystemLanguage.English;
+			try
+			{
+				SystemLanguage language;
+				return Enum.TryParse(CultureInfo.GetCultureInfo(code).EnglishName, out language) ? language : SystemLanguage.Unknown;
+			}
+			catch (CultureNotFoundException)
+			{
+				return SystemLanguage.Unknown;
+			}
 		}
 	}
 

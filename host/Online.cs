@@ -1,0 +1,62 @@
+// The start's online part: the sign-in accounts of the Android platform's prefab, the device's
+// signed-in account (--account TYPE:ID:NAME[:FRIEND_ID,...], handed to the sign-in stand-in), and
+// the localisation the scene holds (a language source with two languages and LocManager's fonts).
+using System.Linq;
+using UnityEngine;
+
+public static partial class Program
+{
+	/// <summary>
+	/// The account the device is signed in with, as --account gives it; null: none.
+	/// </summary>
+	public static string DeviceAccount;
+
+	static partial void Option(string name, string value)
+	{
+		if (name == "--account") DeviceAccount = value;
+	}
+
+	static partial void ConfigureOnline(GameManager manager)
+	{
+		SignInService.Reset();
+		if (DeviceAccount != null)
+			SignInService.UseDeviceAccount(DeviceAccount);
+
+		// The platform's accounts: Google Play Games with its own pages, Facebook with its web page.
+		GameObject platform = manager.platformManagerPrefab.gameObject;
+		OnlineAccount play = Child(platform, "OnlineAccount_GooglePlay").AddComponent<OnlineAccount>();
+		play.accountType = "google_play";
+		play.iconName = "gui_icon_google_play";
+		play.hasAccountHome = play.hasAchievements = play.hasLeaderboards = play.hasQuests = true;
+		OnlineAccount facebook = Child(platform, "OnlineAccount_Facebook").AddComponent<OnlineAccount>();
+		facebook.accountType = "facebook";
+		facebook.iconName = "gui_icon_facebook";
+		facebook.webPageUrl = "http://www.facebook.com/examplegamepage";
+
+		// Two languages, each drawn with a font of its own.
+		GameObject loc = manager.managerPrefabs.First(p => p.GetComponent<LocManager>());
+		I2.Loc.LanguageSource source = loc.AddComponent<I2.Loc.LanguageSource>();
+		source.mLanguages.Add(new I2.Loc.LanguageData { Name = "English", Code = "en" });
+		source.mLanguages.Add(new I2.Loc.LanguageData { Name = "French", Code = "fr" });
+		loc.GetComponent<LocManager>().fontMap = source.mLanguages.Select(language =>
+		{
+			UIFont font = Child(loc, "font_" + language.Code).AddComponent<UIFont>();
+			return new LocManager.LanguageFontData
+			{
+				languageName = language.Name,
+				fontOverrides = new LocManager.FontSet { title = font, header = font, general = font, button = font, name = font, numbers = font },
+			};
+		}).ToArray();
+
+		// Once the scene has started, the start tells the language taken and its font.
+		GUIScreen titleLoad = GUIScreen.Get<GUIScreen_TitleLoad>();
+		System.Action<GUIScreen> tell = null;
+		tell = screen =>
+		{
+			titleLoad.Opening -= tell;
+			UIFont font = LocManager.Instance.fontReferences.general.replacement;
+			System.Console.WriteLine("language " + I2.Loc.LocalizationManager.CurrentLanguage + ", font " + (font ? font.name : "default"));
+		};
+		titleLoad.Opening += tell;
+	}
+}
