@@ -48,6 +48,14 @@ public static partial class Program
 			};
 		}).ToArray();
 
+		// The name fields as their prefab wires them: typing marks the name changed, Return submits it.
+		foreach (GUIPlayerName playerName in UnityEngine.Object.FindObjectOfType<GUIScreenManager>().GetComponentsInChildren<GUIPlayerName>(true))
+		{
+			playerName.nameInput.gameObject.AddComponent<GUINameInputValidator>();
+			EventDelegate.Add(playerName.nameInput.onChange, playerName.OnNameInputModified);
+			EventDelegate.Add(playerName.nameInput.onSubmit, playerName.OnNameInputSubmitted);
+		}
+
 		// Once the scene has started, the start tells the language taken and its font.
 		GUIScreen titleLoad = GUIScreen.Get<GUIScreen_TitleLoad>();
 		System.Action<GUIScreen> tell = null;

@@ -5,7 +5,7 @@
 //
 //   dotnet run --project host [-- --frames N] [--data DIR] [--server URL]
 //
-// Then it reads lines from standard input:  press NAME | key KEYCODE | frames N | quit
+// Then it reads lines from standard input:  press NAME | key KEYCODE | type TEXT | frames N | quit
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -62,6 +62,10 @@ public static partial class Program
 				Engine.ReleaseKey(key);
 				Engine.RunFrames(60, FrameTime);
 				break;
+			case "type":
+				Engine.TypeText(argument + "\n");
+				Engine.RunFrames(60, FrameTime);
+				break;
 			case "frames":
 				Engine.RunFrames(int.Parse(argument), FrameTime);
 				break;
@@ -72,7 +76,7 @@ public static partial class Program
 			default:
 				bool handled = false;
 				Command(words[0], argument, ref handled);
-				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
+				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | type TEXT | frames N | quit");
 				break;
 			}
 		}

@@ -140,8 +140,13 @@ public class TrickShotManager : MonoBehaviour
 			}
 			break;
 		case State.Exiting:
-			// Done once the photo has flown away.
-			if (!GUIPiece.Get<GUIPiece_GameTrickShotPhoto>().IsShowing)
+			// The photo screen may still be opening when the photo is done: it is closed as soon
+			// as the screens take it. Done once the photo has flown away.
+			if (GUIScreenManager.CurrentScreen == GUIScreen.Get<GUIScreen_GamePhoto>())
+			{
+				GUIScreenManager.PopScreen();
+			}
+			else if (!GUIPiece.Get<GUIPiece_GameTrickShotPhoto>().IsShowing)
 			{
 				m_state = State.Hidden;
 			}

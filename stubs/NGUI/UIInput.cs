@@ -1,5 +1,7 @@
 // Stand-in for NGUI (the UI toolkit): a text input field. While selected it takes the typed
-// characters of UnityEngine.Input.inputString, each passed through onValidate.
+// characters of UnityEngine.Input.inputString, each passed through onValidate; a change calls
+// onChange, Return calls onSubmit.
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +15,8 @@ public class UIInput : MonoBehaviour
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
 	public OnValidate onValidate;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] private string m_value = "";
 
@@ -39,7 +43,8 @@ public class UIInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Backspace deletes, Return ends the editing, anything else is validated and appended.
+	/// Backspace deletes, Return submits and ends the editing, anything else is validated and
+	/// appended.
 	/// </summary>
 	private void Update()
 	{
@@ -54,10 +59,12 @@ public class UIInput : MonoBehaviour
 				if (m_value.Length > 0)
 				{
 					m_value = m_value.Substring(0, m_value.Length - 1);
+					EventDelegate.Execute(onChange);
 				}
 			}
 			else if (c == '\n' || c == '\r')
 			{
+				EventDelegate.Execute(onSubmit);
 				isSelected = false;
 				return;
 			}
@@ -67,6 +74,7 @@ public class UIInput : MonoBehaviour
 				if (added != '\0')
 				{
 					m_value += added;
+					EventDelegate.Execute(onChange);
 				}
 			}
 		}
