@@ -1,5 +1,5 @@
 // Stand-in for Prime31 Etcetera (Android native services): local notifications and the share
-// sheet. There is no device, so it keeps what the game asks for.
+// sheet. There is no device, so it keeps what the game asks for (a share is also logged).
 using System.Collections.Generic;
 
 namespace Prime31
@@ -70,6 +70,7 @@ namespace Prime31
 		public static void shareWithNativeShareIntent(string text, string subject, string chooserTitle, string imagePath)
 		{
 			shares.Add(new Share { text = text, subject = subject, chooserTitle = chooserTitle, imagePath = imagePath });
+			UnityEngine.Debug.Log("share " + imagePath + ": " + text);
 		}
 	}
 }
