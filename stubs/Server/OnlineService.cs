@@ -22,7 +22,9 @@ namespace StandIn
 		public const string SaveTokenHeader = "x-game-save-token";
 		/// <summary>Seconds the client may keep rank predictions and leaderboards.</summary>
 		public const int CacheSeconds = 60;
-		public const int GlobalLeaderboardSize = 100;
+
+		/// <summary>Entries of the global leaderboard (its top).</summary>
+		public int GlobalLeaderboardSize { get; set; } = 100;
 
 		private class Player
 		{
@@ -219,6 +221,50 @@ namespace StandIn
 		public List<JObject> Submissions { get { lock (m_lock) return m_submissions.Select(j => (JObject)j.DeepClone()).ToList(); } }
 		public List<JObject> Ratings { get { lock (m_lock) return m_ratings.Select(j => (JObject)j.DeepClone()).ToList(); } }
 		public List<JObject> Tickets { get { lock (m_lock) return m_tickets.Select(j => (JObject)j.DeepClone()).ToList(); } }
+
+		/// <summary>
+		/// A typed command of the server program (see Program): sets or shows the server side.
+		/// False when the verb is not one of the service's.
+		/// </summary>
+		public bool Command(string verb, string argument, System.IO.TextWriter output)
+		{
+			string[] words = argument.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			switch (verb)
+			{
+			case "news":
+				if (words.Length < 2) { output.WriteLine("news LINK TITLE"); return true; }
+				lock (m_lock)
+				{
+					AddNewsItem("news" + (m_news.Count + 1), words[1], string.Empty, string.Empty, words[0]);
+					output.WriteLine("news" + m_news.Count + " " + words[1] + " -> " + words[0]);
+				}
+				return true;
+			case "top":
+				int size;
+				if (int.TryParse(argument, out size)) GlobalLeaderboardSize = size;
+				output.WriteLine("global leaderboard top " + GlobalLeaderboardSize);
+				return true;
+			case "players":
+				lock (m_lock)
+					foreach (Player player in m_players.Values)
+						output.WriteLine(player.Id + " " + PlayerJson(player).ToString(Formatting.None) + " profile " + player.Profile.ToString(Formatting.None) + " device " + player.Device.ToString(Formatting.None));
+				return true;
+			case "scores":
+				lock (m_lock)
+				{
+					int rank = 1;
+					foreach (Score score in Ranked(argument))
+						output.WriteLine(rank++ + ". " + score.PlayerId + " " + m_players[score.PlayerId].Profile["name"] + " " + score.Value);
+				}
+				return true;
+			case "tickets":
+			case "ratings":
+				foreach (JObject entry in verb == "tickets" ? Tickets : Ratings)
+					output.WriteLine(entry.ToString(Formatting.None));
+				return true;
+			}
+			return false;
+		}
 
 		//--------------------------------------------------------------------------------
 		// Endpoints

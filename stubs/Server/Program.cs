@@ -1,4 +1,6 @@
-// Stand-in server's start: `dotnet run --project stubs/Server [-- --port N]`; prints its address.
+// Stand-in server's start: `dotnet run --project stubs/Server [-- --port N]`; prints its address,
+// then takes typed commands on standard input that set or show the server side:
+//   news LINK TITLE | top N | players | scores LEADERBOARD | tickets | ratings
 using System;
 using System.Threading;
 
@@ -15,6 +17,14 @@ namespace StandIn
 			using (StandInServer server = new StandInServer(port))
 			{
 				Console.WriteLine(server.BaseUrl);
+				string line;
+				while ((line = Console.ReadLine()) != null)
+				{
+					string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length > 0 && !server.Service<OnlineService>().Command(words[0], words.Length > 1 ? words[1] : string.Empty, Console.Out))
+						Console.WriteLine("commands: news LINK TITLE | top N | players | scores LEADERBOARD | tickets | ratings");
+				}
+				// Without input it goes on serving.
 				Thread.Sleep(Timeout.Infinite);
 			}
 		}
