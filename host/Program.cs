@@ -341,9 +341,14 @@ public static partial class Program
 		return child;
 	}
 
+	/// <summary>
+	/// The first active object of the name; "PARENT/NAME" names it under a parent of that name.
+	/// </summary>
 	static GameObject Find(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		string[] path = name.Split('/');
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == path[path.Length - 1] && g.activeInHierarchy
+			&& (path.Length == 1 || (g.transform.parent && g.transform.parent.name == path[0])));
 	}
 
 	/// <summary>

@@ -247,7 +247,8 @@ namespace StandIn
 			case "players":
 				lock (m_lock)
 					foreach (Player player in m_players.Values)
-						output.WriteLine(player.Id + " " + PlayerJson(player).ToString(Formatting.None) + " profile " + player.Profile.ToString(Formatting.None) + " device " + player.Device.ToString(Formatting.None));
+						output.WriteLine(player.Id + " name '" + player.Profile["name"] + "' device_player_name '" + player.Profile["device_player_name"] + "' avatar '" + player.Profile["avatar"]
+							+ "' accounts [" + string.Join(" ", player.Accounts.Select(a => a.Type + ":" + a.Id + ":" + a.Name)) + "] language " + player.Device["language"]);
 				return true;
 			case "scores":
 				lock (m_lock)
