@@ -374,7 +374,8 @@ namespace StandIn
 
 		/// <summary>
 		/// ?lb_id=&amp;scope=global|friends, friends with {player_ids} → {lb_id, scope, entries}: the
-		/// global top or the friends' and the player's own best scores, best first.
+		/// global top or the friends' and the player's own best scores, best first. An entry's name
+		/// is the player's online name, else the name the player's device last sent.
 		/// </summary>
 		private Response Leaderboard(Request request)
 		{
@@ -409,7 +410,7 @@ namespace StandIn
 					entries.Add(new JObject
 					{
 						["player_id"] = score.PlayerId,
-						["name"] = profile["name"] ?? string.Empty,
+						["name"] = string.IsNullOrEmpty((string)profile["name"]) ? profile["device_player_name"] ?? string.Empty : profile["name"],
 						["avatar"] = profile["avatar"] ?? string.Empty,
 						["score"] = score.Value,
 						["difficulty"] = score.Difficulty,
