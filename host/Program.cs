@@ -63,7 +63,9 @@ public static partial class Program
 				Engine.RunFrames(60, FrameTime);
 				break;
 			case "type":
-				Engine.TypeText(argument + "\n");
+				// The text as typed after "type " (spaces kept), then Return.
+				string text = line.TrimStart();
+				Engine.TypeText((text.Length > 5 ? text.Substring(5) : string.Empty) + "\n");
 				Engine.RunFrames(60, FrameTime);
 				break;
 			case "frames":
