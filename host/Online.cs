@@ -1,6 +1,8 @@
 // The start's online part: the sign-in accounts of the Android platform's prefab, the device's
 // signed-in account (--account TYPE:ID:NAME[:FRIEND_ID,...], handed to the sign-in stand-in), and
 // the localisation the scene holds (a language source with two languages and LocManager's fonts).
+//
+// Typed command it adds:  leaderboard (the rows of the leaderboard on screen)
 using System.Linq;
 using UnityEngine;
 
@@ -14,6 +16,31 @@ public static partial class Program
 	static partial void Option(string name, string value)
 	{
 		if (name == "--account") DeviceAccount = value;
+	}
+
+	/// <summary>
+	/// leaderboard: prints the rows of the leaderboard on screen, best first, and the player's own
+	/// row below them when it shows (the rank predicted for the player's best).
+	/// </summary>
+	static partial void OnlineCommand(string verb, string argument, ref bool handled)
+	{
+		if (verb != "leaderboard")
+			return;
+		handled = true;
+		GUILeaderboard leaderboard = UnityEngine.Object.FindObjectsOfType<GUILeaderboard>().FirstOrDefault(l => l.gameObject.activeInHierarchy);
+		if (!leaderboard)
+		{
+			System.Console.WriteLine("no leaderboard");
+			return;
+		}
+		System.Console.WriteLine(leaderboard.LeaderboardScope + (leaderboard.noFriendsObject.activeSelf ? " (no friends)" : leaderboard.errorObject.activeSelf ? " " + leaderboard.errorLabel.text : ""));
+		for (int i = 0; i < leaderboard.entryList.ElementCount; i++)
+		{
+			GUIElement_CommonLeaderboardEntry entry = leaderboard.entryList.GetElementAt<GUIElement_CommonLeaderboardEntry>(i);
+			System.Console.WriteLine(entry.rankLabel.text + " " + entry.playerNameLabel.text + " " + entry.scoreLabel.text);
+		}
+		if (leaderboard.myScoreRoot.activeSelf)
+			System.Console.WriteLine("you: " + leaderboard.myRankLabel.text + " " + leaderboard.myNameLabel.text + " " + leaderboard.myScoreLabel.text);
 	}
 
 	static partial void ConfigureOnline(GameManager manager)

@@ -78,6 +78,7 @@ public static partial class Program
 			default:
 				bool handled = false;
 				SceneCommand(words[0], argument, ref handled);
+				if (!handled) OnlineCommand(words[0], argument, ref handled);
 				if (!handled) Command(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | type TEXT | frames N | quit");
 				break;
@@ -112,6 +113,7 @@ public static partial class Program
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
 	static partial void SceneCommand(string verb, string argument, ref bool handled);
+	static partial void OnlineCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
 	static partial void BuildProgressContent();
 	static partial void BuildScene(GameObject gui);

@@ -255,7 +255,7 @@ namespace StandIn
 				{
 					int rank = 1;
 					foreach (Score score in Ranked(argument))
-						output.WriteLine(rank++ + ". " + score.PlayerId + " " + m_players[score.PlayerId].Profile["name"] + " " + score.Value);
+						output.WriteLine(rank++ + ". " + score.PlayerId + " " + EntryName(m_players[score.PlayerId].Profile) + " " + score.Value);
 				}
 				return true;
 			case "tickets":
@@ -374,8 +374,7 @@ namespace StandIn
 
 		/// <summary>
 		/// ?lb_id=&amp;scope=global|friends, friends with {player_ids} → {lb_id, scope, entries}: the
-		/// global top or the friends' and the player's own best scores, best first. An entry's name
-		/// is the player's online name, else the name the player's device last sent.
+		/// global top or the friends' and the player's own best scores, best first, with EntryName.
 		/// </summary>
 		private Response Leaderboard(Request request)
 		{
@@ -410,7 +409,7 @@ namespace StandIn
 					entries.Add(new JObject
 					{
 						["player_id"] = score.PlayerId,
-						["name"] = string.IsNullOrEmpty((string)profile["name"]) ? profile["device_player_name"] ?? string.Empty : profile["name"],
+						["name"] = EntryName(profile),
 						["avatar"] = profile["avatar"] ?? string.Empty,
 						["score"] = score.Value,
 						["difficulty"] = score.Difficulty,
@@ -654,6 +653,13 @@ namespace StandIn
 				json[key] = player.Profile[key] ?? 0;
 			json["accounts"] = new JArray(player.Accounts.Select(a => new JObject { ["acc_type"] = a.Type, ["acc_id"] = a.Id, ["acc_name"] = a.Name }));
 			return json;
+		}
+
+		/// <summary>The player's online name, else the name the player's device last sent.</summary>
+		private static string EntryName(JObject profile)
+		{
+			string name = (string)profile["name"];
+			return string.IsNullOrEmpty(name) ? (string)profile["device_player_name"] ?? string.Empty : name;
 		}
 
 		/// <summary>Keeps the player's best (highest) score.</summary>
