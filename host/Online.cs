@@ -75,9 +75,6 @@ public static partial class Program
 			};
 		}).ToArray();
 
-		// The leaderboard the game-over screen places under its own.
-		GUIScreen.Get<GUIScreen_GameOver>().leaderboardRef.prefab = Prefab(typeof(GUILeaderboard));
-
 		// The name fields as their prefab wires them: typing marks the name changed, Return submits it.
 		foreach (GUIPlayerName playerName in UnityEngine.Object.FindObjectOfType<GUIScreenManager>().GetComponentsInChildren<GUIPlayerName>(true))
 		{

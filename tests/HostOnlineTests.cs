@@ -1,11 +1,59 @@
 using System.IO;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start's online jobs against the stand-in server: accounts, friends, scores and leaderboards.</summary>
+/// <summary>The start's online jobs against the stand-in server: a run's high score and the leaderboards, accounts and friends.</summary>
 public class HostOnlineTests
 {
+	[Fact]
+	public void FinishedRunSubmitsItsHighScoreAndTheLeaderboardsRankItWithAFriends()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			// A friend on the server, whose score is the only one the global top holds.
+			OnlineService online = server.Service<OnlineService>();
+			string bob = online.AddPlayer("Bob");
+			online.LinkAccount(bob, "google_play", "gB", "Bob");
+			online.AddScore(bob, "mission_mountain", 5000);
+			online.GlobalLeaderboardSize = 1;
+			Program.DeviceAccount = "google_play:gA:Ann:gB";
+			try
+			{
+				NewProcess.StartGame(server, TextWriter.Null);
+				foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
+					Press(name);
+				GUIScreen_GameOver gameOver = GUIScreen.Get<GUIScreen_GameOver>();
+				Assert.True(NewProcess.RunUntil(() => gameOver.IsOpen && !GUIScreenManager.IsBlocked, 6000));
+				int score = Mission.Instance.Score;
+
+				// The high score gets the name typed (an empty one is refused), then goes to the server.
+				Press("nameEditButton");
+				Type("Ann");
+				Press("nameEditButton");
+				Type("  ");
+				Assert.Equal("Ann", SaveGameManager.LocalPlayerName);
+				Press("submitButton");
+				GUILeaderboard leaderboard = gameOver.leaderboardRef.GetInstance<GUILeaderboard>();
+				Assert.Equal(new[] { "Ann " + score.ToString("N0") }, Entries(leaderboard));
+				Assert.True(NewProcess.RunUntil(() => online.GetScores("mission_mountain").Any(s => s.Value == score)));
+
+				// Friends: both, best first; global: the top, and the rank predicted for the player's best.
+				Press("friendsScopeButton");
+				Assert.Equal(new[] { "Bob 5,000", "Ann " + score.ToString("N0") }, Entries(leaderboard));
+				Press("globalScopeButton");
+				Assert.Equal(new[] { "Bob 5,000" }, Entries(leaderboard));
+				Assert.Equal("2.", leaderboard.myRankLabel.text);
+			}
+			finally
+			{
+				Program.DeviceAccount = null;
+			}
+			Engine.Reset();
+		}
+	}
+
 	[Fact]
 	public void SignedInAccountLinksFindsItsFriendsAndOnAFreshDeviceTakesItsPlayer()
 	{
@@ -31,6 +79,26 @@ public class HostOnlineTests
 			{
 				Program.DeviceAccount = null;
 			}
+			Engine.Reset();
 		}
+	}
+
+	/// <summary>The leaderboard's rows as "name score".</summary>
+	static string[] Entries(GUILeaderboard leaderboard)
+	{
+		return Enumerable.Range(0, leaderboard.entryList.ElementCount).Select(i => leaderboard.entryList.GetElementAt<GUIElement_CommonLeaderboardEntry>(i))
+			.Select(e => e.playerNameLabel.text + " " + e.scoreLabel.text).ToArray();
+	}
+
+	static void Press(string name)
+	{
+		UICamera.Press(GameObject.Find(name));
+		Engine.RunFrames(300, 1f / 60f);
+	}
+
+	static void Type(string text)
+	{
+		Engine.TypeText(text + "\n");
+		Engine.RunFrames(60, 1f / 60f);
 	}
 }
