@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start's online jobs against the stand-in server: a run's high score and the leaderboards, accounts and friends.</summary>
+/// <summary>The start's online jobs against the stand-in server: a run's high score and the leaderboards, accounts and friends, the photo gallery.</summary>
 public class HostOnlineTests
 {
 	[Fact]
@@ -79,6 +79,39 @@ public class HostOnlineTests
 			{
 				Program.DeviceAccount = null;
 			}
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void PhotosTakenInARunShowInTheGalleryWhichDeletesOneAndSharesTheOther()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			NewProcess.StartGame(server, TextWriter.Null);
+			foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
+				Press(name);
+			// Each photo holds the run on the photo screen, then the run goes on.
+			ScreenshotManager screenshots = Singleton<ScreenshotManager>.Instance;
+			for (int i = 1; i <= 2; i++)
+			{
+				UICamera.Press(GUIPiece.Get<GUIPiece_GamePauseToggle>().photoButton.gameObject);
+				Assert.True(NewProcess.RunUntil(() => screenshots.ScreenshotCount == i && GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+			}
+
+			// From the run's end through the rank screen to the hub's gallery, newest photo first.
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameOver>().IsOpen && !GUIScreenManager.IsBlocked, 6000));
+			foreach (string name in new[] { "submitButton", "nextButton", "giftButton", "continueButton", "continueButton", "hubButton", "photosObject" })
+				Press(name);
+			GUIScreen_HubPhotos photos = GUIScreen.Get<GUIScreen_HubPhotos>();
+			Assert.True(NewProcess.RunUntil(() => photos.IsOpen && photos.photo.mainTexture));
+			Assert.Equal("2", photos.indexLabel.text);
+			Press("deleteButton");
+			Press("deleteConfirmButton");
+			Assert.Equal(1, screenshots.ScreenshotCount);
+			Assert.Equal("1", photos.indexLabel.text);
+			Press("shareButton");
+			Assert.Equal(screenshots.GetImageFullPath(screenshots.Screenshots[0].screenshotId), Prime31.EtceteraAndroid.shares.Last().imagePath);
 			Engine.Reset();
 		}
 	}
