@@ -1,6 +1,7 @@
 // The start's online part: the sign-in accounts of the Android platform's prefab, the device's
-// signed-in account (--account TYPE:ID:NAME[:FRIEND_ID,...], handed to the sign-in stand-in), and
-// the localisation the scene holds (a language source with two languages and LocManager's fonts).
+// signed-in account (--account TYPE:ID:NAME[:FRIEND_ID,...], handed to the sign-in stand-in), the
+// name fields wired to their input as their prefab does, and the localisation the scene holds (a
+// language source with two languages and LocManager's fonts); it prints the language taken.
 //
 // Typed command it adds:  leaderboard (the rows of the leaderboard on screen)
 using System.Linq;

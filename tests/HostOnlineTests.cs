@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start's online jobs against the stand-in server: a run's high score and the leaderboards, accounts and friends, the photo gallery.</summary>
+/// <summary>The start's online jobs against the stand-in server: a run's high score and the leaderboards, accounts and friends, the hub's photos, news and support, the device's language.</summary>
 public class HostOnlineTests
 {
 	[Fact]
@@ -84,10 +84,12 @@ public class HostOnlineTests
 	}
 
 	[Fact]
-	public void PhotosTakenInARunShowInTheGalleryWhichDeletesOneAndSharesTheOther()
+	public void TheHubsGalleryDeletesAndSharesPhotosOfARunAndItsNewsLeadsToASupportTicket()
 	{
 		using (StandInServer server = new StandInServer())
 		{
+			OnlineService online = server.Service<OnlineService>();
+			online.AddNewsItem("n1", "Tell us", string.Empty, string.Empty, "support://t1");
 			NewProcess.StartGame(server, TextWriter.Null);
 			foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
 				Press(name);
@@ -112,6 +114,40 @@ public class HostOnlineTests
 			Assert.Equal("1", photos.indexLabel.text);
 			Press("shareButton");
 			Assert.Equal(screenshots.GetImageFullPath(screenshots.Screenshots[0].screenshotId), Prime31.EtceteraAndroid.shares.Last().imagePath);
+
+			// The server's news item replies through the support screen: an empty message is not sent.
+			Press("closeButtonObject");
+			Press("newsObject");
+			Assert.Equal("Tell us", GUIScreen.Get<GUIScreen_HubNews>().newsItem.titleLabel.text);
+			Press("linkButton");
+			Press("sendButton");
+			Assert.Empty(online.Tickets);
+			Press("messageInput");
+			Type("Hello");
+			Press("sendButton");
+			Assert.Equal("t1 Hello", string.Join(" ", online.Tickets.Select(t => t["ticket_id"] + " " + t["body"])));
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void AFirstStartTakesTheDevicesLanguageAndItsFonts()
+	{
+		string locale = System.Environment.GetEnvironmentVariable("LANG");
+		using (StandInServer server = new StandInServer())
+		{
+			try
+			{
+				System.Environment.SetEnvironmentVariable("LANG", "fr_FR.UTF-8");
+				NewProcess.StartGame(server, TextWriter.Null);
+				Assert.Equal("French", I2.Loc.LocalizationManager.CurrentLanguage);
+				Assert.Equal("font_fr", LocManager.Instance.fontReferences.title.replacement.name);
+				Assert.Equal("fr", (string)server.Service<OnlineService>().GetDevice(OnlineManager.Instance.Player.id)["language"]);
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("LANG", locale);
+			}
 			Engine.Reset();
 		}
 	}
