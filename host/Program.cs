@@ -21,6 +21,8 @@ public static partial class Program
 	const string LocationName = "location_mountain";
 
 	static readonly Assembly s_game = typeof(GameManager).Assembly;
+	/// <summary>The stand-in server the start runs in its own process, whose server side the areas may set; null with --server.</summary>
+	static StandIn.StandInServer s_standIn;
 
 	public static int Main(string[] args)
 	{
@@ -35,7 +37,7 @@ public static partial class Program
 			else Option(args[i], args[i + 1]);
 		}
 
-		StandIn.StandInServer standIn = server == null ? new StandIn.StandInServer() : null;
+		StandIn.StandInServer standIn = s_standIn = server == null ? new StandIn.StandInServer() : null;
 		Start(data, server ?? standIn.BaseUrl, Console.Out);
 		Console.WriteLine("server " + (server ?? standIn.BaseUrl));
 		Engine.RunFrames(frames, FrameTime);
@@ -50,7 +52,8 @@ public static partial class Program
 			{
 			case "press":
 				GameObject target = Find(argument);
-				Console.WriteLine(target ? "pressed " + argument : "no active object named " + argument);
+				bool pressed = target || Engine.PressButton(argument);
+				Console.WriteLine(pressed ? "pressed " + argument : "no active object or button named " + argument);
 				if (target) UICamera.Press(target);
 				Engine.RunFrames(60, FrameTime);
 				break;
@@ -89,6 +92,7 @@ public static partial class Program
 		Engine.Reset();
 		Directory.CreateDirectory(dataPath);
 		Engine.DataPath = dataPath;
+		Engine.Platform = RuntimePlatform.Android;
 		PlayerPrefs.SetString(OnlineClient.ServerAddressKey, serverUrl);
 		PlayerPrefs.SetString(NetClient.ServerAddressKey, serverUrl);
 		Uri server = new Uri(serverUrl);
@@ -118,7 +122,6 @@ public static partial class Program
 	static readonly Type[] s_managers =
 	{
 		typeof(SaveGameManager), typeof(SoundManager), typeof(LocManager), typeof(OnlineClient), typeof(OnlineManager),
-		typeof(StoreManager_None), typeof(AnalyticsManager_None), typeof(NotificationManager_None), typeof(AdManager_UnityAds),
 		typeof(BundleManager), typeof(ItemManager), typeof(RankManager), typeof(MissionManager), typeof(ChallengeManager),
 		typeof(StuntManager), typeof(GiftManager), typeof(ScreenshotManager), typeof(TrickShotManager), typeof(TutorialManager),
 		typeof(CommentManager), typeof(LeaderboardManager), typeof(ScreenTransitionManager), typeof(TimeSpelraTixager),

@@ -75,6 +75,10 @@ public class GameManager : MonoBehaviour {
 		
 		ApplicationHasFocus = true;
 		
+		// The platform's managers, kept between scenes as the project managers below are.
+		if (platformManagerPrefab && !GameObject.Find(platformManagerPrefab.name))
+			Instantiate(platformManagerPrefab.gameObject).name = platformManagerPrefab.name;
+
 		// Instantiate project parent managers for this scene if they dont already exist
 		// These managers will persist between scene transitions
 		foreach (GameObject prefab in managerPrefabs)

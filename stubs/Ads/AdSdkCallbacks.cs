@@ -1,4 +1,4 @@
-// Part of the ad SDK stand-ins (NativeX, ColorTV, AppLovin, MNectar, Unity Ads): SDKs answer
+// Part of the SDK stand-ins (the ad networks NativeX, ColorTV, AppLovin, MNectar, Unity Ads, and the push service): SDKs answer
 // from their own thread on a later frame, so the stand-ins queue their callbacks and a hidden
 // object runs them in the next Update.
 using System;

@@ -12,6 +12,9 @@
 //   Engine.PressKey(KeyCode) / ReleaseKey  typed input for Input.GetKey/GetKeyDown/GetKeyUp/GetAxis/GetButton*
 //   Engine.MapButton(name, keys)           the keys of an input-manager button (defaults: Unity's, and "Trick Left/Right/Up/Down" = arrows)
 //   Engine.TypeText(string)                characters for the next frame's Input.inputString ('\b' deletes, '\n' ends)
+//   Engine.PressButton(label)              an immediate-mode button (GUI/GUILayout.Button) the last OnGUI pass drew is pressed
+//                                          in the next one; false if none of that label was drawn
+//   Engine.Buttons                         the labels of the immediate-mode buttons the last OnGUI pass drew
 //   Engine.CreatePrefab(name)              a GameObject that is an asset: no messages, not found by queries, only cloned
 //                                          (its children: parent them under it before adding components)
 //   Engine.AddResource(path, asset)        an asset Resources.Load(path) returns
@@ -105,6 +108,7 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			Application.ResetState();
 			Camera.ResetState();
+			GUI.EndPass();
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
 		}
@@ -130,6 +134,8 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
+			GUI.EndPass();
 			s_inEndOfFrame = true;
 			RunCoroutines(true);
 			s_inEndOfFrame = false;
@@ -164,6 +170,8 @@ namespace UnityEngine
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
 		public static void MapButton(string buttonName, params KeyCode[] keys) { Input.MapButton(buttonName, keys); }
 		public static void TypeText(string text) { Input.Type(text); }
+		public static bool PressButton(string label) { return GUI.Press(label); }
+		public static IList<string> Buttons { get { return GUI.Buttons; } }
 
 		public static GameObject CreatePrefab(string name)
 		{

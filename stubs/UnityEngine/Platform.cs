@@ -1,4 +1,5 @@
-// Stands in for UnityEngine's immediate-mode GUI (GUI, GUILayout: nothing is drawn, no button is ever pressed), LightmapSettings
+// Stands in for UnityEngine's immediate-mode GUI (GUI, GUILayout: nothing is drawn; a button the driver presses by its label
+// returns true once, in the next OnGUI pass that draws it), LightmapSettings
 // and AndroidJavaClass/AndroidJavaObject, which stand in for the game maker's Java helpers the game calls (no Java VM here).
 using System;
 using System.Collections.Generic;
@@ -46,11 +47,48 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return DrawButton(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return DrawButton(text); }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static string TextField(Rect position, string text) { return text; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
+
+		static readonly List<string> s_drawn = new List<string>();
+		internal static IList<string> Buttons { get { return s_drawn.AsReadOnly(); } }
+		static readonly List<string> s_drawing = new List<string>();
+		static string s_pressed;
+
+		/// <summary>
+		/// A button of an OnGUI pass: true when the driver pressed its label before the pass.
+		/// </summary>
+		internal static bool DrawButton(string text)
+		{
+			s_drawing.Add(text);
+			if (text != s_pressed) return false;
+			s_pressed = null;
+			return true;
+		}
+
+		/// <summary>
+		/// Ends an OnGUI pass: its buttons are the ones a press can reach, and a press no button took is lost.
+		/// </summary>
+		internal static void EndPass()
+		{
+			s_drawn.Clear();
+			s_drawn.AddRange(s_drawing);
+			s_drawing.Clear();
+			s_pressed = null;
+		}
+
+		/// <summary>
+		/// Presses the button of that label for the next pass; false if the last pass drew none.
+		/// </summary>
+		internal static bool Press(string text)
+		{
+			if (!s_drawn.Contains(text)) return false;
+			s_pressed = text;
+			return true;
+		}
 	}
 
 	public static class GUILayout
@@ -67,8 +105,8 @@ namespace UnityEngine
 		public static void EndVertical() { }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.DrawButton(text); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.DrawButton(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Box(string text, params GUILayoutOption[] options) { }
