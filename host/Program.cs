@@ -74,7 +74,8 @@ public static partial class Program
 				return 0;
 			default:
 				bool handled = false;
-				Command(words[0], argument, ref handled);
+				SceneCommand(words[0], argument, ref handled);
+				if (!handled) Command(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
 				break;
 			}
@@ -108,6 +109,7 @@ public static partial class Program
 	// The start's areas, each in a file of its own beside this one.
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
+	static partial void SceneCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
 	static partial void BuildProgressContent();
 	static partial void BuildScene(GameObject gui);
@@ -115,6 +117,7 @@ public static partial class Program
 	static partial void ConfigurePlatform(GameManager manager);
 	static partial void ConfigureMatch(GameManager manager);
 	static partial void ConfigureOnline(GameManager manager);
+	static partial void ConfigureScene(GameManager manager);
 
 	//---------------------------------------------------------------------
 	// Scene
@@ -154,6 +157,7 @@ public static partial class Program
 		ConfigurePlatform(manager);
 		ConfigureMatch(manager);
 		ConfigureOnline(manager);
+		ConfigureScene(manager);
 		root.SetActive(true);
 	}
 
