@@ -12,10 +12,10 @@ public static partial class Program
 {
 	/// <summary>
 	/// The ads config the stand-in server serves: the networks in the order they are tried, each
-	/// going to the end of the queue after a view; interstitials from 30 s after the config, then
+	/// going to the end of the queue after a view; interstitials from 60 s after the config, then
 	/// 60 s apart.
 	/// </summary>
-	public const string AdsConfig = "{\"queue\":[\"ua\",\"nx\",\"al\",\"mn\",\"co\",\"ac\",\"cb\",\"ss\"],\"interstitial_initial_delay\":30,\"interstitial_repeat_delay\":60}";
+	public const string AdsConfig = "{\"queue\":[\"ua\",\"nx\",\"al\",\"mn\",\"co\",\"ac\",\"cb\",\"ss\"],\"interstitial_initial_delay\":60,\"interstitial_repeat_delay\":60}";
 
 	/// <summary>
 	/// The zones the game asks for gift ads (video or playable), its restart interstitial and its

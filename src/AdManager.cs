@@ -224,8 +224,9 @@ public abstract class AdManager : MonoBehaviour
 
     public static void ShowAd(string zoneId, AdType adType, ShowAdFinishedDelegate callback)
     {
-        // Fail if zone is on the ignore list
-        if (s_ignoredZones.Contains(zoneId))
+        // Fail if zone is on the ignore list, or for an interstitial the purchase check or the
+        // delay blocks
+        if (s_ignoredZones.Contains(zoneId) || (adType == AdType.ForcedInterstitial && !CanShowInterstitials()))
         {
             if (callback != null) callback(false);
             return;

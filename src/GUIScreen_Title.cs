@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The title screen: the game's title over the mission's start, with the go button that begins the
 /// run and, when the world hub is enabled, the way into the hub (a hint points at it until the
-/// player has entered the hub once).
+/// player has entered the hub once). Once the gift ad cached while the title loads is ready, it
+/// offers it as a gift.
 /// </summary>
 public class GUIScreen_Title : GUIScreen
 {
@@ -11,6 +12,8 @@ public class GUIScreen_Title : GUIScreen
 	public CameraTargetSettings cameraTargetSettings;
 	[Tooltip("Ad zone of the gift ad cached while the title loads")]
 	public string adZoneId = "title_gift";
+	public GUITransition adTransition;
+	public GUIButton adButton;
 
 	public bool ShouldShowHubHint
 	{
@@ -31,6 +34,9 @@ public class GUIScreen_Title : GUIScreen
 		Title.Show(false);
 		GUIPiece.Get<GUIPiece_CommonGoButton>().button.Clicked += OnGoButtonClicked;
 		GUIPiece.Get<GUIPiece_CommonGoButton>().Show();
+		adButton.Clicked += OnAdButtonClicked;
+		AdManager.AdLoaded += OnAdLoaded;
+		OnAdLoaded();
 	}
 
 	public override void OnClosing()
@@ -39,6 +45,26 @@ public class GUIScreen_Title : GUIScreen
 
 		GUIPiece.Get<GUIPiece_CommonGoButton>().button.Clicked -= OnGoButtonClicked;
 		GUIPiece.Get<GUIPiece_CommonGoButton>().Hide();
+		adButton.Clicked -= OnAdButtonClicked;
+		AdManager.AdLoaded -= OnAdLoaded;
+		adTransition.Hide();
+	}
+
+	/// <summary>
+	/// The gift ad may be ready only after the title opened.
+	/// </summary>
+	private void OnAdLoaded()
+	{
+		if (GiftManager.Instance.IsGiftAdAvailable(adZoneId))
+			adTransition.Show();
+	}
+
+	private void OnAdButtonClicked(GUIButton button)
+	{
+		GUIScreen_HubGift screen = GUIScreen.Get<GUIScreen_HubGift>();
+		screen.SetZoneId(adZoneId);
+		GUIPiece.Get<GUIPiece_HubScreenBackground>().ShowBackground("gift", false);
+		GUIScreenManager.PushScreen(screen);
 	}
 
 	private void OnGoButtonClicked(GUIButton button)

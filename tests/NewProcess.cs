@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -17,9 +18,9 @@ static class NewProcess
 		typeof(SaveGameManager).GetField("s_requireUploadSaveGame", Statics).SetValue(null, false);
 		typeof(OnlineManager).GetField("s_isGameUpdateRequiredForScores", Statics).SetValue(null, false);
 		OnlineAccount.Instances.Clear();
-		// Static events and registries of live objects start empty, so a handler of a previous
+		// Static events (the game's and the stand-ins') and registries of live objects start empty, so a handler of a previous
 		// start's destroyed objects is never called.
-		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()))
 		{
 			if (type.ContainsGenericParameters)
 				continue;

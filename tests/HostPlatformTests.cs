@@ -1,0 +1,90 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using Xunit;
+
+/// <summary>The Android platform's managers through the start: ads from the networks' queue, push registration and a notification's deep link.</summary>
+public class HostPlatformTests
+{
+	[Fact]
+	public void RestartShowsAnInterstitialOnlyAfterItsDelayAndTheNetworksTakeTurns()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			server.Service<StandIn.OnlineService>().SetAdsConfig(Program.AdsConfig);
+			NewProcess.StartGame(server, new StringWriter());
+			int seen = Analytics.customEvents.Count;
+			PlayToTitle();
+
+			// The go button restarts the mission before the config's first delay: no interstitial.
+			Press("button");
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
+			// Past the delay one network shows it; a restart right after is within the repeat
+			// delay; after that the next network in the queue shows it.
+			Engine.RunFrames(60 * 40, 1f / 60f);
+			Restart();
+			Restart();
+			Engine.RunFrames(60 * 60, 1f / 60f);
+			Restart();
+			string[] interstitials = Analytics.customEvents.Skip(seen).Where(e => e.name == "ad_start" && (string)e.data["zone_id"] == "interstitial_restart")
+				.Select(e => (string)e.data["source"]).ToArray();
+			Assert.Equal(new[] { "AdManager_UnityAds", "AdManager_NativeX" }, interstitials);
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void PushRegistrationReachesTheServerAndTheLaunchNotificationsDeepLinkOpens()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			Prime31.GoogleCloudMessaging.launchNotification = "{\"url\":\"news://\"}";
+			NewProcess.Reset();
+			Program.Start(Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid()), server.BaseUrl, new StringWriter());
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_HubNews>().IsOpen));
+			StandIn.OnlineService online = server.Service<StandIn.OnlineService>();
+			Assert.Equal("gcm-123456789012-" + SystemInfo.deviceUniqueIdentifier, (string)online.GetDevice(online.PlayerIds.Single())["gcm_id"]);
+			Engine.Reset();
+		}
+	}
+
+	/// <summary>
+	/// The intro, a first run ended from the pause screen, and the rank screen's gift, to the title.
+	/// </summary>
+	static void PlayToTitle()
+	{
+		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
+			Press(name);
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
+		Pause();
+		Press("homeButton");
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Rank>().IsOpen && !GUIScreenManager.IsBlocked));
+		Press("giftButton");
+		Press("continueButton");
+		Press("continueButton");
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	static void Restart()
+	{
+		Pause();
+		Press("restartButton");
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	static void Pause()
+	{
+		Engine.RunFrames(60, 1f / 60f);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Frame(1f / 60f);
+		Engine.ReleaseKey(KeyCode.Escape);
+		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
+
+	static void Press(string name)
+	{
+		UICamera.Press(GameObject.Find(name));
+		Engine.RunFrames(200, 1f / 60f);
+	}
+}
