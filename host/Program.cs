@@ -43,7 +43,7 @@ public static partial class Program
 		Engine.RunFrames(frames, FrameTime);
 
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while ((line = ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
@@ -75,6 +75,7 @@ public static partial class Program
 			default:
 				bool handled = false;
 				SceneCommand(words[0], argument, ref handled);
+				if (!handled) RunCommand(words[0], argument, ref handled);
 				if (!handled) Command(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
 				break;
@@ -110,7 +111,9 @@ public static partial class Program
 	static partial void Option(string name, string value);
 	static partial void Command(string verb, string argument, ref bool handled);
 	static partial void SceneCommand(string verb, string argument, ref bool handled);
+	static partial void RunCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
+	static partial void ConfigureRun(GameManager manager);
 	static partial void BuildProgressContent();
 	static partial void BuildScene(GameObject gui);
 	static partial void ConfigureProgress(GameManager manager);
@@ -153,6 +156,7 @@ public static partial class Program
 		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
 		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
 			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
+		ConfigureRun(manager);
 		ConfigureProgress(manager);
 		ConfigurePlatform(manager);
 		ConfigureMatch(manager);

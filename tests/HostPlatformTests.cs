@@ -21,12 +21,10 @@ public class HostPlatformTests
 			Press("button");
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
 			// Past the delay one network shows it; a restart right after is within the repeat
-			// delay; after that the next network in the queue shows it.
-			Engine.RunFrames(60 * 40, 1f / 60f);
-			Restart();
-			Restart();
-			Engine.RunFrames(60 * 60, 1f / 60f);
-			Restart();
+			// delay; after that the next network in the queue shows it. The run waits paused.
+			Restart(40);
+			Restart(0);
+			Restart(60);
 			string[] interstitials = Analytics.customEvents.Skip(seen).Where(e => e.name == "ad_start" && (string)e.data["zone_id"] == "interstitial_restart")
 				.Select(e => (string)e.data["source"]).ToArray();
 			Assert.Equal(new[] { "AdManager_UnityAds", "AdManager_NativeX" }, interstitials);
@@ -66,9 +64,16 @@ public class HostPlatformTests
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
 	}
 
-	static void Restart()
+	static void Restart(int secondsPaused)
 	{
 		Pause();
+		if (secondsPaused > 0)
+		{
+			// Paused again after the wait, the interstitial is cached for the restart.
+			Engine.RunFrames(60 * secondsPaused, 1f / 60f);
+			Press("resumeButton");
+			Pause();
+		}
 		Press("restartButton");
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
 	}
