@@ -5,7 +5,7 @@
 //
 //   dotnet run --project host [-- --frames N] [--data DIR] [--server URL]
 //
-// Then it reads lines from standard input:  press NAME | key KEYCODE | frames N | quit
+// Then it reads lines from standard input:  press NAME | key KEYCODE | type TEXT | frames N | quit
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,6 +65,12 @@ public static partial class Program
 				Engine.ReleaseKey(key);
 				Engine.RunFrames(60, FrameTime);
 				break;
+			case "type":
+				// The text as typed after "type " (spaces kept), then Return.
+				string text = line.TrimStart();
+				Engine.TypeText((text.Length > 5 ? text.Substring(5) : string.Empty) + "\n");
+				Engine.RunFrames(60, FrameTime);
+				break;
 			case "frames":
 				Engine.RunFrames(int.Parse(argument), FrameTime);
 				break;
@@ -76,8 +82,9 @@ public static partial class Program
 				bool handled = false;
 				SceneCommand(words[0], argument, ref handled);
 				if (!handled) RunCommand(words[0], argument, ref handled);
+				if (!handled) OnlineCommand(words[0], argument, ref handled);
 				if (!handled) Command(words[0], argument, ref handled);
-				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | frames N | quit");
+				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | type TEXT | frames N | quit");
 				break;
 			}
 		}
@@ -112,6 +119,7 @@ public static partial class Program
 	static partial void Command(string verb, string argument, ref bool handled);
 	static partial void SceneCommand(string verb, string argument, ref bool handled);
 	static partial void RunCommand(string verb, string argument, ref bool handled);
+	static partial void OnlineCommand(string verb, string argument, ref bool handled);
 	static partial void BuildRunContent(Location location, GameObject skier);
 	static partial void ConfigureRun(GameManager manager);
 	static partial void BuildProgressContent();
@@ -344,9 +352,14 @@ public static partial class Program
 		return child;
 	}
 
+	/// <summary>
+	/// The first active object of the name; "PARENT/NAME" names it under a parent of that name.
+	/// </summary>
 	static GameObject Find(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		string[] path = name.Split('/');
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == path[path.Length - 1] && g.activeInHierarchy
+			&& (path.Length == 1 || (g.transform.parent && g.transform.parent.name == path[0])));
 	}
 
 	/// <summary>

@@ -22,7 +22,9 @@ namespace StandIn
 		public const string SaveTokenHeader = "x-game-save-token";
 		/// <summary>Seconds the client may keep rank predictions and leaderboards.</summary>
 		public const int CacheSeconds = 60;
-		public const int GlobalLeaderboardSize = 100;
+
+		/// <summary>Entries of the global leaderboard (its top).</summary>
+		public int GlobalLeaderboardSize { get; set; } = 100;
 
 		private class Player
 		{
@@ -220,6 +222,51 @@ namespace StandIn
 		public List<JObject> Ratings { get { lock (m_lock) return m_ratings.Select(j => (JObject)j.DeepClone()).ToList(); } }
 		public List<JObject> Tickets { get { lock (m_lock) return m_tickets.Select(j => (JObject)j.DeepClone()).ToList(); } }
 
+		/// <summary>
+		/// A typed command of the server program (see Program): sets or shows the server side.
+		/// False when the verb is not one of the service's.
+		/// </summary>
+		public bool Command(string verb, string argument, System.IO.TextWriter output)
+		{
+			string[] words = argument.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			switch (verb)
+			{
+			case "news":
+				if (words.Length < 2) { output.WriteLine("news LINK TITLE"); return true; }
+				lock (m_lock)
+				{
+					AddNewsItem("news" + (m_news.Count + 1), words[1], string.Empty, string.Empty, words[0]);
+					output.WriteLine("news" + m_news.Count + " " + words[1] + " -> " + words[0]);
+				}
+				return true;
+			case "top":
+				int size;
+				if (int.TryParse(argument, out size)) GlobalLeaderboardSize = size;
+				output.WriteLine("global leaderboard top " + GlobalLeaderboardSize);
+				return true;
+			case "players":
+				lock (m_lock)
+					foreach (Player player in m_players.Values)
+						output.WriteLine(player.Id + " name '" + player.Profile["name"] + "' device_player_name '" + player.Profile["device_player_name"] + "' avatar '" + player.Profile["avatar"]
+							+ "' accounts [" + string.Join(" ", player.Accounts.Select(a => a.Type + ":" + a.Id + ":" + a.Name)) + "] language " + player.Device["language"]);
+				return true;
+			case "scores":
+				lock (m_lock)
+				{
+					int rank = 1;
+					foreach (Score score in Ranked(argument))
+						output.WriteLine(rank++ + ". " + score.PlayerId + " " + EntryName(m_players[score.PlayerId].Profile) + " " + score.Value);
+				}
+				return true;
+			case "tickets":
+			case "ratings":
+				foreach (JObject entry in verb == "tickets" ? Tickets : Ratings)
+					output.WriteLine(entry.ToString(Formatting.None));
+				return true;
+			}
+			return false;
+		}
+
 		//--------------------------------------------------------------------------------
 		// Endpoints
 		//--------------------------------------------------------------------------------
@@ -327,7 +374,7 @@ namespace StandIn
 
 		/// <summary>
 		/// ?lb_id=&amp;scope=global|friends, friends with {player_ids} → {lb_id, scope, entries}: the
-		/// global top or the friends' and the player's own best scores, best first.
+		/// global top or the friends' and the player's own best scores, best first, with EntryName.
 		/// </summary>
 		private Response Leaderboard(Request request)
 		{
@@ -362,7 +409,7 @@ namespace StandIn
 					entries.Add(new JObject
 					{
 						["player_id"] = score.PlayerId,
-						["name"] = profile["name"] ?? string.Empty,
+						["name"] = EntryName(profile),
 						["avatar"] = profile["avatar"] ?? string.Empty,
 						["score"] = score.Value,
 						["difficulty"] = score.Difficulty,
@@ -606,6 +653,13 @@ namespace StandIn
 				json[key] = player.Profile[key] ?? 0;
 			json["accounts"] = new JArray(player.Accounts.Select(a => new JObject { ["acc_type"] = a.Type, ["acc_id"] = a.Id, ["acc_name"] = a.Name }));
 			return json;
+		}
+
+		/// <summary>The player's online name, else the name the player's device last sent.</summary>
+		private static string EntryName(JObject profile)
+		{
+			string name = (string)profile["name"];
+			return string.IsNullOrEmpty(name) ? (string)profile["device_player_name"] ?? string.Empty : name;
 		}
 
 		/// <summary>Keeps the player's best (highest) score.</summary>

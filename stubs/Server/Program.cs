@@ -8,6 +8,8 @@
 //   say CODE UID TEXT           a speech message of player UID, sent by the server to every player
 //   show CODE                   the match's board and players
 // A VALUE is JSON (3, true, "text") or else text; now+N is the match's time N seconds from now.
+// And for the online service's server side (OnlineService.Command):
+//   news LINK TITLE | top N | players | scores LEADERBOARD | tickets | ratings
 using System;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -32,7 +34,9 @@ namespace StandIn
 					string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					try
 					{
-						Console.WriteLine(Command(match, words));
+						string argument = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : string.Empty;
+						if (words.Length == 0 || !server.Service<OnlineService>().Command(words[0], argument, Console.Out))
+							Console.WriteLine(Command(match, words));
 					}
 					catch (Exception e)
 					{
@@ -66,7 +70,7 @@ namespace StandIn
 			{
 				return "board " + match.GetBoard(words[1]).ToString(Newtonsoft.Json.Formatting.None) + "\nplayers " + match.GetPlayers(words[1]).ToString(Newtonsoft.Json.Formatting.None);
 			}
-			return "commands: board CODE KEY VALUE | player CODE UID KEY VALUE | say CODE UID TEXT | show CODE";
+			return "commands: board CODE KEY VALUE | player CODE UID KEY VALUE | say CODE UID TEXT | show CODE | news LINK TITLE | top N | players | scores LEADERBOARD | tickets | ratings";
 		}
 
 		static JToken Value(MatchService match, string gameCode, string text)
