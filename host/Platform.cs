@@ -1,8 +1,9 @@
 // The start's platform part, as the Android platform's prefab holds it: the store with the game's
 // page, Unity Analytics, Android notifications with push registration, and every ad network with
-// its app id and the zones the game asks for; the ads config the stand-in server serves; the
-// bundles and the test prefab of the bundle test panel. It prints what the device's stand-ins are
-// asked: analytics events, notifications scheduled, the push registration and URLs opened.
+// its app id and the zones the game asks for; the ads config and the collections' promotions the
+// stand-in server serves; the bundles and the test prefab of the bundle test panel. It prints what
+// the device's stand-ins are asked: analytics events, notifications scheduled, the push
+// registration, URLs opened, and the bundle panel's buttons and the bundles as they change.
 using System.Collections.Generic;
 using System.Linq;
 using Prime31;
@@ -50,7 +51,13 @@ public static partial class Program
 		Ad<AdManager_Supersonic>(platform).googlePlay = new AdManager_Supersonic.AppConfig { appKey = "supersonic-app" };
 		Fill(platform);
 		if (s_standIn != null)
+		{
+			// The server's side: the ads config, and each collection's promotion turned on.
 			s_standIn.Service<StandIn.OnlineService>().SetAdsConfig(AdsConfig);
+			foreach (Item item in manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets.SelectMany(set => set.items))
+				if (item is Item_Collection && !string.IsNullOrEmpty(item.discount.onlineFlag))
+					s_standIn.Service<StandIn.OnlineService>().SetConfigFlag(item.discount.onlineFlag, true);
+		}
 
 		// The bundle test panel, the game's bundles and the test prefab it loads.
 		BundleTestPrefab testPrefab = Engine.CreatePrefab("test_prefab").AddComponent<BundleTestPrefab>();
