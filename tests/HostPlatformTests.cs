@@ -48,20 +48,32 @@ public class HostPlatformTests
 	}
 
 	/// <summary>
-	/// The intro, a first run ended from the pause screen, and the rank screen's gift, to the title.
+	/// The intro, a first run ended from the pause screen, and the rank screens' gifts, to the title.
 	/// </summary>
-	static void PlayToTitle()
+	static void PlayToTitle(int runFrames = 0)
 	{
 		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
 			Press(name);
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
+		Engine.RunFrames(runFrames, 1f / 60f);
 		Pause();
 		Press("homeButton");
-		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Rank>().IsOpen && !GUIScreenManager.IsBlocked));
-		Press("giftButton");
-		Press("continueButton");
-		Press("continueButton");
-		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
+		TakeRankGifts();
+		Assert.True(GUIScreen.Get<GUIScreen_Title>().IsOpen);
+	}
+
+	/// <summary>
+	/// Takes the gifts of each rank screen that opens before the title or a run.
+	/// </summary>
+	static void TakeRankGifts()
+	{
+		while (NewProcess.RunUntil(() => (GUIScreen.Get<GUIScreen_Rank>().IsOpen || GUIScreen.Get<GUIScreen_Title>().IsOpen || GUIScreen.Get<GUIScreen_Game>().IsOpen)
+			&& !GUIScreenManager.IsBlocked) && GUIScreen.Get<GUIScreen_Rank>().IsOpen)
+		{
+			Press("giftButton");
+			Press("continueButton");
+			Press("continueButton");
+		}
 	}
 
 	static void Restart(int secondsPaused)
@@ -75,6 +87,11 @@ public class HostPlatformTests
 			Pause();
 		}
 		Press("restartButton");
+		// A restart that wins a rank shows the rank screen and then the title, whose go button
+		// restarts the run.
+		TakeRankGifts();
+		if (GUIScreen.Get<GUIScreen_Title>().IsOpen)
+			Press("button");
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
 	}
 
