@@ -1,6 +1,6 @@
-// Part of the SDK stand-ins (the ad networks NativeX, ColorTV, AppLovin, MNectar, Unity Ads, and the push service): SDKs answer
-// from their own thread on a later frame, so the stand-ins queue their callbacks and a hidden
-// object runs them in the next Update.
+// Part of the SDK stand-ins (the ad networks NativeX, ColorTV, AppLovin, MNectar, Unity Ads, and
+// the push service): SDKs answer from their own thread on a later frame, so the stand-ins queue
+// their callbacks and a hidden object runs them in the next Update.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

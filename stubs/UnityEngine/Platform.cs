@@ -54,9 +54,13 @@ namespace UnityEngine
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 
 		static readonly List<string> s_drawn = new List<string>();
-		internal static IList<string> Buttons { get { return s_drawn.AsReadOnly(); } }
 		static readonly List<string> s_drawing = new List<string>();
 		static string s_pressed;
+
+		/// <summary>
+		/// The labels of the buttons the last pass drew.
+		/// </summary>
+		internal static IList<string> Buttons { get { return s_drawn.AsReadOnly(); } }
 
 		/// <summary>
 		/// A button of an OnGUI pass: true when the driver pressed its label before the pass.
