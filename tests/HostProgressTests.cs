@@ -125,6 +125,35 @@ public class HostProgressTests
 		}
 	}
 
+	[Fact]
+	public void AnAdGiftGrantsItsCoinsOnce()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			NewProcess.StartGame(server, new StringWriter());
+			PlayIntroRun(900);
+			PassRankScreens();
+
+			// From rank 2 the title offers its gift ad; the video watched, the gift is coins.
+			GUIScreen_Title title = GUIScreen.Get<GUIScreen_Title>();
+			Assert.True(NewProcess.RunUntil(() => title.adButton.gameObject.activeInHierarchy));
+			int coins = SaveGameManager.Coins;
+			Press(title.adButton.gameObject);
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_HubGift>().IsOpen && !GUIScreenManager.IsBlocked));
+			Press(GUIScreen.Get<GUIScreen_HubGift>().watchVideoButton.gameObject);
+			Assert.True(NewProcess.RunUntil(() => GUIPiece.Get<GUIPiece_Gift>().giftButton.gameObject.activeInHierarchy));
+			Assert.True(TakeGiftAndContinue(GUIScreen.Get<GUIScreen_HubGift>()));
+			Assert.Contains(SaveGameManager.Coins - coins, new[] { 100, 250, 500 });
+
+			// Once: the next gift waits for its time, so the title offers none.
+			Assert.True(NewProcess.RunUntil(() => title.IsOpen && !GUIScreenManager.IsBlocked));
+			Engine.RunFrames(300, FrameTime);
+			Assert.False(title.adButton.gameObject.activeInHierarchy);
+			Assert.False(GiftManager.Instance.IsGiftAdAvailable(title.adZoneId));
+			Engine.Reset();
+		}
+	}
+
 	//---------------------------------------------------------------------
 
 	/// <summary>
@@ -147,16 +176,19 @@ public class HostProgressTests
 	/// <summary>
 	/// Opens the gift the rank screen shows, then continues; true once the rank screen is left.
 	/// </summary>
-	static bool TakeGiftAndContinue()
+	static bool TakeGiftAndContinue(GUIScreen screen = null)
 	{
-		if (!GUIScreen.Get<GUIScreen_Rank>().IsOpen)
+		GUIScreen_Rank rank = GUIScreen.Get<GUIScreen_Rank>();
+		screen = screen ?? rank;
+		if (!screen.IsOpen)
 			return false;
 		UICamera.Press(GUIPiece.Get<GUIPiece_Gift>().giftButton.gameObject);
 		Engine.RunFrames(300, FrameTime);
 		UICamera.Press(GUIPiece.Get<GUIPiece_Gift>().continueButton.gameObject);
 		Engine.RunFrames(300, FrameTime);
-		UICamera.Press(GUIScreen.Get<GUIScreen_Rank>().continueButton.gameObject);
-		return NewProcess.RunUntil(() => !GUIScreen.Get<GUIScreen_Rank>().IsOpen, 600);
+		if (screen == rank)
+			UICamera.Press(rank.continueButton.gameObject);
+		return NewProcess.RunUntil(() => !screen.IsOpen, 600);
 	}
 
 	static void PassRankScreens()
@@ -182,7 +214,12 @@ public class HostProgressTests
 
 	static void Press(string name)
 	{
-		UICamera.Press(GameObject.Find(name));
+		Press(GameObject.Find(name));
+	}
+
+	static void Press(GameObject go)
+	{
+		UICamera.Press(go);
 		Engine.RunFrames(60, FrameTime);
 	}
 
