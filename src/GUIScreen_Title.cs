@@ -32,6 +32,8 @@ public class GUIScreen_Title : GUIScreen
 		base.OnOpening();
 
 		Title.Show(false);
+		// The gift's background is left up when the gift screen returns here, as on game over.
+		GUIPiece.Get<GUIPiece_HubScreenBackground>().Hide();
 		GUIPiece.Get<GUIPiece_CommonGoButton>().button.Clicked += OnGoButtonClicked;
 		GUIPiece.Get<GUIPiece_CommonGoButton>().Show();
 		adButton.Clicked += OnAdButtonClicked;

@@ -145,10 +145,12 @@ public class HostProgressTests
 			Assert.True(TakeGiftAndContinue(GUIScreen.Get<GUIScreen_HubGift>()));
 			Assert.Contains(SaveGameManager.Coins - coins, new[] { 100, 250, 500 });
 
-			// Once: the next gift waits for its time, so the title offers none.
+			// Once: the next gift waits for its time, so the title offers none; the gift's background
+			// is gone, so the hub's way in shows again.
 			Assert.True(NewProcess.RunUntil(() => title.IsOpen && !GUIScreenManager.IsBlocked));
 			Engine.RunFrames(300, FrameTime);
 			Assert.False(title.adButton.gameObject.activeInHierarchy);
+			Assert.True(GUIWorldHub.Instance.hubButton.activeInHierarchy);
 			Assert.False(GiftManager.Instance.IsGiftAdAvailable(title.adZoneId));
 			Engine.Reset();
 		}
