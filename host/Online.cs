@@ -62,7 +62,7 @@ public static partial class Program
 		facebook.webPageUrl = "http://www.facebook.com/examplegamepage";
 
 		// Two languages, each drawn with a font of its own.
-		GameObject loc = manager.managerPrefabs.First(p => p.GetComponent<LocManager>());
+		GameObject loc = ManagerPrefab<LocManager>(manager).gameObject;
 		I2.Loc.LanguageSource source = loc.AddComponent<I2.Loc.LanguageSource>();
 		source.mLanguages.Add(new I2.Loc.LanguageData { Name = "English", Code = "en" });
 		source.mLanguages.Add(new I2.Loc.LanguageData { Name = "French", Code = "fr" });

@@ -54,7 +54,7 @@ public static partial class Program
 		{
 			// The server's side: the ads config, and each collection's promotion turned on.
 			s_standIn.Service<StandIn.OnlineService>().SetAdsConfig(AdsConfig);
-			foreach (Item item in manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets.SelectMany(set => set.items))
+			foreach (Item item in ManagerPrefab<ItemManager>(manager).itemSets.SelectMany(set => set.items))
 				if (item is Item_Collection && !string.IsNullOrEmpty(item.discount.onlineFlag))
 					s_standIn.Service<StandIn.OnlineService>().SetConfigFlag(item.discount.onlineFlag, true);
 		}
@@ -64,7 +64,7 @@ public static partial class Program
 		testPrefab.spawnParams = ScriptableObject.CreateInstance<SpawnParams>();
 		testPrefab.spawnParams.prefabs.Add(Engine.CreatePrefab("test_object"));
 		Engine.AddResource("Common/Prefabs/test_prefab", testPrefab.gameObject);
-		manager.managerPrefabs.First(p => p.GetComponent<BundleManager>()).GetComponent<BundleManager>().bundles = new[] { "common", "hub" }.Select(name =>
+		ManagerPrefab<BundleManager>(manager).bundles = new[] { "common", "hub" }.Select(name =>
 		{
 			Bundle bundle = ScriptableObject.CreateInstance<Bundle>();
 			bundle.name = name;

@@ -158,13 +158,13 @@ public static partial class Program
 			spawner.GetComponent<SpawnManager>().layer = layer;
 			return spawner;
 		})).ToArray();
-		GameObject content = manager.managerPrefabs.First(p => p.GetComponent<MissionManager>());
-		content.GetComponent<MissionManager>().mainMissions.Add(s_mission);
-		manager.managerPrefabs.First(p => p.GetComponent<NetManager>()).GetComponent<NetManager>().multiplayerMissions.Add(s_match);
-		manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>().itemSets = s_itemSets
-			.Select(name => new ItemSet { name = name, displayName = name, canEquipItems = true, items = s_items.ContainsKey(name) ? s_items[name] : new Item[0] }).ToArray();
-		manager.managerPrefabs.First(p => p.GetComponent<RankManager>()).GetComponent<RankManager>().ranks = Enumerable.Range(0, 10).Select(i => new RankManager.RankDescriptor()).ToArray();
-		manager.managerPrefabs.First(p => p.GetComponent<SoundManager>()).GetComponent<SoundManager>().sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
+		ManagerPrefab<MissionManager>(manager).mainMissions.Add(s_mission);
+		ManagerPrefab<NetManager>(manager).multiplayerMissions.Add(s_match);
+		ManagerPrefab<ItemManager>(manager).itemSets = s_itemSets.Select(name => new ItemSet
+		{
+			name = name, displayName = name, canEquipItems = s_equipableItemSets.Contains(name), items = s_items.ContainsKey(name) ? s_items[name] : new Item[0],
+		}).ToArray();
+		ManagerPrefab<SoundManager>(manager).sfxSourceSettings = ((SoundGroup[])Enum.GetValues(typeof(SoundGroup)))
 			.Select(group => { AudioSourceSettings settings = ScriptableObject.CreateInstance<AudioSourceSettings>(); settings.soundGroup = group; return settings; }).ToArray();
 		ConfigureRun(manager);
 		ConfigureProgress(manager);
@@ -308,7 +308,16 @@ public static partial class Program
 
 	static Mission s_mission;
 	static Mission s_match;
-	static readonly string[] s_itemSets = { "avatar", "costume", "equipment", "collection", "challenge_star" };
+	static readonly string[] s_itemSets = { "avatar", "costume", "equipment", "collection", "challenge_star", "booster", "product", "vehicle" };
+	static readonly string[] s_equipableItemSets = { "avatar", "costume", "equipment" };
+
+	/// <summary>
+	/// The component of the type on the manager prefab that holds one.
+	/// </summary>
+	static T ManagerPrefab<T>(GameManager manager) where T : Component
+	{
+		return manager.managerPrefabs.Select(p => p.GetComponent<T>()).First(c => c);
+	}
 
 	//---------------------------------------------------------------------
 	// Prefabs and placeholders

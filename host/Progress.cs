@@ -132,24 +132,14 @@ public static partial class Program
 
 	static partial void ConfigureProgress(GameManager manager)
 	{
-		Component Manager(Type type) => manager.managerPrefabs.Select(p => p.GetComponent(type)).First(c => c);
-
-		ItemManager itemManager = (ItemManager)Manager(typeof(ItemManager));
-		foreach (string name in new[] { "booster", "product" }.Where(name => itemManager.GetItemSet(name) == null))
-			itemManager.itemSets = itemManager.itemSets.Append(new ItemSet { name = name, displayName = name }).ToArray();
-		itemManager.GetItemSet("booster").items = s_items["booster"];
-		itemManager.GetItemSet("product").items = s_items["product"];
-		foreach (ItemSet set in itemManager.itemSets.Where(s => s.name == "collection" || s.name == "challenge_star"))
-			set.canEquipItems = false;
-
-		MissionManager missionManager = (MissionManager)Manager(typeof(MissionManager));
+		MissionManager missionManager = ManagerPrefab<MissionManager>(manager);
 		missionManager.mainMissions.Add(s_escapeMission);
 		missionManager.creditsMission = s_creditsMission;
 
 		int[] starsToComplete = { 2, 4, 6, 4, 10 };
-		((RankManager)Manager(typeof(RankManager))).ranks = starsToComplete.Select(stars => new RankManager.RankDescriptor { starsToComplete = stars }).ToArray();
+		ManagerPrefab<RankManager>(manager).ranks = starsToComplete.Select(stars => new RankManager.RankDescriptor { starsToComplete = stars }).ToArray();
 
-		GiftManager gifts = (GiftManager)Manager(typeof(GiftManager));
+		GiftManager gifts = ManagerPrefab<GiftManager>(manager);
 		gifts.coinRewards = s_giftRewards;
 		gifts.scheduledFreeGifts = new[] { new GiftManager.ScheduledFreeGiftConfig { name = "free_gift", days = 3 } };
 		gifts.freeGiftNotificationConfig = new[] { new GiftManager.FreeGiftNotificationConfig { title = "GIFT_TITLE", subtitle = "GIFT_SUBTITLE" } };

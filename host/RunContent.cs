@@ -58,7 +58,7 @@ public static partial class Program
 			return fill;
 		}).ToArray();
 
-		manager.managerPrefabs.First(p => p.GetComponent<StuntManager>()).GetComponent<StuntManager>().stunts = new Stunt[]
+		ManagerPrefab<StuntManager>(manager).stunts = new Stunt[]
 		{
 			Stunt<Stunt_Trick>(s => s.trickDescriptors = new[]
 			{

@@ -152,16 +152,11 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The managers' part of the scene: the intro's tutorial pages, and the item sets the hub's shop
-	/// preview draws from.
+	/// The managers' part of the scene: the intro's tutorial pages.
 	/// </summary>
 	static partial void ConfigureScene(GameManager manager)
 	{
-		ItemManager items = manager.managerPrefabs.First(p => p.GetComponent<ItemManager>()).GetComponent<ItemManager>();
-		items.itemSets = items.itemSets.Concat(new[] { "vehicle", "booster" }.Where(name => !items.itemSets.Any(set => set.name == name))
-			.Select(name => new ItemSet { name = name, displayName = name, items = new Item[0] })).ToArray();
-
-		manager.managerPrefabs.First(p => p.GetComponent<TutorialManager>()).GetComponent<TutorialManager>().pageSets = new[]
+		ManagerPrefab<TutorialManager>(manager).pageSets = new[]
 		{
 			new TutorialManager.PageSet { name = "intro", pages = new[] { "tutorial_ride", "tutorial_jump" }
 				.Select(name => new TutorialManager.Page { textureName = name, description = name.ToUpperInvariant(), commentMessages = new CommentMessage[0] }).ToArray() },
