@@ -22,8 +22,7 @@ public class HostOnlineTests
 			try
 			{
 				NewProcess.StartGame(server, TextWriter.Null);
-				foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
-					Press(name);
+				NewProcess.PlayIntro(300);
 				GUIScreen_GameOver gameOver = GUIScreen.Get<GUIScreen_GameOver>();
 				Assert.True(NewProcess.RunUntil(() => gameOver.IsOpen && !GUIScreenManager.IsBlocked, 6000));
 				int score = Mission.Instance.Score;
@@ -92,8 +91,7 @@ public class HostOnlineTests
 			OnlineService online = server.Service<OnlineService>();
 			online.AddNewsItem("n1", "Tell us", string.Empty, string.Empty, "support://t1");
 			NewProcess.StartGame(server, TextWriter.Null);
-			foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
-				Press(name);
+			NewProcess.PlayIntro(300);
 			// Each photo holds the run on the photo screen, then the run goes on.
 			ScreenshotManager screenshots = Singleton<ScreenshotManager>.Instance;
 			for (int i = 1; i <= 2; i++)

@@ -52,8 +52,7 @@ public class HostPlatformTests
 	/// </summary>
 	static void PlayToTitle(int runFrames = 0)
 	{
-		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
-			Press(name);
+		NewProcess.PlayIntro(200);
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
 		Engine.RunFrames(runFrames, 1f / 60f);
 		Pause();
@@ -98,10 +97,7 @@ public class HostPlatformTests
 	static void Pause()
 	{
 		Engine.RunFrames(60, 1f / 60f);
-		Engine.PressKey(KeyCode.Escape);
-		Engine.Frame(1f / 60f);
-		Engine.ReleaseKey(KeyCode.Escape);
-		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+		NewProcess.Pause();
 	}
 
 	static void Press(string name)

@@ -163,14 +163,10 @@ public class HostProgressTests
 	/// </summary>
 	static void PlayIntroRun(int frames)
 	{
-		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
-			Press(name);
+		NewProcess.PlayIntro(60);
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen));
 		Engine.RunFrames(frames, FrameTime);
-		Engine.PressKey(KeyCode.Escape);
-		Engine.Frame(FrameTime);
-		Engine.ReleaseKey(KeyCode.Escape);
-		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+		NewProcess.Pause();
 		UICamera.Press(GUIScreen.Get<GUIScreen_GamePause>().homeButton.gameObject);
 		Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Rank>().IsOpen && !GUIScreenManager.IsBlocked));
 	}

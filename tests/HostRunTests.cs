@@ -12,8 +12,7 @@ public class HostRunTests
 		using (StandIn.StandInServer server = new StandIn.StandInServer())
 		{
 			NewProcess.StartGame(server, new StringWriter());
-			foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
-				Press(name);
+			NewProcess.PlayIntro(300);
 			Assert.True(NewProcess.RunUntil(() => Player.Instance));
 			// Background objects and props along the slope.
 			Assert.NotEmpty(Object.FindObjectsOfType<BackgroundObject>());

@@ -37,10 +37,7 @@ public class HostTests
 			Engine.RunFrames(300, 1f / 60f);
 			Assert.Equal(Mission.Instance.CurrentDistance.ToString("N0"), GUIPiece.Get<GUIPiece_GameDistance>().distanceText.text);
 			Assert.NotEqual(0, Mission.Instance.CurrentDistance);
-			Engine.PressKey(KeyCode.Escape);
-			Engine.Frame(1f / 60f);
-			Engine.ReleaseKey(KeyCode.Escape);
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+			NewProcess.Pause();
 			// The music button is a switch: off, then on again.
 			Press("musicButton");
 			Assert.False(SoundManager.Instance.MusicEnabled);

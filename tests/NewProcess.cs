@@ -54,4 +54,28 @@ static class NewProcess
 			Engine.Frame(1f / 60f);
 		return done();
 	}
+
+	/// <summary>
+	/// The intro's pages and choices as a new player answers them, each press followed by the
+	/// frames given; the last one starts the first run.
+	/// </summary>
+	public static void PlayIntro(int framesAfterEachPress)
+	{
+		foreach (string name in new[] { "nextButton", "continueButton", "maleButton", "skisButton", "easyButton" })
+		{
+			UICamera.Press(GameObject.Find(name));
+			Engine.RunFrames(framesAfterEachPress, 1f / 60f);
+		}
+	}
+
+	/// <summary>
+	/// Escape pressed in a run, until the pause screen is open and still.
+	/// </summary>
+	public static void Pause()
+	{
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Frame(1f / 60f);
+		Engine.ReleaseKey(KeyCode.Escape);
+		Xunit.Assert.True(RunUntil(() => GUIScreen.Get<GUIScreen_GamePause>().IsOpen && !GUIScreenManager.IsBlocked));
+	}
 }
