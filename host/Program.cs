@@ -268,6 +268,7 @@ public static partial class Program
 		StartingMount mount = ScriptableObject.CreateInstance<StartingMount>();
 		mount.name = "on_foot";
 		mount.useDefaultPlayerNPC = true;
+		mount.playerSpawnDelay = 2f;
 		Engine.AddResource("StartingMounts/" + mount.name, mount);
 
 		// The main mission, and the match the multiplayer client starts, both on the one slope.

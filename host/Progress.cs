@@ -75,7 +75,8 @@ public static partial class Program
 		ModifierOn(magnet.gameObject, typeof(Modifier_PlayerMaxSpeed));
 		ModifierOn(superBlue.gameObject, typeof(Modifier_PlayerFlameDuration)).GetComponent<Modifier_PlayerFlameDuration>().level = FlamePowerup.Level.SuperBlue;
 		ModifierOn(instantMount.gameObject, typeof(Modifier_PlayerGlide));
-		s_items["booster"] = new Item[] { magnet, superBlue, instantMount };
+		// The missions' second chance is a booster too: the item sets are what refreshes an item's cost.
+		s_items["booster"] = new Item[] { magnet, superBlue, instantMount }.Concat(s_mission.secondChanceBoosters).ToArray();
 
 		Item[] stars = Items(typeof(Item_ChallengeStar), "challenge_star_1", "challenge_star_2", "challenge_star_3");
 		foreach (Item star in stars)
@@ -109,6 +110,7 @@ public static partial class Program
 		// escape's own is given with its first star.
 		StartingMount runningStart = ScriptableObject.CreateInstance<StartingMount>();
 		runningStart.name = "running_start";
+		runningStart.playerSpawnDelay = 2f;
 		Engine.AddResource("StartingMounts/" + runningStart.name, runningStart);
 		GameObject mountConfig = Child(s_mission.gameObject, runningStart.name);
 		MissionStartingMount startingMount = mountConfig.AddComponent<MissionStartingMount>();

@@ -133,10 +133,13 @@ public class Mission_Singleplayer : Mission
 		GUIScreenManager.PopToScreen(GUIScreen.Get<GUIScreen_Game>());
 	}
 
+	/// <summary>
+	/// The load screen, with its starting boosters, stays up while the camera eases to the start
+	/// over the starting mount's spawn delay; the game screen opens with the player.
+	/// </summary>
 	protected override void OnGameLoaded()
 	{
 		InvokeSpawnPlayer();
-		GUIScreenManager.SetScreen<GUIScreen_Game>();
 	}
 
 	/// <summary>
@@ -144,6 +147,7 @@ public class Mission_Singleplayer : Mission
 	/// </summary>
 	protected override void OnPlayerSpawned()
 	{
+		GUIScreenManager.SetScreen<GUIScreen_Game>();
 		foreach (Modifier_Threat threat in GetComponentsInChildren<Modifier_Threat>())
 		{
 			threat.enabled = false;

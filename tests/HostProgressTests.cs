@@ -82,13 +82,18 @@ public class HostProgressTests
 			Engine.RunFrames(60, FrameTime);
 			Assert.Equal(1, ((Item_Booster)ItemManager.Instance.GetItem("booster_magnet")).CurrentCount);
 
-			Press("closeButtonObject");
-			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Hub>().IsOpen && !GUIScreenManager.IsBlocked));
-			Press("backButton");
+			// A second start, with no interstitial before the load: the load screen, with the
+			// booster, stays up past the go button's press until the player spawns.
+			string data = Engine.DataPath;
+			Engine.Quit();
+			NewProcess.Reset();
+			Program.Start(data, server.BaseUrl, new StringWriter());
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
-			UICamera.Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+			Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+			Assert.False(GUIScreen.Get<GUIScreen_GameRestart>().IsOpen);
 			GUIElement_GameBooster booster = null;
 			Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked && (booster = Object.FindObjectsOfType<GUIElement_GameBooster>().FirstOrDefault()) != null));
+			Assert.True(GUIScreen.Get<GUIScreen_GameLoad>().IsOpen);
 			Assert.Equal("booster_magnet", booster.BoosterItem.name);
 			UICamera.Press(booster.button.gameObject);
 
@@ -99,6 +104,40 @@ public class HostProgressTests
 			Assert.Equal(0, ((Item_Booster)ItemManager.Instance.GetItem("booster_magnet")).CurrentCount);
 			Assert.True(NewProcess.RunUntil(() => !Item_Booster.Instance));
 			Assert.Equal(30f, Player.Instance.Actor.basePhysics.maxSpeed.Value);
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
+	public void TheSecondChanceCostsItsCoinsAndIsNotSoldToAPlayerWithFewer()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			NewProcess.StartGame(server, new StringWriter());
+			PlayIntroRun(900);
+			PassRankScreens();
+
+			// From rank 2 the dead screen offers the second chance at its cost; fewer coins can't buy it.
+			GUIScreen_GameDead dead = TapSecondChance();
+			Assert.Equal("100", dead.boosterCostLabel.text);
+			Assert.True(SaveGameManager.Coins < 100);
+			Assert.False(dead.buyBoosterButton.gameObject.activeSelf);
+			Press(dead.cancelButton.gameObject);
+			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameOver>().IsOpen));
+
+			// With the coins, on the next start, buying it takes them and puts the skier back on its skis.
+			string data = Engine.DataPath;
+			Engine.Quit();
+			NewProcess.Reset();
+			Program.Start(data, server.BaseUrl, new StringWriter());
+			PassRankScreens();
+			SaveGameManager.AddCoins(500, "test-coins");
+			dead = TapSecondChance();
+			int coins = SaveGameManager.Coins;
+			Assert.True(dead.buyBoosterButton.gameObject.activeSelf);
+			Press(dead.buyBoosterButton.gameObject);
+			Assert.Equal(coins - 100, SaveGameManager.Coins);
+			Assert.Equal("skier", Player.Instance.Category);
 			Engine.Reset();
 		}
 	}
@@ -187,6 +226,19 @@ public class HostProgressTests
 		if (screen == rank)
 			UICamera.Press(rank.continueButton.gameObject);
 		return NewProcess.RunUntil(() => !screen.IsOpen, 600);
+	}
+
+	/// <summary>
+	/// A run from the title until the threat catches the player, then the dead screen's second chance tapped.
+	/// </summary>
+	static GUIScreen_GameDead TapSecondChance()
+	{
+		UICamera.Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
+		GUIElement_GameBooster booster = null;
+		Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked && GUIScreen.Get<GUIScreen_GameDead>().IsOpen
+			&& (booster = Object.FindObjectsOfType<GUIElement_GameBooster>().FirstOrDefault(b => b.BoosterItem.name == "second_chance")) != null, 6000));
+		Press(booster.button.gameObject);
+		return GUIScreen.Get<GUIScreen_GameDead>();
 	}
 
 	static void PassRankScreens()

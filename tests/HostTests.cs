@@ -35,9 +35,9 @@ public class HostTests
 
 			// Escape pauses the run; home ends it on the rank screen, whose starting mount is a gift.
 			Engine.RunFrames(300, 1f / 60f);
+			NewProcess.Pause();
 			Assert.Equal(Mission.Instance.CurrentDistance.ToString("N0"), GUIPiece.Get<GUIPiece_GameDistance>().distanceText.text);
 			Assert.NotEqual(0, Mission.Instance.CurrentDistance);
-			NewProcess.Pause();
 			// The music button is a switch: off, then on again.
 			Press("musicButton");
 			Assert.False(SoundManager.Instance.MusicEnabled);
