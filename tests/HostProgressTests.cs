@@ -84,10 +84,7 @@ public class HostProgressTests
 
 			// A second start, with no interstitial before the load: the load screen, with the
 			// booster, stays up past the go button's press until the player spawns.
-			string data = Engine.DataPath;
-			Engine.Quit();
-			NewProcess.Reset();
-			Program.Start(data, server.BaseUrl, new StringWriter());
+			NewProcess.StartAgain(server);
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_Title>().IsOpen && !GUIScreenManager.IsBlocked));
 			Press(GUIPiece.Get<GUIPiece_CommonGoButton>().button.gameObject);
 			Assert.False(GUIScreen.Get<GUIScreen_GameRestart>().IsOpen);
@@ -126,10 +123,7 @@ public class HostProgressTests
 			Assert.True(NewProcess.RunUntil(() => GUIScreen.Get<GUIScreen_GameOver>().IsOpen));
 
 			// With the coins, on the next start, buying it takes them and puts the skier back on its skis.
-			string data = Engine.DataPath;
-			Engine.Quit();
-			NewProcess.Reset();
-			Program.Start(data, server.BaseUrl, new StringWriter());
+			NewProcess.StartAgain(server);
 			PassRankScreens();
 			SaveGameManager.AddCoins(500, "test-coins");
 			dead = TapSecondChance();

@@ -46,6 +46,17 @@ static class NewProcess
 	}
 
 	/// <summary>
+	/// The game quit, then started again as the host does on the same data folder.
+	/// </summary>
+	public static void StartAgain(StandIn.StandInServer server)
+	{
+		string data = Engine.DataPath;
+		Engine.Quit();
+		Reset();
+		Program.Start(data, server.BaseUrl, System.IO.TextWriter.Null);
+	}
+
+	/// <summary>
 	/// Runs frames until done, at most the given count; false if it never was.
 	/// </summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
