@@ -36,9 +36,8 @@ public abstract class AdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Remembers which network was last asked to cache each zone and ad type pair. An entry is only
-    /// ever searched here, and CacheNextAdForZone never adds a new entry, so the list stays empty
-    /// in the shown code.
+    /// Remembers which network was last asked to cache each zone and ad type pair. CacheNextAdForZone
+    /// adds an entry the first time a pair is cached and reuses it afterwards.
     /// </summary>
     static List<PendingAd> s_pendingAds = new List<PendingAd>();
 
@@ -149,25 +148,25 @@ public abstract class AdManager : MonoBehaviour
         if (pendingAd == null)
         {
             pendingAd = new PendingAd() { zoneId = zoneId, adType = adType };
+            s_pendingAds.Add(pendingAd);
         }
         CacheNextAdForZone(pendingAd);
     }
 
     /// <summary>
     /// Tries queue members in order until one accepts the cache. If a manager was already pending,
-    /// the loop stops when it reaches that manager, so only the managers ahead of it are retried.
+    /// the loop skips that manager, so every other manager in the queue is tried.
     /// If none accepts, the pending manager is cleared.
     /// </summary>
     static void CacheNextAdForZone(PendingAd pendingAd)
     {
-        bool startCache = (pendingAd.adManager == null) ? true : false;
+        AdManager failedManager = pendingAd.adManager;
 
         foreach (AdManager instance in s_queue)
         {
-            if (!startCache && pendingAd.adManager == instance)
+            if (instance == failedManager)
             {
-                startCache = true;
-                break;
+                continue;
             }
 
             pendingAd.adManager = instance;
@@ -295,9 +294,9 @@ public abstract class AdManager : MonoBehaviour
             {
                 // Move to the end to cycle
                 s_queue.Remove(instance);
-                // The cycle view count is never reset, so once it passes the cap the manager moves
-                // to the end after every later view.
+                // The cycle view count starts again, so the manager moves to the end once per cap.
                 s_queue.Add(instance);
+                instance.m_cycleViews = 0;
             }
 
             // Invalidate pending instance
