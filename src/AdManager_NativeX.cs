@@ -35,11 +35,14 @@ public class AdManager_NativeX : AdManager
 	}
 
 	/// <summary>
-	/// Always resolves to the Google Play config, so zone lookups only ever search the googlePlay
-	/// zones, whatever the device platform.
+	/// Resolves to the App Store config on iOS devices and to the Google Play config otherwise,
+	/// so zone lookups search the zones for the device platform.
 	/// </summary>
 	private AppConfig CurrentAppConfig {
 		get {
+            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) {
+                return appStore;
+            }
             return googlePlay;
 		}
 	}
