@@ -49,10 +49,10 @@ public class BreakableCollisionHandler : CollisionHandler
             return false;
         }
 
-		// Atan2(x, y) measures the angle from world up. For example, normal (1, 1) gives 45
-		// degrees, and with the object rotated 15 degrees the local angle is 30.
+		// Atan2(x, y) measures the angle from world up, clockwise. For example, normal (1, 1) gives
+		// 45 degrees, and with the object rotated 15 degrees clockwise (z of -15) the local angle is 30.
 		float normalAngle = Mathf.Atan2(contactInfo.normal.x, contactInfo.normal.y)*Mathf.Rad2Deg;
-		float localAngle = GeometryUtils.NormaliseAngle180(Mathf.Abs(normalAngle)-transform.eulerAngles.z);
+		float localAngle = Mathf.Abs(GeometryUtils.NormaliseAngle180(normalAngle+transform.eulerAngles.z));
 
 		// A maxNormalAngle of 180 or more turns the angle test off.
 		if (maxNormalAngle < 180 && localAngle > maxNormalAngle)
