@@ -345,7 +345,7 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 
 	protected virtual void OnHover(bool value)
 	{
-		if (value && this.CheckPriorityLock())
+		if (this.CheckPriorityLock())
 		{
 			return;
 		}
