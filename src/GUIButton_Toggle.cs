@@ -22,7 +22,7 @@ public class GUIButton_Toggle : GUIButton
 		set
 		{
 			m_isToggled = value;
-			UpdateThemeState();
+			UpdateToggleThemeState();
 		}
 	}
 
