@@ -377,7 +377,7 @@ public class GUIElement_GameNetPlayerPoints : GUIElement_Base
 			}
 			// Lost points animate off from the highest old point down to the new total, floored at
 			// zero; e.g. 5 points minus 2 turns off indices 4 and 3.
-			for(int i = Mathf.Max(m_startingPoints - 1, 0); i >= Mathf.Max(m_startingPoints + m_addedPoints, 0); --i)
+			for(int i = Mathf.Min(m_startingPoints, pointList.ElementCount) - 1; i >= Mathf.Max(m_startingPoints + m_addedPoints, 0); --i)
 			{
 				pointList.GetElementAt<GUIElement_CommonToggleSprite>(i).SetToggled(false, true);
 			}
