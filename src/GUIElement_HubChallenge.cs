@@ -50,12 +50,8 @@ public class GUIElement_HubChallenge : GUIElement_Base
 					descriptionLabel.text = m_objective.Description;
 					descriptionLabel.ApplyTheme(challenge.HasBasicRequirements ? descriptionEnabledTheme : descriptionDisabledTheme);
 
-					// The skip button is only ever turned on here; a challenge without basic
-					// requirements leaves it in its previous state.
-					if(challenge.HasBasicRequirements)
-					{
-						skipButton.gameObject.SetActive(true);
-					}
+					// The skip button is shown only for a challenge with basic requirements.
+					skipButton.gameObject.SetActive(challenge.HasBasicRequirements);
 				}
 			}
 		}
