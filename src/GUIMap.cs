@@ -72,7 +72,8 @@ public class GUIMap : MonoBehaviour {
 
 	private void Awake() {
 		// Needs at least one location; starts showing the first texture with the ratio at 0.
-		mapMaterial.SetTexture("_MainTex", locations[0].mapTexture);
+		m_currentMapTexture = locations[0].mapTexture;
+		mapMaterial.SetTexture("_MainTex", m_currentMapTexture);
 		mapMaterial.SetFloat("_Ratio", 0f);
 	}
 }
