@@ -267,6 +267,12 @@ public class GUIPiece : MonoBehaviour
 
 	protected virtual void OnDisable()
 	{}
+
+	protected virtual void OnDestroy()
+	{
+		// remove from list
+		s_pieces.Remove(this);
+	}
 	
 	protected virtual void OnUpdate()
 	{}
