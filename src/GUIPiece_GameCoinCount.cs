@@ -211,6 +211,7 @@ public class GUIPiece_GameCoinCount : GUIPiece
 				// Each change pushes the hide deadline to autoHideDelay seconds after the current
 				// state time.
 				m_hasCoinCountChanged = false;
+				m_hasAddedCoins = false;
 				m_autoHideTime = stateRealTime + autoHideDelay;
 			}
 			else if (stateRealTime >= m_autoHideTime)
@@ -220,6 +221,10 @@ public class GUIPiece_GameCoinCount : GUIPiece
 				if (!ShouldCycle && !m_hasTokenCountChanged) 
 				{
 					m_stateMachine.SetState(State.Hidden);
+				}
+				else
+				{
+					m_stateMachine.SetState(State.HideCoinsToShowTokens);
 				}
 			}
 			break;

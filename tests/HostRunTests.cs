@@ -70,6 +70,25 @@ public class HostRunTests
 		}
 	}
 
+	[Fact]
+	public void CoinCountShowsAddedCoinsThenTheTokensAndHides()
+	{
+		using (StandIn.StandInServer server = new StandIn.StandInServer())
+		{
+			NewProcess.StartGame(server, new StringWriter());
+			NewProcess.PlayIntro(300);
+			GUIPiece_GameCoinCount coinCount = GUIPiece.Get<GUIPiece_GameCoinCount>();
+			Assert.True(NewProcess.RunUntil(() => coinCount.coinCountText.text == "5" && coinCount.IsShowingCoinsOrTokens));
+			// A coin worth five and a token come while the coins show, as the mission reports them: once the
+			// coins have been up a while the tokens are shown in turn, then the piece hides.
+			coinCount.ShowAddedCoinCount(Player.Instance.transform.position, 5);
+			coinCount.SetTokenCount(SaveGameManager.Tokens + 1);
+			Assert.True(NewProcess.RunUntil(() => coinCount.tokensContainer.gameObject.activeSelf, 300));
+			Assert.True(NewProcess.RunUntil(() => !coinCount.IsShowingCoinsOrTokens, 300));
+			Engine.Reset();
+		}
+	}
+
 	static void Press(string name)
 	{
 		UICamera.Press(GameObject.Find(name));
