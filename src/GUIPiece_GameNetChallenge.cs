@@ -154,6 +154,7 @@ public class GUIPiece_GameNetChallenge : GUIPiece
 	{
 		CancelFlash();
 		Go.killAllTweensWithTarget(pivot);
+		pivot.localScale = Vector3.one;
 		HideAttention();
 	}
 	
