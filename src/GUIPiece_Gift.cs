@@ -111,8 +111,8 @@ public class GUIPiece_Gift : GUIPiece
 
 	/// <summary>
 	/// Ignored while a gift is showing. Missions are skipped; every other item becomes a temporary
-	/// Reward_Item shown as already unlocked. A collection with no non-mission items leaves the
-	/// queue empty for ShowQueuedGift.
+	/// Reward_Item shown as already unlocked. A collection with no non-mission items starts no
+	/// gift and reports FinishedShowingGifts at once.
 	/// </summary>
 	public void ShowCollection(Item_Collection collection)
 	{
@@ -133,7 +133,12 @@ public class GUIPiece_Gift : GUIPiece
 			m_queuedGifts.Add(new QueuedGift { reward = reward, isAlreadyUnlocked = true });
 		}
 
-		ShowQueuedGift();
+		if (m_queuedGifts.Count > 0) {
+			ShowQueuedGift();
+		}
+		else if (FinishedShowingGifts != null) {
+			FinishedShowingGifts();
+		}
 	}
 
 	/// <summary>
