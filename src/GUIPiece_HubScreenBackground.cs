@@ -69,6 +69,8 @@ public class GUIPiece_HubScreenBackground : GUIPiece
 			newBackground = backgrounds[0];
 		}
 
+		m_hideDelayFrameCount = 0;
+
 		// Don't bother with a new background if it's the same as current
 		if (newBackground != m_currentBackground) {
 			if (!IsShowing) {
