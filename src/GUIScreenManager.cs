@@ -539,7 +539,7 @@ public class GUIScreenManager : MonoBehaviour, IGUINavigatable
 		}
 
 		m_screenStack.RemoveAt(m_screenStack.Count - 1);
-		m_screenStack.Add(screens[0]);
+		m_screenStack.Add(GetScreenInstance(screens[0]));
 
 		Transition(from);
 
