@@ -58,8 +58,8 @@ public class GUIScreen_AccountLinkConflict : GUIScreen {
 
 		// cache link account task
 		m_linkAccountTask = OnlineManager.Instance.CurrentTask as OnlineTask_LinkAccount;
-		// OnClosing never removes these two handlers, so each opening adds another pair to the
-		// same task object.
+		// OnClosing removes these two handlers again, so each opening adds only one pair to the
+		// task object.
 		m_linkAccountTask.Restarted += OnLinkAccountTaskResetted;
 		m_linkAccountTask.Finished += OnLinkAccountTaskFinished;
 
@@ -95,6 +95,10 @@ public class GUIScreen_AccountLinkConflict : GUIScreen {
 		cancelLinkAccountButton.Clicked				-= OnCancelLinkAccountButtonClicked;
 		confirmSwitchProfileButton.Clicked			-= OnConfirmSwitchProfileButtonClicked;
 		cancelSwitchProfileButton.Clicked			-= OnCancelSwitchProfileButtonClicked;
+
+		// clear task callbacks
+		m_linkAccountTask.Restarted -= OnLinkAccountTaskResetted;
+		m_linkAccountTask.Finished -= OnLinkAccountTaskFinished;
 	
 		// abort if the conflict is left unresolved 
 		if(m_linkAccountTask.CurrentConflictResolution == OnlineTask_LinkAccount.ConflictResolution.Unresolved) {
