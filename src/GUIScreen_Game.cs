@@ -308,9 +308,9 @@ public class GUIScreen_Game : GUIScreen {
 		lookAtPos.z = 0.0f;
 		
 		// initialise look ahead checks if necessary
-		if(m_lookAheadChecks == null) {
-			// The array is sized once, on first use. If lookAheadSamples later grows, the loop
-			// below will index past the end.
+		if(m_lookAheadChecks == null || m_lookAheadChecks.Length < m_cameraSettings.lookAheadSamples) {
+			// The array is sized on first use, and sized again whenever lookAheadSamples grows
+			// beyond it.
 			m_lookAheadChecks = new LookAheadCheck[m_cameraSettings.lookAheadSamples];
 			for(int i = 0; i < m_lookAheadChecks.Length; i++) {
 				m_lookAheadChecks[i].raycastHits = new RaycastHit2D[1];
