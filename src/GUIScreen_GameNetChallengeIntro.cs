@@ -77,7 +77,7 @@ public class GUIScreen_GameNetChallengeIntro : GUIScreen
     {
         // With a starting scale of 1 this eases from 1 to 0 over timeTransitionDuration; for
         // example halfway it gives 1 - sin(pi/4), about 0.29.
-        TimeSpelraTixager.SetTimeScale("mp_challenge_intro", m_initialTimeScale - Mathf.Sin(Mathf.Min(m_initialTimeScale, TimeSinceOpen / timeTransitionDuration) * Mathf.PI * 0.5f));
+        TimeSpelraTixager.SetTimeScale("mp_challenge_intro", m_initialTimeScale * (1.0f - Mathf.Sin(Mathf.Min(1.0f, TimeSinceOpen / timeTransitionDuration) * Mathf.PI * 0.5f)));
 
         // Flashed once per opening after the delay.
         if (!m_hasFlashedChallenge && TimeSinceOpen >= flashChallengeDelay)
