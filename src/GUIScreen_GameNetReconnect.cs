@@ -20,12 +20,16 @@ public class GUIScreen_GameNetReconnect : GUIScreen
 	public float errorShakeAmount = 20.0f;
 	public float errorShakeDuration = 0.5f;
 
+	private Quaternion errorPivotRestRotation;
+
 	//-------------------------------------------------------------------------
 	// GUIScreen implementation
 
 	protected override void Awake()
 	{
 		base.Awake();
+
+		errorPivotRestRotation = errorPivot.localRotation;
 	}
 
 	public override void OnOpened()
@@ -119,7 +123,8 @@ public class GUIScreen_GameNetReconnect : GUIScreen
 		// Killing earlier tweens first stops repeated errors from stacking rotations on the same
 		// pivot.
 		Go.killAllTweensWithTarget(errorPivot);
-		Go.to(errorPivot, errorShakeDuration, new GoTweenConfig().localRotation(new Vector3(0.0f, 0.0f, errorShakeAmount), false).setEaseType(GoEaseType.LinearInOut));
+		errorPivot.localRotation = errorPivotRestRotation;
+		Go.to(errorPivot, errorShakeDuration, new GoTweenConfig().shake(new Vector3(0.0f, 0.0f, errorShakeAmount), GoShakeType.Eulers, 1, true).setEaseType(GoEaseType.LinearInOut));
 		SoundManager.Instance.PlaySound(errorSound, SoundGroup.UI);
 
 		retryButton.IsDisabled = false;

@@ -47,6 +47,15 @@ public class GoTweenConfig
 	}
 
 	/// <summary>
+	/// Shakes the Euler angles by up to the magnitude, less as the tween goes on, every frameMod
+	/// frames, and puts them back at the end.
+	/// </summary>
+	public GoTweenConfig shake(Vector3 shakeMagnitude, GoShakeType shakeType, int frameMod, bool useLocalProperties)
+	{
+		return add(new GoTweenProperty.Shake(shakeMagnitude, frameMod, useLocalProperties));
+	}
+
+	/// <summary>
 	/// Tweens a float field or property of the target, found by name.
 	/// </summary>
 	public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false)

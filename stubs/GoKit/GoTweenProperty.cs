@@ -74,6 +74,57 @@ internal abstract class GoTweenProperty
 	}
 
 	/// <summary>
+	/// The Euler angles of a Transform, or its local ones, moved by a random offset that shrinks to
+	/// nothing; the start angles again at either end of the tween.
+	/// </summary>
+	internal class Shake : GoTweenProperty
+	{
+		private readonly Vector3 m_magnitude;
+		private readonly int m_frameMod;
+		private readonly bool m_isLocal;
+		private Vector3 m_start;
+		private int m_frame;
+
+		internal Shake(Vector3 magnitude, int frameMod, bool isLocal)
+		{
+			m_magnitude = magnitude;
+			m_frameMod = Math.Max(frameMod, 1);
+			m_isLocal = isLocal;
+		}
+
+		internal override void Begin(object target)
+		{
+			Transform transform = (Transform)target;
+			m_start = m_isLocal ? transform.localEulerAngles : transform.eulerAngles;
+			m_frame = 0;
+			m_hasBegun = true;
+		}
+
+		internal override void Set(object target, float eased)
+		{
+			Vector3 value = m_start;
+			if (eased > 0f && eased < 1f)
+			{
+				if (m_frame++ % m_frameMod != 0)
+				{
+					return;
+				}
+				Vector3 range = m_magnitude * (1f - eased);
+				value += new Vector3(UnityEngine.Random.Range(-range.x, range.x), UnityEngine.Random.Range(-range.y, range.y), UnityEngine.Random.Range(-range.z, range.z));
+			}
+			Transform transform = (Transform)target;
+			if (m_isLocal)
+			{
+				transform.localEulerAngles = value;
+			}
+			else
+			{
+				transform.eulerAngles = value;
+			}
+		}
+	}
+
+	/// <summary>
 	/// A float, int or Color field or property of the target, by name.
 	/// </summary>
 	internal class Named : GoTweenProperty
