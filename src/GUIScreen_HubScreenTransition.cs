@@ -51,6 +51,7 @@ public class GUIScreen_HubScreenTransition : GUIScreen
 				this.m_lastScreen = screen;
 				this.m_poppedScreen = null;
 				this.m_nextScreen = null;
+				this.m_backgroundName = backgroundName;
 			}
 			else
 			{
