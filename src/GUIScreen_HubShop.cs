@@ -982,6 +982,7 @@ public class GUIScreen_HubShop : GUIScreen
 		{
 			overlayTransition.Hide();
 			collectionBuyPartialConfirmTransition.Hide();
+			m_stateMachine.SetState(State.TabVisible);
 			itemPedestal.OnCollectionBuyConfirmed();
 		}
 	}
