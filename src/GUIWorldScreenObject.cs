@@ -5,11 +5,14 @@ public class GUIWorldScreenObject : MonoBehaviour
 	public GUIScreen screen;
 	public UIPanel panel;
 	
+	private GUIScreen subscribedScreen;
+	
 	void Start()
 	{
 		// Subscribes to the screen found by type, not to the assigned reference, then matches the
 		// collider and alpha to its current open state.
 		GUIScreen s = GUIScreen.Find(screen.GetType());
+		subscribedScreen = s;
 		s.Opening += OnScreenOpening;
 		s.Closing += OnScreenClosing;
 		GetComponent<Collider>().enabled = s.IsOpen;
@@ -17,6 +20,16 @@ public class GUIWorldScreenObject : MonoBehaviour
 		if (panel)
 		{
 			panel.alpha = s.IsOpen ? 1.0f : 0.0f;
+		}
+	}
+	
+	void OnDestroy()
+	{
+		if (subscribedScreen != null)
+		{
+			subscribedScreen.Opening -= OnScreenOpening;
+			subscribedScreen.Closing -= OnScreenClosing;
+			subscribedScreen = null;
 		}
 	}
 	
