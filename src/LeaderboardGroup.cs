@@ -272,7 +272,7 @@ public class LeaderboardGroup
 				GlobalLeaderboardLoaded(m_globalLeaderboard, m_personalBest, m_predictedRank, result);
 		} else {
 			HandleError(result);
-			m_loadState = LoadState.LoadedPredictedRank;
+			m_loadState = LoadState.LoadedFriends;
 		}
 	}
 

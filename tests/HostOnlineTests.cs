@@ -55,6 +55,33 @@ public class HostOnlineTests
 	}
 
 	[Fact]
+	public void AGlobalLeaderboardThatFailedToLoadLoadsWhenAskedAgain()
+	{
+		using (StandInServer server = new StandInServer())
+		{
+			NewProcess.StartGame(server, TextWriter.Null);
+			Assert.True(NewProcess.RunUntil(() => OnlineManager.Instance.IsLoggedIn));
+			LeaderboardGroup group = Singleton<LeaderboardManager>.Instance.GetLeaderboardGroup("mission_mountain");
+			int loads = 0;
+			OnlineClient.Result last = OnlineClient.Result.OK;
+			group.GlobalLeaderboardLoaded += (board, best, rank, result) => { loads++; last = result; };
+			group.LoadLeaderboard(LeaderboardScope.Global);
+			Assert.True(NewProcess.RunUntil(() => loads == 1));
+			Assert.Equal(OnlineClient.Result.OK, last);
+
+			// The global board fails (the friends board comes from the client's cache), then is asked for again.
+			OnlineClient.Instance.ClearCacheUrl(OnlineLeaderboard.LeaderboardUrl + "?lb_id=mission_mountain&scope=global", false);
+			server.Service<OnlineService>().DeleteLeaderboard("mission_mountain");
+			group.LoadLeaderboard(LeaderboardScope.Global);
+			Assert.True(NewProcess.RunUntil(() => loads == 2));
+			Assert.Equal(OnlineClient.Result.LeaderboardNotFound, last);
+			group.LoadLeaderboard(LeaderboardScope.Global);
+			Assert.True(NewProcess.RunUntil(() => loads == 3));
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
 	public void SignedInAccountLinksFindsItsFriendsAndOnAFreshDeviceTakesItsPlayer()
 	{
 		using (StandInServer server = new StandInServer())
