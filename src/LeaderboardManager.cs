@@ -23,9 +23,9 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
 	}
 
 	public void AddLeaderboardGroup (string missionId, Mission missionPrefab) {
-		// Duplicates are checked by the prefab's MissionId, while the group itself is stored under
-		// the missionId argument.
-		if (m_leaderboardGroups.Find(l => l.MissionId == missionPrefab.MissionId) == null) {
+		// Duplicates are checked by the missionId argument, which is also the id the group itself
+		// is stored under.
+		if (m_leaderboardGroups.Find(l => l.MissionId == missionId) == null) {
 			m_leaderboardGroups.Add(
 				new LeaderboardGroup(missionId, missionPrefab, missionPrefab.displayName, missionPrefab.iconName, missionPrefab.Units, missionPrefab.Sorting));
 		}
