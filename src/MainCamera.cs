@@ -209,11 +209,11 @@ public class MainCamera : MonoBehaviour
 
 	public void GetMaximumWorldWidth(float posZ, out float leftWidth, out float rightWidth)
 	{
-		// The aspect ratio is multiplied into the angle, not the tangent. For 50 degrees and
-		// aspect 1.5 that gives tan(37.5°).
-		float maxFOVRad = (maxFOV * 0.5f) * m_camera.aspect * Mathf.Deg2Rad;
+		// The aspect ratio is multiplied into the tangent of the half angle. For 50 degrees and
+		// aspect 1.5 that gives tan(25°) * 1.5.
+		float maxFOVRad = (maxFOV * 0.5f) * Mathf.Deg2Rad;
 		float distZ = posZ - minOffsetZ;
-		float halfWidth = Mathf.Tan(maxFOVRad) * distZ;
+		float halfWidth = Mathf.Tan(maxFOVRad) * m_camera.aspect * distZ;
 		// Floor on the left and ceil on the right keep the integer span at least as wide as the
 		// real one.
 		leftWidth = Mathf.Floor(halfWidth);
@@ -230,7 +230,7 @@ public class MainCamera : MonoBehaviour
 	
 	public float GetFarPlaneWidth()
 	{
-		return Mathf.Tan((maxFOV * Mathf.Deg2Rad) * 0.5f) * m_camera.farClipPlane * 4f * m_camera.aspect;
+		return Mathf.Tan((maxFOV * Mathf.Deg2Rad) * 0.5f) * m_camera.farClipPlane * 2f * m_camera.aspect;
 	}
 
 	public int GetCameraLeftPosX(float posZ)
@@ -405,8 +405,8 @@ public class MainCamera : MonoBehaviour
 		}
 		
 		Camera camera = m_camera;
-		// Reads CurrentScreen without a null check, unlike the shake code.
-		if (GUIScreenManager.CurrentScreen.ShouldLookAtUICamera)
+		// Checks CurrentScreen for null, like the shake code.
+		if (GUIScreenManager.CurrentScreen != null && GUIScreenManager.CurrentScreen.ShouldLookAtUICamera)
 		{
 			camera = GUIScreenManager.Instance.uiCamera.cachedCamera;
 		}
