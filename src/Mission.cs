@@ -916,6 +916,12 @@ public abstract class Mission : Item
                 CommentManager.Instance.UnloadComments(comments);
 				SaveGameManager.UpdateBestDistance(MissionId, m_currentDistance);
 				CancelInvoke("SpawnPlayer");
+				StopCoroutine("SpawnPlayer");
+				if (m_currentStartingMountNPC)
+				{
+					Pool.Despawn(m_currentStartingMountNPC);
+					m_currentStartingMountNPC = null;
+				}
 				GUIPiece.Get<GUIPiece_GameNotification>().ClearTargetScores();
                 // State becomes Stopped before the Stopped event and OnStopMission, so handlers
                 // see IsStopped as true.
@@ -1419,6 +1425,7 @@ public abstract class Mission : Item
 		GUIScreen.Get<GUIScreen_GamePause>().Closing -= OnPauseScreenClosing;
 		GUIScreen.Get<GUIScreen_GamePhoto>().Opening -= OnTrickShotScreenOpening;
 		GUIScreen.Get<GUIScreen_GamePhoto>().Closing -= OnTrickShotScreenClosing;
+		GUIScreen.Get<GUIScreen_GameDead>().Opening -= OnGameDeadScreenOpening;
 		GUIScreen.Get<GUIScreen_GameDead>().SecondChanceUsed -= OnSecondChanceUsed;
 		GUIScreen.Get<GUIScreen_GameDead>().Finished -= OnDeadScreenFinished;
 		GUIScreen.Get<GUIScreen_GameRestart>().ReadyToRestart -= OnReadyToRestart;
