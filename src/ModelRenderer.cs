@@ -258,14 +258,15 @@ public class ModelRenderer : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Destroy is deferred, so the old object lingers until the end of the frame. The field still
+	/// At runtime Destroy is deferred, so the old object lingers until the end of the frame. The field still
 	/// refers to it until CreateMeshInstance reassigns it.
 	/// </summary>
 	private void DestroyMeshes()
 	{
 		if(m_meshInstance)
 		{
-			Destroy(m_meshInstance.gameObject);
+			if(Application.isPlaying) Destroy(m_meshInstance.gameObject);
+			else DestroyImmediate(m_meshInstance.gameObject);
 			m_meshPrefabId = 0;
 		}
 	}
