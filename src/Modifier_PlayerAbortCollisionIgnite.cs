@@ -11,6 +11,7 @@ public class Modifier_PlayerAbortCollisionIgnite : Modifier_PlayerBase
 	/// </summary>
 	protected override void ApplyToPlayer(Player player)
 	{
+		Player.AbortedCollision -= OnAbortedCollision;
 		Player.AbortedCollision += OnAbortedCollision;
 	}
 
