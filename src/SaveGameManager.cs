@@ -542,31 +542,31 @@ public class SaveGameManager : MonoBehaviour {
 		s_saveGame.Save(s_saveGamePath);
 		s_saveGameToken = task.Token;
 
-		// Managers are reloaded and Synchronised is raised only when an upload is needed. When the
-		// download already matches local data, nothing is refreshed.
+		// The merge result is uploaded only when it holds local changes. Managers are reloaded and
+		// Synchronised is raised after every merge.
 		if (needsToBeUploaded) {
 			UploadSaveGame();
-			
-			Singleton<RankManager>.Instance.Load();
-			
-			if (ItemManager.Instance.IsLoaded) {
-				ItemManager.Instance.Load(false);
-				ItemManager.Instance.RefreshCurrentCosts();
+		}
+		
+		Singleton<RankManager>.Instance.Load();
+		
+		if (ItemManager.Instance.IsLoaded) {
+			ItemManager.Instance.Load(false);
+			ItemManager.Instance.RefreshCurrentCosts();
 
-				// Locked items are unequipped only when no mission is running or stopped, so a run
-				// in progress keeps its gear.
-				if (!Mission.Instance || !Mission.Instance.IsRunningOrStopped) {
-					ItemManager.Instance.UnequipLockedItems();
-				}
+			// Locked items are unequipped only when no mission is running or stopped, so a run
+			// in progress keeps its gear.
+			if (!Mission.Instance || !Mission.Instance.IsRunningOrStopped) {
+				ItemManager.Instance.UnequipLockedItems();
+			}
 
-				if (Mission.Instance && !Mission.Instance.IsRunningOrStopped) {
-					Singleton<MissionManager>.Instance.Load();
-				}
+			if (!Mission.Instance || !Mission.Instance.IsRunningOrStopped) {
+				Singleton<MissionManager>.Instance.Load();
 			}
-			
-			if (Synchronised != null) {
-				Synchronised();
-			}
+		}
+		
+		if (Synchronised != null) {
+			Synchronised();
 		}
 	}
 	
@@ -637,8 +637,12 @@ public class SaveGameManager : MonoBehaviour {
 		s_saveGame = new SaveGame();
 		
 		string path = Application.persistentDataPath;
-		using (AndroidJavaClass pathUtils = new AndroidJavaClass ("com.altedor.shared.PathUtils")) {
-			path = pathUtils.CallStatic<string>("getDataPath", "data");
+		// The path helper is there only on Android; elsewhere its class throws.
+		try {
+			using (AndroidJavaClass pathUtils = new AndroidJavaClass ("com.altedor.shared.PathUtils")) {
+				path = pathUtils.CallStatic<string>("getDataPath", "data");
+			}
+		} catch (Exception) {
 		}
 		
 		s_saveGamePath = path + "/default.savegame";

@@ -170,7 +170,7 @@ public class OnlineTests
 	{
 		using (StandInServer server = new StandInServer())
 		{
-			StartGame(server.BaseUrl);
+			string firstInstall = StartGame(server.BaseUrl);
 			SaveGameManager.AddCoins(100, "gift-a");
 			LogIn();
 			string playerId = OnlineManager.Instance.Player.id;
@@ -203,6 +203,13 @@ public class OnlineTests
 			SaveGameManager.Synchronised += () => synchronised++;
 			LogIn();
 			Assert.Equal(2, synchronised);
+			Assert.Equal(130, SaveGameManager.Coins);
+
+			// The first install, with nothing new of its own, takes the other's progress and tells the game too.
+			StartGame(server.BaseUrl, firstInstall);
+			SaveGameManager.Synchronised += () => synchronised++;
+			LogIn();
+			Assert.Equal(3, synchronised);
 			Assert.Equal(130, SaveGameManager.Coins);
 		}
 	}
