@@ -672,24 +672,30 @@ public class ScreenshotManager : Singleton<ScreenshotManager>
 				{
 					while (csvReader.NextRow())
 					{
-						Screenshot screenshot = new Screenshot();
-						screenshot.screenshotId = csvReader.ReadInt();
-						screenshot.imageName = csvReader.ReadString();
-						screenshot.imageWidth = csvReader.ReadInt();
-						screenshot.imageHeight = csvReader.ReadInt();
-						screenshot.thumbnailName = csvReader.ReadString();
-						screenshot.thumbnailWidth = csvReader.ReadInt();
-						screenshot.thumbnailHeight = csvReader.ReadInt();
-						screenshot.mission = csvReader.ReadString();
-						screenshot.costume = csvReader.ReadString();
-						screenshot.score = csvReader.ReadInt();
-						screenshot.viewCount = csvReader.ReadInt();
-						// Rows whose id reads as 0 are skipped; 0 also stands for "no recent
-						// photo".
-						if (screenshot.screenshotId != 0)
+						try
 						{
-							m_screenshots.Add(screenshot);
-							m_recentScreenshotId = Mathf.Max(m_recentScreenshotId, screenshot.screenshotId);
+							Screenshot screenshot = new Screenshot();
+							screenshot.screenshotId = csvReader.ReadInt();
+							screenshot.imageName = csvReader.ReadString();
+							screenshot.imageWidth = csvReader.ReadInt();
+							screenshot.imageHeight = csvReader.ReadInt();
+							screenshot.thumbnailName = csvReader.ReadString();
+							screenshot.thumbnailWidth = csvReader.ReadInt();
+							screenshot.thumbnailHeight = csvReader.ReadInt();
+							screenshot.mission = csvReader.ReadString();
+							screenshot.costume = csvReader.ReadString();
+							screenshot.score = csvReader.ReadInt();
+							screenshot.viewCount = csvReader.ReadInt();
+							// Rows whose id reads as 0 are skipped; 0 also stands for "no recent
+							// photo".
+							if (screenshot.screenshotId != 0)
+							{
+								m_screenshots.Add(screenshot);
+								m_recentScreenshotId = Mathf.Max(m_recentScreenshotId, screenshot.screenshotId);
+							}
+						}
+						catch (Exception)
+						{
 						}
 					}
 				}
