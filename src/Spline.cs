@@ -69,9 +69,9 @@ public class Spline : MonoBehaviour {
 		float ratio = (x - p0.pos.x) / (p1.pos.x - p0.pos.x);
 		
 		// Handle the combination of both auto and manual tangents
-		float length = Length;
-		// Manual tangents are angles in degrees; slope is tan(angle) times Length, so 45 degrees
-		// on Length 200 gives 200.
+		float length = p1.pos.x - p0.pos.x;
+		// Manual tangents are angles in degrees; slope is tan(angle) times the segment width, so 45 degrees
+		// on a segment 200 wide gives 200.
 		float rt = p0.autoTangent ? p1.pos.y - p0.pos.y : length / Mathf.Cos(p0.rightTangent * Mathf.Deg2Rad) * Mathf.Sin(p0.rightTangent * Mathf.Deg2Rad);
 		float lt = p1.autoTangent ? p1.pos.y - p0.pos.y : length / Mathf.Cos(p1.leftTangent * Mathf.Deg2Rad) * Mathf.Sin(p1.leftTangent * Mathf.Deg2Rad);
 		

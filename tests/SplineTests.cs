@@ -37,7 +37,7 @@ public class SplineTests
 		Spline spline = MakeSpline(
 			new Spline.Node { pos = new Vector2(0, 0), rightTangent = 45 },
 			new Spline.Node { pos = new Vector2(10, 0), leftTangent = 0 });
-		// Slope tan(45°) times Length 10 is 10; the hermite weight of m0 at 0.5 is 0.125.
+		// Slope tan(45°) times the segment width 10 is 10; the hermite weight of m0 at 0.5 is 0.125.
 		Assert.Equal(1.25f, spline.GetLocalPos(5).y, 3);
 	}
 
