@@ -7,7 +7,7 @@ public class iOSVersion {
 	/// The pattern is "OS", a space and major.minor with an optional patch; the patch capture may
 	/// match empty.
 	/// </summary>
-	private static Regex versionMatcher = new Regex('\\'+"OS"+'\\'+" (\\d+)\\.(\\d+)\\.?(\\d?)",RegexOptions.IgnoreCase | RegexOptions.Singleline);
+	private static Regex versionMatcher = new Regex("OS"+'\\'+" (\\d+)\\.(\\d+)\\.?(\\d?)",RegexOptions.IgnoreCase | RegexOptions.Singleline);
 	
 	/// <summary>
 	/// Always returns three entries; any part that is missing or unparsable is zero.
