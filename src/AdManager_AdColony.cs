@@ -25,8 +25,7 @@ public class AdManager_AdColony : AdManager
 	public override string Id { get { return "ac"; } }
 
 	/// <summary>
-	/// Always returns the Google Play config whatever the platform. The same holds in the other
-	/// adapters.
+	/// Always returns the Google Play config whatever the platform.
 	/// </summary>
 	AppConfig CurrentAppConfig
 	{

@@ -23,7 +23,7 @@ public class AdManager_MNectar : AdManager
 
     AppConfig CurrentAppConfig
     {
-        get { return googlePlay; }
+        get { return Application.platform == RuntimePlatform.IPhonePlayer ? appStore : googlePlay; }
     }
 
     ZoneConfig GetZoneConfig(string zoneId)
