@@ -61,7 +61,7 @@ public class GUIScreen_GameNetChallengeResult : GUIScreen
     public override void OnUpdate()
     {
         // Same time-scale easing toward a stop as the challenge intro.
-        TimeSpelraTixager.SetTimeScale("mp_challenge_result", m_initialTimeScale - Mathf.Sin(Mathf.Min(m_initialTimeScale, TimeSinceOpen / timeTransitionDuration) * Mathf.PI * 0.5f));
+        TimeSpelraTixager.SetTimeScale("mp_challenge_result", m_initialTimeScale * (1.0f - Mathf.Sin(Mathf.Min(1.0f, TimeSinceOpen / timeTransitionDuration) * Mathf.PI * 0.5f)));
 
         m_state.UpdateState();
     }
