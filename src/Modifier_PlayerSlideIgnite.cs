@@ -13,6 +13,8 @@ public class Modifier_PlayerSlideIgnite : Modifier_PlayerBase
 	protected override void ApplyToPlayer(Player player)
 	{
 		m_isSliding = false;
+		Player.Collided -= OnContact;
+		Player.LeftGround -= OnTakeoff;
 		Player.Collided += OnContact;
 		Player.LeftGround += OnTakeoff;
 	}
