@@ -14,7 +14,7 @@ using UnityEngine;
 
 public static partial class Program
 {
-	static partial void Command(string verb, string argument, ref bool handled)
+	static partial void MatchCommand(string verb, string argument, ref bool handled)
 	{
 		handled = true;
 		switch (verb)

@@ -37,9 +37,9 @@ public static partial class Program
 			else Option(args[i], args[i + 1]);
 		}
 
-		StandIn.StandInServer standIn = s_standIn = server == null ? new StandIn.StandInServer() : null;
-		Start(data, server ?? standIn.BaseUrl, Console.Out);
-		Console.WriteLine("server " + (server ?? standIn.BaseUrl));
+		s_standIn = server == null ? new StandIn.StandInServer() : null;
+		Start(data, server ?? s_standIn.BaseUrl, Console.Out);
+		Console.WriteLine("server " + (server ?? s_standIn.BaseUrl));
 		Engine.RunFrames(frames, FrameTime);
 
 		string line;
@@ -76,7 +76,7 @@ public static partial class Program
 				break;
 			case "quit":
 				Engine.Quit();
-				if (standIn != null) standIn.Dispose();
+				if (s_standIn != null) s_standIn.Dispose();
 				return 0;
 			default:
 				bool handled = false;
@@ -84,13 +84,13 @@ public static partial class Program
 				if (!handled) RunCommand(words[0], argument, ref handled);
 				if (!handled) OnlineCommand(words[0], argument, ref handled);
 				if (!handled) ProgressCommand(words[0], argument, ref handled);
-				if (!handled) Command(words[0], argument, ref handled);
+				if (!handled) MatchCommand(words[0], argument, ref handled);
 				if (!handled) Console.WriteLine("commands: press NAME | key KEYCODE | type TEXT | frames N | quit");
 				break;
 			}
 		}
 		Engine.Quit();
-		if (standIn != null) standIn.Dispose();
+		if (s_standIn != null) s_standIn.Dispose();
 		return 0;
 	}
 
@@ -117,7 +117,7 @@ public static partial class Program
 
 	// The start's areas, each in a file of its own beside this one.
 	static partial void Option(string name, string value);
-	static partial void Command(string verb, string argument, ref bool handled);
+	static partial void MatchCommand(string verb, string argument, ref bool handled);
 	static partial void SceneCommand(string verb, string argument, ref bool handled);
 	static partial void RunCommand(string verb, string argument, ref bool handled);
 	static partial void OnlineCommand(string verb, string argument, ref bool handled);
@@ -203,9 +203,7 @@ public static partial class Program
 
 		foreach (Type type in s_game.GetTypes().Where(t => !t.IsAbstract && (typeof(GUIScreen).IsAssignableFrom(t) || typeof(GUIPiece).IsAssignableFrom(t))))
 		{
-			GameObject go = Child(root, type.Name);
-			Component component = go.AddComponent(type);
-			GUIScreen screen = component as GUIScreen;
+			GUIScreen screen = Child(root, type.Name).AddComponent(type) as GUIScreen;
 			if (screen)
 			{
 				screen.Opening += s => log.WriteLine("open " + s.name);
@@ -418,7 +416,7 @@ public static partial class Program
 				string element = s_listElements.FirstOrDefault(e => e.StartsWith(target.GetType().Name + "." + field.Name + "="));
 				if (element != null)
 				{
-					((GUIElementList)component).elementPrefab = (GUIElement_Base)Prefab(s_game.GetType(element.Split('=')[1])).GetComponent<GUIElement_Base>();
+					((GUIElementList)component).elementPrefab = Prefab(s_game.GetType(element.Split('=')[1])).GetComponent<GUIElement_Base>();
 					((GUIElementList)component).maxElementCount = 100;
 				}
 				FillObject(child, depth + 1);

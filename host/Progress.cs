@@ -126,8 +126,8 @@ public static partial class Program
 		s_escapeMission.cost = 500;
 		foreach (Mission mission in new[] { s_mission, s_escapeMission })
 			mission.startingBoosters.AddRange(new Item_Booster[] { magnet, superBlue, instantMount });
-		s_mission.modifiers.Add((Modifier)Prefab(typeof(Modifier_PlayerTrickCoins)).GetComponent<Modifier>());
-		s_escapeMission.modifiers.Add((Modifier)Prefab(typeof(Modifier_PlayerEscapeBoost)).GetComponent<Modifier>());
+		s_mission.modifiers.Add(Prefab(typeof(Modifier_PlayerTrickCoins)).GetComponent<Modifier>());
+		s_escapeMission.modifiers.Add(Prefab(typeof(Modifier_PlayerEscapeBoost)).GetComponent<Modifier>());
 
 		s_giftRewards = new[] { 100, 250, 500 }.Select(coins => NewReward<Reward_Coins>(r => r.coins = coins)).ToList();
 	}
