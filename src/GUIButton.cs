@@ -225,26 +225,26 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 	/// </summary>
 	public static void SelectDefault()
 	{
-		GUIButton gUIButton = null;
-		int num = 0;
+		GUIButton best = null;
+		int bestPriority = 0;
 		for (int i = GUIButton.s_instances.Count - 1; i >= 0; i--)
 		{
-			GUIButton gUIButton2 = GUIButton.s_instances[i];
-			int num2 = gUIButton2.navigation.priority;
-			if (gUIButton2.IsSelected)
+			GUIButton button = GUIButton.s_instances[i];
+			int priority = button.navigation.priority;
+			if (button.IsSelected)
 			{
-				num2 += 2;
+				priority += 2;
 			}
-			if (num2 >= 0)
+			if (priority >= 0)
 			{
-				if (num2 >= num)
+				if (priority >= bestPriority)
 				{
-					num = num2;
-					gUIButton = gUIButton2;
+					bestPriority = priority;
+					best = button;
 				}
 			}
 		}
-		UICamera.selectedObject = ((!gUIButton) ? null : gUIButton.gameObject);
+		UICamera.selectedObject = ((!best) ? null : best.gameObject);
 	}
 
 	/// <summary>
@@ -261,31 +261,31 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 		UIScrollView scrollView = this.m_dragScrollView.scrollView;
 		UIPanel panel = scrollView.panel;
 		Vector3 localPosition = panel.cachedTransform.localPosition;
-		Vector3 vector = -panel.cachedTransform.InverseTransformPoint(base.transform.position);
+		Vector3 target = -panel.cachedTransform.InverseTransformPoint(base.transform.position);
 		if (!scrollView.canMoveHorizontally)
 		{
-			vector.x = localPosition.x;
+			target.x = localPosition.x;
 		}
 		if (!scrollView.canMoveVertically)
 		{
-			vector.y = localPosition.y;
+			target.y = localPosition.y;
 		}
-		panel.transform.localPosition = vector;
-		Vector3 vector2 = vector - localPosition;
+		panel.transform.localPosition = target;
+		Vector3 offset = target - localPosition;
 		Vector2 clipOffset = panel.clipOffset;
-		clipOffset.x -= vector2.x;
-		clipOffset.y -= vector2.y;
+		clipOffset.x -= offset.x;
+		clipOffset.y -= offset.y;
 		panel.clipOffset = clipOffset;
 		Bounds bounds = scrollView.bounds;
-		Vector3 vector3 = scrollView.panel.CalculateConstrainOffset(bounds.min, bounds.max);
+		Vector3 constrainOffset = scrollView.panel.CalculateConstrainOffset(bounds.min, bounds.max);
 		panel.transform.localPosition = localPosition;
-		vector2 = localPosition - vector;
+		offset = localPosition - target;
 		clipOffset = panel.clipOffset;
-		clipOffset.x -= vector2.x;
-		clipOffset.y -= vector2.y;
+		clipOffset.x -= offset.x;
+		clipOffset.y -= offset.y;
 		panel.clipOffset = clipOffset;
-		vector += vector3;
-		SpringPanel.Begin(panel.cachedGameObject, vector, springStrength);
+		target += constrainOffset;
+		SpringPanel.Begin(panel.cachedGameObject, target, springStrength);
 	}
 
 	public virtual void DoClick()
@@ -375,17 +375,17 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 	/// </summary>
 	private GameObject GetNavigationObjectForDirection(Vector2 dir)
 	{
-		float num = Vector3.Dot(dir, Vector3.up);
-		float num2 = Vector3.Dot(dir, Vector3.right);
-		if (num > 0.5f)
+		float up = Vector3.Dot(dir, Vector3.up);
+		float right = Vector3.Dot(dir, Vector3.right);
+		if (up > 0.5f)
 		{
 			return this.navigation.up;
 		}
-		if (num < -0.5f)
+		if (up < -0.5f)
 		{
 			return this.navigation.down;
 		}
-		if (num2 > 0.5f)
+		if (right > 0.5f)
 		{
 			return this.navigation.right;
 		}
@@ -424,28 +424,28 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 	private GameObject GetNavigationTarget(Vector2 myDir, Vector2 dirScale)
 	{
 		Vector3 center = GUIButton.GetCenter(base.gameObject);
-		float num = 3.40282347E+38f;
+		float bestSqrDistance = float.MaxValue;
 		GameObject result = null;
 		for (int i = 0; i < GUIButton.s_instances.Count; i++)
 		{
-			GUIButton gUIButton = GUIButton.s_instances[i];
-			if (!(gUIButton == this) && gUIButton.navigation.priority > -2)
+			GUIButton button = GUIButton.s_instances[i];
+			if (!(button == this) && button.navigation.priority > -2)
 			{
-				if (!this.navigation.lockToPriority || gUIButton.navigation.priority >= this.navigation.priority)
+				if (!this.navigation.lockToPriority || button.navigation.priority >= this.navigation.priority)
 				{
-					Vector2 vector = GUIButton.GetCenter(gUIButton.gameObject) - center;
+					Vector2 offset = GUIButton.GetCenter(button.gameObject) - center;
 					// Only buttons within about 45 degrees of the travel direction are candidates.
 					// The <= test lets later equally near entries win.
-					float num2 = Vector3.Dot(myDir, vector.normalized);
-					if (num2 >= 0.707f)
+					float alignment = Vector3.Dot(myDir, offset.normalized);
+					if (alignment >= 0.707f)
 					{
-						vector.x *= dirScale.x;
-						vector.y *= dirScale.y;
-						float sqrMagnitude = vector.sqrMagnitude;
-						if (sqrMagnitude <= num)
+						offset.x *= dirScale.x;
+						offset.y *= dirScale.y;
+						float sqrMagnitude = offset.sqrMagnitude;
+						if (sqrMagnitude <= bestSqrDistance)
 						{
-							result = gUIButton.gameObject;
-							num = sqrMagnitude;
+							result = button.gameObject;
+							bestSqrDistance = sqrMagnitude;
 						}
 					}
 				}
@@ -460,24 +460,24 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 	/// </summary>
 	protected static Vector3 GetCenter(GameObject go)
 	{
-		UIWidget component = go.GetComponent<UIWidget>();
-		UICamera uICamera = UICamera.FindCameraForLayer(go.layer);
-		if (uICamera != null)
+		UIWidget widget = go.GetComponent<UIWidget>();
+		UICamera uiCamera = UICamera.FindCameraForLayer(go.layer);
+		if (uiCamera != null)
 		{
 			Vector3 position = go.transform.position;
-			if (component != null)
+			if (widget != null)
 			{
-				Vector3[] worldCorners = component.worldCorners;
+				Vector3[] worldCorners = widget.worldCorners;
 				position = (worldCorners[0] + worldCorners[2]) * 0.5f;
 			}
-			position = uICamera.cachedCamera.WorldToScreenPoint(position);
+			position = uiCamera.cachedCamera.WorldToScreenPoint(position);
 			position.z = 0f;
 			return position;
 		}
-		if (component != null)
+		if (widget != null)
 		{
-			Vector3[] worldCorners2 = component.worldCorners;
-			return (worldCorners2[0] + worldCorners2[2]) * 0.5f;
+			Vector3[] worldCorners = widget.worldCorners;
+			return (worldCorners[0] + worldCorners[2]) * 0.5f;
 		}
 		return go.transform.position;
 	}
@@ -575,8 +575,8 @@ public class GUIButton : MonoBehaviour, IGUINavigatable
 		{
 			// For example, on a 1080-pixel screen the threshold is 43.2 pixels, compared as a
 			// squared length.
-			float num = 0.04f * (float)Screen.height;
-			if (UICamera.currentTouch.totalDelta.sqrMagnitude >= num * num)
+			float cancelDistance = DragScrollViewCancelDistance * Screen.height;
+			if (UICamera.currentTouch.totalDelta.sqrMagnitude >= cancelDistance * cancelDistance)
 			{
 				this.CancelDueToDrag();
 			}
