@@ -124,8 +124,8 @@ public class FXWaterEffects : MonoBehaviour
 	public void Splash(Vector3 waterPosition, Vector3 waterNormal, float normalSpeed)
 	{
 		// Entry splashes need a speed along the normal of at least 10. Slower contacts are silent.
-		float num = 10f;
-		if (normalSpeed >= num)
+		float minSplashSpeed = 10f;
+		if (normalSpeed >= minSplashSpeed)
 		{
 			if (this.splashSound && this.splashSound.clip)
 			{
@@ -181,26 +181,26 @@ public class FXWaterEffects : MonoBehaviour
 					this.underwaterTrail.gameObject.SetActive(false);
 					// On leaving the water, the exit splash is placed at the higher of the ocean
 					// and river heights under the actor's x, using that surface's normal.
-					Vector2 up = Vector3.up;
-					float num = 0f;
+					Vector2 surfaceNormal = Vector3.up;
+					float surfaceHeight = 0f;
 					Vector3 position = base.transform.position;
-					Ocean.Instance.GetHeightAndNormal(position.x, ref num, ref up);
+					Ocean.Instance.GetHeightAndNormal(position.x, ref surfaceHeight, ref surfaceNormal);
 					if (River.Instance)
 					{
-						Vector3 up2 = Vector3.up;
-						float num2 = 0f;
-						if (River.Instance.GetHeightAndNormal(position.x, out num2, out up2) && num2 > num)
+						Vector3 riverNormal = Vector3.up;
+						float riverHeight = 0f;
+						if (River.Instance.GetHeightAndNormal(position.x, out riverHeight, out riverNormal) && riverHeight > surfaceHeight)
 						{
-							num = num2;
-							up = up2;
+							surfaceHeight = riverHeight;
+							surfaceNormal = riverNormal;
 						}
 					}
-					position.y = num;
+					position.y = surfaceHeight;
 					// The exit splash fires only when the actor moves out along the surface normal
 					// at 10 or more.
-					float num3 = Vector3.Dot(this.m_actor.Velocity, up);
-					float num4 = 10f;
-					if (num3 >= num4)
+					float exitSpeed = Vector3.Dot(this.m_actor.Velocity, surfaceNormal);
+					float minSplashSpeed = 10f;
+					if (exitSpeed >= minSplashSpeed)
 					{
 						if (this.splashSound && this.splashSound.clip)
 						{
@@ -211,7 +211,7 @@ public class FXWaterEffects : MonoBehaviour
 						if (this.exitSplashParticles)
 						{
 							this.surfacePivot.position = position;
-							this.RotateToNormal(up);
+							this.RotateToNormal(surfaceNormal);
 							this.exitSplashParticles.Play();
 						}
 						if (this.dripParticles)
@@ -290,13 +290,13 @@ public class FXWaterEffects : MonoBehaviour
 			return;
 		}
 		// The fraction is clamped to 0..1. A depth of zero or below gives Disabled.
-		float num = Mathf.Clamp01(this.m_actor.LastWaterDepth / this.radius);
-		if (num >= this.underwaterSubmergedRatio)
+		float submergedRatio = Mathf.Clamp01(this.m_actor.LastWaterDepth / this.radius);
+		if (submergedRatio >= this.underwaterSubmergedRatio)
 		{
 			this.SetState(FXWaterEffects.State.Underwater);
 			return;
 		}
-		if (num > 0f)
+		if (submergedRatio > 0f)
 		{
 			this.SetState(FXWaterEffects.State.Surface);
 			return;

@@ -40,15 +40,15 @@ public class SetUIRenderQueue : MonoBehaviour
 			}
 			return;
 		}
-		int num = this.m_target.drawCall.renderQueue;
+		int queue = this.m_target.drawCall.renderQueue;
 		// FRONT adds offset and BACK subtracts it. For example, draw call queue 3000 with offset 1
 		// gives 3001 or 2999.
-		num += ((this.m_type != SetUIRenderQueue.RenderType.FRONT) ? (-this.offset) : this.offset);
+		queue += ((this.m_type != SetUIRenderQueue.RenderType.FRONT) ? (-this.offset) : this.offset);
 		// m_lastQueue starts at 0, so the first frame with any other value writes to every
 		// renderer.
-		if (this.m_lastQueue != num)
+		if (this.m_lastQueue != queue)
 		{
-			this.m_lastQueue = num;
+			this.m_lastQueue = queue;
 			Renderer[] renderers = this.m_renderers;
 			for (int i = 0; i < renderers.Length; i++)
 			{
