@@ -62,7 +62,7 @@ public class SurfaceEffectInstance
 					{
 						// Sticky particles are not cut off here. UpdateEffects ramps their rate
 						// down to zero over MaxStickyDuration.
-						this.m_stickyDisableTimer = 2f;
+						this.m_stickyDisableTimer = MaxStickyDuration;
 					}
 					else
 					{
@@ -113,7 +113,7 @@ public class SurfaceEffectInstance
 	{
 		get
 		{
-			return this.m_heightAboveGround <= 7f;
+			return this.m_heightAboveGround <= MaxHoverDistance;
 		}
 	}
 
@@ -194,7 +194,7 @@ public class SurfaceEffectInstance
 			{
 				// The rate scales linearly with the time left. For example, a prefab rate of 20
 				// with 0.5 s left gives 20 × 0.5 / 2 = 5.
-				this.m_stickyParticlesInstance.emissionRate = this.m_surfaceEffect.stickyParticles.emissionRate * (this.m_stickyDisableTimer / 2f);
+				this.m_stickyParticlesInstance.emissionRate = this.m_surfaceEffect.stickyParticles.emissionRate * (this.m_stickyDisableTimer / MaxStickyDuration);
 			}
 		}
 	}
