@@ -39,8 +39,8 @@ public class GUIPiece_HubCoinCount : GUIPiece
 
 	public void RainCoins(int count, float duration)
 	{
-		// The rain amount is added on top of saved coins and counted down, so the label climbs
-		// toward the saved total.
+		// The rain amount is added on top of saved coins and counted down, so the label counts
+		// down to the saved total.
 		m_coinRainStartCount = m_coinRainCurrentCount = count;
 		m_coinRainStartTime = Time.realtimeSinceStartup;
 		m_coinRainDuration = duration;
