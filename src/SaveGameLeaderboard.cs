@@ -58,9 +58,9 @@ public class SaveGameLeaderboard : SaveGameElement<SaveGameLeaderboard>, ILeader
 
 	protected override void CopyFrom(SaveGameLeaderboard other)
 	{
-		// Entries are appended to any already present, and the same entry objects are shared
-		// rather than copied.
-		m_entries.AddRange(other.m_entries);
+		// Entries are appended to any already present, as copies, so marking one submitted through
+		// the copy leaves the source as it was.
+		m_entries.AddRange(other.m_entries.ConvertAll(e => e.Copy()));
 		m_units = other.m_units;
 		m_sorting = other.m_sorting;
 	}

@@ -59,12 +59,12 @@ public class SaveGameMission : SaveGameElement<SaveGameMission>, IEquatable<Save
 		m_leaderboard     = other.m_leaderboard.Copy();
 
 		m_medals          = new List<SaveGameMedal>();
-		// The copy gets new lists that hold the same medal and mount objects, so changing one of
-		// them through the copy also changes it in the source.
-		m_medals.AddRange(other.m_medals);
+		// The copy gets its own medal and mount objects, so changing one of them through the copy
+		// leaves the source as it was.
+		m_medals.AddRange(other.m_medals.ConvertAll(m => m.Copy()));
 
 		m_startingMounts = new List<SaveGameStartingMount>();
-		m_startingMounts.AddRange(other.m_startingMounts);
+		m_startingMounts.AddRange(other.m_startingMounts.ConvertAll(m => m.Copy()));
 		
 		m_bestDistance    = other.m_bestDistance;
 		

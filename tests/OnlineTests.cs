@@ -115,7 +115,8 @@ public class OnlineTests
 			SaveGameLeaderboardEntry offline = AddScore("m1", 1200);
 			Assert.False(offline.IsSubmitted);
 			LogIn();
-			Assert.True(offline.IsSubmitted);
+			// The login's merge made the save game a new copy: its own entry is the one marked.
+			Assert.True(((SaveGameLeaderboardEntry)SaveGameManager.GetLeaderboard("m1").GetEntry(0)).IsSubmitted);
 
 			SaveGameLeaderboardEntry online = AddScore("m1", 1500);
 			Assert.NotNull(OnlineManager.Instance.FindTask<OnlineTask_SubmitHighScore>());

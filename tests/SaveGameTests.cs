@@ -154,6 +154,16 @@ public class SaveGameTests
 		downloaded.ApplyLocalChanges(SaveGameManager.CurrentSaveGame);
 		Assert.False(downloaded.IsModified);
 		Assert.Equal(190, downloaded.Coins);
+
+		// A mission the download lacks is taken as a copy: its medal and scores change there alone.
+		SaveGameManager.CreateMission("m2", LeaderboardUnits.Point, LeaderboardSorting.Descending);
+		SaveGameManager.CreateMedal("m2", "bronze");
+		SaveGameManager.AddLeaderboardEntry("m2", Entry(700));
+		downloaded.ApplyLocalChanges(SaveGameManager.CurrentSaveGame);
+		downloaded.SetMedalIsFinalised("m2", "bronze", true);
+		downloaded.SetHighScoreSubmitted("m2", 700);
+		Assert.False(SaveGameManager.CurrentSaveGame.GetMedalIsFinalised("m2", "bronze"));
+		Assert.False(((SaveGameLeaderboardEntry)SaveGameManager.CurrentSaveGame.GetLeaderboard("m2").GetEntry(0)).IsSubmitted);
 	}
 
 	[Fact]
