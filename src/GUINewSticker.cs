@@ -8,11 +8,13 @@ public class GUINewSticker : MonoBehaviour {
 		get {
 			return m_isShowing;
 		}
-		// While showing, any assignment hides with the tween, even assigning true; while hidden,
-		// any running hide tween is removed and scale reset before showing.
+		// While showing, assigning false hides with the tween and assigning true keeps it; while
+		// hidden, any running hide tween is removed and scale reset before showing.
 		set {
 			if (m_isShowing) {
-				Hide();
+				if (!value) {
+					Hide();
+				}
 			} else {
 				if (m_tween != null) {
 					Go.removeTween(m_tween);
