@@ -161,14 +161,20 @@ public class GUIScreenManager : MonoBehaviour, IGUINavigatable
 	//========================================================= 
 	private void Transition(GUIScreen from)
 	{
-		m_transitionFromScreen = from;
-		m_transitionToScreen = CurrentScreen;
-		
-		StartCoroutine(DoTransition());
+		StartCoroutine(DoTransition(from));
 	}
 
-	private System.Collections.IEnumerator DoTransition()
+	private System.Collections.IEnumerator DoTransition(GUIScreen from)
 	{
+		// A forced set during a transition waits for it to end, so the two never share the
+		// transition's screens and bundle lists.
+		while (m_isTransitioning)
+		{
+			yield return 0;
+		}
+
+		m_transitionFromScreen = from;
+		m_transitionToScreen = CurrentScreen;
 		m_isTransitioning = true;
 		
 		// Step 1: generate bundle load/unload lists

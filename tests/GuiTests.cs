@@ -39,6 +39,23 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void AScreenForcedDuringATransitionOpensOnceItEnds()
+	{
+		using (StandIn.StandInServer server = StartGame())
+		{
+			Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked));
+			Engine.Exceptions.Clear();
+			Assert.True(GUIScreenManager.PushScreen<GUIScreen_HubSupport>());
+			Assert.True(GUIScreenManager.ForceSetScreen<GUIScreen_Promo>());
+			Assert.True(NewProcess.RunUntil(() => !GUIScreenManager.IsBlocked));
+			Assert.True(GUIScreen.Get<GUIScreen_Promo>().IsOpen);
+			Assert.False(GUIScreen.Get<GUIScreen_HubSupport>().IsOpen);
+			Assert.Empty(Engine.Exceptions);
+			Engine.Reset();
+		}
+	}
+
+	[Fact]
 	public void RankScreenFinalisesCompletedObjectivesOnce()
 	{
 		using (StandIn.StandInServer server = StartGame())
