@@ -47,6 +47,7 @@ public class GUIScreen_GameNetChallengeResult : GUIScreen
             playerPointsElement.HideChallengePlacement();
         }
 
+        GUIPiece.Get<GUIPiece_GameNetChallenge>().HideAttention();
         GUIPiece.Get<GUIPiece_GameNetPoints>().HideNames();
         GUIPiece.Get<GUIPiece_GamePowerup>().Show();
     }

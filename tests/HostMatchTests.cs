@@ -99,6 +99,16 @@ public class HostMatchTests
 				return m_bobMessages.Any(m => Convert.FromBase64String((string)m["data"])[0] == (byte)BlackboardMessageType.ApplyPowerup);
 			}));
 
+			// The round's points show and close: the challenge's attention closes with them.
+			GUIScreen_GameNetChallengeResult result = GUIScreen.Get<GUIScreen_GameNetChallengeResult>();
+			GUITransition attention = GUIPiece.Get<GUIPiece_GameNetChallenge>().attentionTransition;
+			match.SetBoardValue("GAME", "screenState", (int)BlackboardScreenState.Points);
+			Assert.True(RunUntil(() => result.IsOpen && attention.IsShowing));
+			Assert.True(RunUntil(() => GUIScreen.Get<GUIScreen_Game>().IsOpen && !GUIScreenManager.IsBlocked));
+			Assert.False(attention.IsShowing);
+			match.SetBoardValue("GAME", "screenState", (int)BlackboardScreenState.Game);
+			Assert.True(RunUntil(() => client.ClientBlackboard.ScreenState == BlackboardScreenState.Game));
+
 			// The match ends during the transition to the round's points: the podium shows the server's placements.
 			match.SetPlayerValue("GAME", m_bobUID, "gamePlacement", 1);
 			match.SetPlayerValue("GAME", client.ClientBlackboard.LocalPlayerUID, "gamePlacement", 2);
